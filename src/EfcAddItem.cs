@@ -1,0 +1,172 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One extra-effect slot. iType chooses which manager recomputes the cost when the lock is toggled.
+/// </summary>
+public class EfcAddItem : MonoBehaviour
+{
+	[SerializeField]
+	private int iType;
+
+	private Toggle tglLock;
+
+	private GameObject goOpened;
+
+	private GameObject goClosed;
+
+	private Image imgUnlock;
+
+	private Image imgLock;
+
+	private TextMeshProUGUI txtNumber;
+
+	private TextMeshProUGUI txtAbility;
+
+	private bool bEmpty = true;
+
+	/// <summary>
+	/// Must be called before the other methods, because it looks up the child objects they use.
+	/// </summary>
+	public void Init()
+	{
+		Transform transform = base.transform;
+		tglLock = GetComponent<Toggle>();
+		goOpened = transform.Find("open").gameObject;
+		goClosed = transform.Find("close").gameObject;
+		imgUnlock = goOpened.transform.Find("imgUnlock").GetComponent<Image>();
+		imgLock = goOpened.transform.Find("imgLock").GetComponent<Image>();
+		txtNumber = goOpened.transform.Find("txtNumber").GetComponent<TextMeshProUGUI>();
+		txtAbility = goOpened.transform.Find("txtAbility").GetComponent<TextMeshProUGUI>();
+	}
+
+	public void SetCondition(int iawaken)
+	{
+		if (GuardianMgr.GetIsOpenAwaken())
+		{
+			goClosed.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = FormatString.StringFormat(LocalizationText.GetText("guardian_awaken_lock"), iawaken.ToString());
+		}
+		else
+		{
+			goClosed.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = FormatString.StringFormat(LocalizationText.GetText("all_awakenopen"), iawaken.ToString());
+		}
+	}
+
+	public void SetCondition(string strcond)
+	{
+		goClosed.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = strcond;
+	}
+
+	/// <summary>
+	/// A slot can be changed only when it is active and open, and when it is either empty or not
+	/// locked.
+	/// </summary>
+	public bool IsChangable()
+	{
+		if (base.gameObject.activeSelf && goOpened.activeSelf)
+		{
+			if (!bEmpty)
+			{
+				return !tglLock.isOn;
+			}
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Also clears the lock without firing onValueChanged, so opening never starts out locked.
+	/// </summary>
+	public void SetChangeOpen(bool bopen)
+	{
+		tglLock.interactable = bopen;
+		goOpened.SetActive(bopen);
+		goClosed.SetActive(!bopen);
+		imgLock.gameObject.SetActive(!bopen);
+		imgUnlock.gameObject.SetActive(bopen);
+		tglLock.SetIsOnWithoutNotify(false);
+	}
+
+	public void SetOpen(bool bopen)
+	{
+		goOpened.SetActive(bopen);
+		goClosed.SetActive(!bopen);
+	}
+
+	/// <summary>
+	/// A negative key means empty: lock icons go transparent and the lock is cleared.
+	/// </summary>
+	public void SetEffect(int key)
+	{
+		if (key < 0)
+		{
+			bEmpty = true;
+			Color cLR_White = Global.CLR_White;
+			cLR_White.a = 0f;
+			imgLock.color = cLR_White;
+			imgUnlock.color = cLR_White;
+			txtAbility.text = LocalizationText.GetText("efc0");
+			txtAbility.color = Global.CLR_RarityBack[0];
+			txtNumber.color = txtAbility.color;
+			tglLock.SetIsOnWithoutNotify(false);
+			return;
+		}
+		bEmpty = false;
+		IVDataFormat.dExtraAbility extraAbility = DataHandler.GetExtraAbility(key);
+		imgLock.color = Global.CLR_White;
+		imgUnlock.color = Global.CLR_White;
+		txtAbility.text = FormatString.TextEffectTitleValue(extraAbility.abilityType, extraAbility.abilityValue);
+		txtAbility.color = Global.CLR_RarityBack[extraAbility.rarity];
+		txtNumber.color = txtAbility.color;
+	}
+
+	/// <summary>
+	/// Unlike the keyed overload, a filled effect here is always shown in white rather than in a
+	/// rarity colour.
+	/// </summary>
+	public void SetEffect(IVDataFormat.eEffectType abilitytype, long abilityvalue)
+	{
+		if (abilitytype == IVDataFormat.eEffectType.none)
+		{
+			bEmpty = true;
+			Color cLR_White = Global.CLR_White;
+			cLR_White.a = 0f;
+			imgLock.color = cLR_White;
+			imgUnlock.color = cLR_White;
+			txtAbility.text = LocalizationText.GetText("efc0");
+			txtAbility.color = Global.CLR_RarityBack[0];
+			txtNumber.color = txtAbility.color;
+			tglLock.SetIsOnWithoutNotify(false);
+		}
+		else
+		{
+			bEmpty = false;
+			imgLock.color = Global.CLR_White;
+			imgUnlock.color = Global.CLR_White;
+			txtAbility.text = FormatString.TextEffectTitleValue(abilitytype, abilityvalue);
+			txtAbility.color = Global.CLR_White;
+			txtNumber.color = txtAbility.color;
+		}
+	}
+
+	public void ToggleLock(bool btoggle)
+	{
+		SoundMgr.PlaySfx(SoundName.BtnPress);
+		imgLock.gameObject.SetActive(btoggle);
+		imgUnlock.gameObject.SetActive(!btoggle);
+		// 200 goes to BagMgr, 241 to PetMgr, and any other value to GuardianMgr.
+		if (iType == 200)
+		{
+			BagMgr.SSetEfcAddCost();
+		}
+		else if (iType == 241)
+		{
+			PetMgr.SSetEfcAddCost();
+		}
+		else
+		{
+			GuardianMgr.SSetEfcAddCost();
+		}
+	}
+}

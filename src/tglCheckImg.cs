@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class tglCheckImg : tglCheck
+{
+	/// <summary>
+	/// The image is black whatever the state. The text is left as it is.
+	/// </summary>
+	public override void ColorChange(bool toggle)
+	{
+		image.color = Color.black;
+	}
+}
