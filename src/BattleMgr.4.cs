@@ -9,6 +9,8 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
+using Vector2 = UnityEngine.Vector2;
+using Vector3 = UnityEngine.Vector3;
 
 public partial class BattleMgr : SerializedMonoBehaviour // 전투 프로던 가지고 있음
 {

@@ -11,7 +11,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
-using static IVDataFormat;
+using IVDataFormat;
 using Vector3 = UnityEngine.Vector3;
 
 public partial class BattleMgr : SerializedMonoBehaviour

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-using static IVDataFormat;
+using IVDataFormat;
 
 public static partial class DataHandler
 {

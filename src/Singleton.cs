@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// One shared instance of T: the one in the scene, or a new object made on first access.
+/// </summary>
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+    static T instance;
+    public static T Instance
+    {
+        get
+        {
+            if (IsNull())
+            {
+                GameObject obj = new GameObject(typeof(T).Name);
+                instance = obj.AddComponent<T>();
+                DontDestroyOnLoad(obj);
+            }
+
+            return instance;
+        }
+    }
+
+    /// <summary>
+    /// Unlike Instance, this never creates an object. It only looks for one already in the scene.
+    /// </summary>
+    public static bool IsNull()
+    {
+        if (instance == null)
+        {
+            instance = FindObjectOfType(typeof(T)) as T;
+        }
+
+        return instance == null;
+    }
+}
