@@ -173,7 +173,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
             stageData.curStage -= 1;
             SvConnectManager.Instance.RequestSvPost(false, 0, UrlApi.GetUrl("user/stage"),
                 typeof(nStageReturn), AStageMoveSaveSucc,
-                AStageMoveSaveFail, stageData);
+                AStageMoveSaveFail, stageData, false);
         }
     }
 

@@ -179,7 +179,7 @@ public class MissionMgr : MonoBehaviour
             // Missions are shown only in normal battles while missionLv has not gone past the last
             // mission. Past it, the all-clear state is shown; in other battle types, only the
             // clear particles are hidden.
-            if (DataHandler.GetTotalRecord().missionLv <= DataHandler.GetAllQuestMission().Length && BattleMgr.GetBattleType() == eBattleType.Normal)
+            if (DataHandler.GetTotalRecord().missionLv <= DataHandler.GetAllQuestMission().Length && BattleMgr.GetBattleType() == BattleMgr.BattleType.Stage)
             {
                 curMgr.SetData();
                 checkCurMission();
@@ -189,7 +189,7 @@ public class MissionMgr : MonoBehaviour
             }
             else
             {
-                if (BattleMgr.GetBattleType() == eBattleType.Normal)
+                if (BattleMgr.GetBattleType() == BattleMgr.BattleType.Stage)
                 {
                     // An itemId of 0 marks the all-clear state; btnMission ignores clicks while it
                     // is 0.
@@ -307,7 +307,7 @@ public class MissionMgr : MonoBehaviour
             {
                 // Missions with no move target never show the go bubble, because pressing it would
                 // have nowhere to go.
-                if (DataHandler.GetQuestMission(curMgr.itemId).moveType == eContent.None && !isClear)
+                if (DataHandler.GetQuestMission(curMgr.itemId).moveType == eEventMoveType.None && !isClear)
                 {
                     btnBubble.gameObject.SetActive(false);
                 }
@@ -519,7 +519,7 @@ public class MissionMgr : MonoBehaviour
                 }
 
 
-                if (mConfig.moveType == eContent.None)
+                if (mConfig.moveType == eEventMoveType.None)
                 {
                     curMgr.btnBubble.gameObject.SetActive(false);
                 }

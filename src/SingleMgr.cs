@@ -429,7 +429,7 @@ public class SingleMgr : MonoBehaviour
     private void TryUpdateCheck()
     {
         SvConnectManager.Instance.RequestSvGet(true, 2, IVServerFormat.UrlApi.GetUrl("game/info"), typeof(IVDataFormat.dGame),
-                AUpdateCheckSucc, AUpdateCheckFail);
+                AUpdateCheckSucc, AUpdateCheckFail, false);
     }
 
     private void AUpdateCheckFail(IVServerFormat.SvError error)
@@ -528,7 +528,7 @@ public class SingleMgr : MonoBehaviour
         adata.playRecordDaily = DataHandler.GetDailyRecord();
         adata.playRecordTotal = DataHandler.GetTotalRecord();
         SvConnectManager.Instance.RequestSvPost(true, 0, IVServerFormat.UrlApi.GetUrl("user/save"),
-            typeof(IVDataFormat.nSaveReturn), ASaveDataSucc, ASaveDataFail, adata);
+            typeof(IVDataFormat.nSaveReturn), ASaveDataSucc, ASaveDataFail, adata, true);
     }
     /// <summary>
     /// Each flag marks an action waiting for the next server save. The save callbacks run or clear

@@ -110,9 +110,9 @@ namespace UnityEngine.AddressableAssets
         {
             string name = Path.GetFileNameWithoutExtension(key);
             if (type == typeof(GameObject))
-                return new GameObject(name, true);
+                return BlankScene.NewBlank(name, true);
             if (typeof(Component).IsAssignableFrom(type))
-                return new GameObject(name, true).AddComponent(type);
+                return BlankScene.NewBlank(name, true).AddComponent(type);
             if (type == typeof(Sprite))
             {
                 var tex = new Texture2D { name = name };

@@ -1,6 +1,16 @@
-// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): plain, shows nothing. The game's
-// code only imports the namespace so far; a namespace needs a type to exist, hence this empty class.
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): plain, shows nothing. Initialize
+// answers at once with an empty status; no ad is ever loaded or shown.
+using System;
+
 namespace GoogleMobileAds.Api
 {
-    public static class MobileAds { }
+    public class InitializationStatus { }
+
+    public static class MobileAds
+    {
+        public static void Initialize(Action<InitializationStatus> initCompleteAction)
+        {
+            initCompleteAction?.Invoke(new InitializationStatus());
+        }
+    }
 }

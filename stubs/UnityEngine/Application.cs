@@ -110,9 +110,9 @@ namespace UnityEngine
                 obj = new TextAsset { text = File.ReadAllText(file) };
             }
             else if (type == typeof(GameObject))
-                obj = new GameObject(Path.GetFileName(path), true);
+                obj = BlankScene.NewBlank(Path.GetFileName(path), true);
             else if (typeof(Component).IsAssignableFrom(type))
-                obj = new GameObject(Path.GetFileName(path), true).AddComponent(type);
+                obj = BlankScene.NewBlank(Path.GetFileName(path), true).AddComponent(type);
             else
                 obj = (Object)Activator.CreateInstance(type, true);
             obj.name = Path.GetFileName(path);

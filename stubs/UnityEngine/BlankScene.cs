@@ -1,6 +1,8 @@
 // Stand-in for the scene and prefab data the engine would load: a component's null serialized
 // references get blank objects when it is added. Fields named prf* are prefabs (assets kept out
-// of the scene until instantiated); a serialized array gets ArrayCount blank entries.
+// of the scene until instantiated); a serialized array gets ArrayCount blank entries, and an empty
+// serialized dictionary of objects keyed by int gets them under keys 1..ArrayCount. A blank
+// object whose children are counted or listed before it has any gets ChildCount blank children.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +14,28 @@ namespace UnityEngine
     public static class BlankScene
     {
         public const int ArrayCount = 18;
+        public const int ChildCount = 10;
         static readonly List<Component> listFilling = new List<Component>();
+
+        internal static GameObject NewBlank(string name, bool basset)
+        {
+            var go = new GameObject(name, basset);
+            go.bBlank = true;
+            return go;
+        }
+
+        internal static void FillChildren(Transform t, Type component)
+        {
+            GameObject go = t.gameObject;
+            if (!go.bBlank || go.bFilled || t.children.Count > 0) return;
+            go.bFilled = true;
+            for (int i = 0; i < ChildCount; i++)
+            {
+                GameObject child = NewBlank(go.name + i, false);
+                child.transform.SetParent(t, false);
+                if (component != null && typeof(Component).IsAssignableFrom(component)) child.GetComponent(component);
+            }
+        }
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
@@ -37,8 +60,8 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in SerializedFields(c.GetType()))
                 {
-                    if (f.GetValue(c) != null) continue;
                     Type ft = f.FieldType;
+                    if (f.GetValue(c) != null && !(f.GetValue(c) is IDictionary)) continue;
                     bool bprefab = f.Name.StartsWith("prf", StringComparison.OrdinalIgnoreCase);
                     if (ft.IsArray && IsBlankable(ft.GetElementType()))
                     {
@@ -48,6 +71,14 @@ namespace UnityEngine
                     }
                     else if (IsBlankable(ft))
                         f.SetValue(c, MakeBlank(ft, f.Name, c, bprefab));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(Dictionary<,>) && ft.GetGenericArguments()[0] == typeof(int) && IsBlankable(ft.GetGenericArguments()[1]))
+                    {
+                        // A serialized dictionary of scene objects: keys 1..ArrayCount.
+                        var dic = (IDictionary)(f.GetValue(c) ?? Activator.CreateInstance(ft));
+                        if (dic.Count == 0)
+                            for (int i = 1; i <= ArrayCount; i++) dic[i] = MakeBlank(ft.GetGenericArguments()[1], f.Name + i, c, bprefab);
+                        f.SetValue(c, dic);
+                    }
                 }
             }
             finally { listFilling.Remove(c); }
@@ -60,7 +91,7 @@ namespace UnityEngine
                 // A reference back to an object being filled up the chain points at that object.
                 foreach (Component filling in listFilling)
                     if (type.IsInstanceOfType(filling) && filling != owner) return filling;
-                var go = new GameObject(name, bprefab);
+                GameObject go = NewBlank(name, bprefab);
                 if (!bprefab) go.transform.SetParent(owner.transform, false);
                 if (type == typeof(GameObject)) return go;
                 if (typeof(Transform).IsAssignableFrom(type)) return go.transform;

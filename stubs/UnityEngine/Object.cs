@@ -87,6 +87,8 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         bool bActiveSelf = true;
         internal bool bAsset;   // a prefab or loaded asset: outside the scene until instantiated
+        internal bool bBlank;   // made by the blank scene, not by the game
+        internal bool bFilled;  // its blank children were made
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -195,6 +197,16 @@ namespace UnityEngine
         public bool TryGetComponent<T>(out T component) { component = (T)(object)FindComponent(typeof(T)); return component != null; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
+            BlankScene.FillChildren(transform, typeof(T));
+            return FindInTree<T>(includeInactive).ToArray();
+        }
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            List<T> all = FindInTree<T>(includeInactive);
+            return all.Count > 0 ? all[0] : GetComponent<T>();
+        }
+        List<T> FindInTree<T>(bool includeInactive)
+        {
             var list = new List<T>();
             foreach (GameObject go in TreeObjects())
             {
@@ -202,12 +214,7 @@ namespace UnityEngine
                 foreach (Component c in go.components)
                     if (c is T t) list.Add(t);
             }
-            return list.ToArray();
-        }
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : GetComponent<T>();
+            return list;
         }
 
         internal void RemoveComponent(Component c)
@@ -259,6 +266,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject original, Transform parent, Dictionary<object, object> map, bool broot)
         {
             var copy = new GameObject(broot ? original.name + "(Clone)" : original.name, true);
+            copy.bBlank = original.bBlank;
             copy.bActiveSelf = original.bActiveSelf;
             copy.layer = original.layer;
             copy.tag = original.tag;

@@ -14,7 +14,7 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get { return trfParent; } set { SetParent(value, true); } }
-        public int childCount { get { return children.Count; } }
+        public int childCount { get { BlankScene.FillChildren(this, null); return children.Count; } }
         public Transform root { get { Transform t = this; while (t.trfParent != null) t = t.trfParent; return t; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -82,7 +82,7 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             while (children.Count <= index)
-                new GameObject("GameObject").transform.SetParent(this, false);
+                BlankScene.NewBlank("GameObject", false).transform.SetParent(this, false);
             return children[index];
         }
         public int GetSiblingIndex() { return trfParent == null ? 0 : trfParent.children.IndexOf(this); }
@@ -101,7 +101,7 @@ namespace UnityEngine
                     if (c.name == part) { found = c; break; }
                 if (found == null)
                 {
-                    found = new GameObject(part).transform;
+                    found = BlankScene.NewBlank(part, false).transform;
                     found.SetParent(cur, false);
                 }
                 cur = found;

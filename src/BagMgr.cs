@@ -1,0 +1,132 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using IVDataFormat;
+
+/// <summary>
+/// The bag: gear tabs and the consumables tab. A consumable is a box the player holds; using one
+/// opens it for its BoxReward row, after a server save when data is waiting to be saved.
+/// </summary>
+public class BagMgr : MonoBehaviour
+{
+    private static BagMgr curMgr;
+
+    const int I_EfcAddType = 200;
+
+    [SerializeField] Canvas canvasUi;
+    [SerializeField] GameObject goBadge;
+    [SerializeField] GameObject[] goTabs;
+    [SerializeField] EfcAddItem[] efcAddItems;
+    TextMeshProUGUI txtEfcAddCost;
+
+    int iTab = 0;
+    /// <summary>
+    /// The box waiting to be opened; 0 when none.
+    /// </summary>
+    int iUseBoxId = 0;
+    int iEfcAddCost = 0;
+
+    void Awake()
+    {
+        curMgr = this;
+        txtEfcAddCost = canvasUi.transform.Find("txtEfcAddCost").GetComponent<TextMeshProUGUI>();
+        canvasUi.enabled = false;
+    }
+
+    void Start()
+    {
+        SetBadge();
+    }
+
+    /// <summary>
+    /// The badge shows while a box waits to be opened.
+    /// </summary>
+    public static void SSetBadge()
+    {
+        if (curMgr != null)
+            curMgr.SetBadge();
+    }
+
+    void SetBadge()
+    {
+        bool bhave = false;
+        foreach (int cnt in DataHandler.GetBoxPlayDatas().boxes.Values)
+            bhave |= cnt > 0;
+        goBadge.SetActive(bhave);
+    }
+
+    /// <summary>
+    /// Tabs follow the move types from BagWeapon to BagConsume.
+    /// </summary>
+    public static void SMoveBag(eEventMoveType type)
+    {
+        if (curMgr != null)
+            curMgr.OpenBag((int)type - (int)eEventMoveType.BagWeapon);
+    }
+
+    public void OpenBag(int itab)
+    {
+        iTab = itab;
+        for (int i = 0; i < goTabs.Length; i++)
+            goTabs[i].SetActive(i == iTab);
+        SetEfcAddCost();
+        canvasUi.enabled = true;
+    }
+
+    public void CloseBag()
+    {
+        canvasUi.enabled = false;
+    }
+
+    public void BtnUseConsume(int boxid)
+    {
+        iUseBoxId = boxid;
+        if (DataHandler.IsNeedDataSave)
+            SingleMgr.SaveDataBagConsume();
+        else
+            UseConsume();
+    }
+
+    public static void SUseConsumeSv()
+    {
+        if (curMgr != null)
+            curMgr.UseConsume();
+    }
+
+    void UseConsume()
+    {
+        int boxid = iUseBoxId;
+        iUseBoxId = 0;
+        dContentReward row = DataHandler.GetBoxReward(boxid);
+        var boxes = DataHandler.GetBoxPlayDatas().boxes;
+        if (row == null || !boxes.TryGetValue(boxid, out int cnt) || cnt <= 0)
+            return;
+        boxes[boxid] = cnt - 1;
+        nGoods[] goods = DataHandler.ToGoods(row.rewards, 1);
+        DataHandler.AddGoods(goods, DataHandler.Goods, true);
+        GameUIMgr.SOpenPopupGoods(goods, null, null);
+        SoundMgr.PlaySfx(SoundName.BtnPress, SoundName.GetGoods);
+        SetBadge();
+    }
+
+    public static void SSetEfcAddCost()
+    {
+        if (curMgr != null)
+            curMgr.SetEfcAddCost();
+    }
+
+    /// <summary>
+    /// A reroll of the gear's extra effects costs more for each locked line.
+    /// </summary>
+    void SetEfcAddCost()
+    {
+        int ilocked = 0;
+        foreach (EfcAddItem item in efcAddItems)
+        {
+            if (item.gameObject.activeSelf && item.GetComponent<Toggle>().isOn)
+                ilocked++;
+        }
+        iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, ilocked);
+        txtEfcAddCost.text = FormatString.TextInt(iEfcAddCost);
+    }
+}

@@ -1,0 +1,45 @@
+using System.Numerics;
+using IVDataFormat;
+
+/// <summary>
+/// The battle's tables (stages, the areas' monsters, the exp table) and the player's exp.
+/// </summary>
+public static partial class DataHandler
+{
+    public static dStage GetStage(int stage) { return Find(LoadTable<dStage>("Stage", r => r.id), stage); }
+    public static dStage[] GetStages() { return LoadRows<dStage>("Stage"); }
+    public static dAreaMonster GetAreaMonster(int area) { return Find(LoadTable<dAreaMonster>("AreaMonster", r => r.id), area); }
+
+    /// <summary>
+    /// Levels past the table's last row need as much as its last row.
+    /// </summary>
+    public static BigInteger GetNeedExp(int lv)
+    {
+        dExp[] rows = LoadRows<dExp>("Exp");
+        dExp row = Find(LoadTable<dExp>("Exp", r => r.lv), lv);
+        if (row == null)
+            row = rows[rows.Length - 1];
+        return row.exp;
+    }
+
+    /// <summary>
+    /// Adds exp to the player and raises the level while the exp reaches the next one; true when
+    /// the level went up.
+    /// </summary>
+    public static bool AddPlayerExp(BigInteger exp)
+    {
+        bool blvup = false;
+        PlayData.playerExp += exp;
+        BigInteger need = GetNeedExp(PlayData.playerLv);
+        while (need > 0 && PlayData.playerExp >= need)
+        {
+            PlayData.playerExp -= need;
+            PlayData.playerLv++;
+            blvup = true;
+            need = GetNeedExp(PlayData.playerLv);
+        }
+        PlayData.Save();
+        IsNeedDataSave = true;
+        return blvup;
+    }
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using IVDataFormat;
+
+/// <summary>
+/// The pet screen, with the pet and the pet spirit tabs, and the price of rerolling a pet's extra
+/// effects.
+/// </summary>
+public class PetMgr : MonoBehaviour
+{
+    private static PetMgr curMgr;
+
+    const int I_EfcAddType = 241;
+
+    [SerializeField] Canvas canvasUi;
+    [SerializeField] GameObject[] goTabs;
+    [SerializeField] EfcAddItem[] efcAddItems;
+    TextMeshProUGUI txtEfcAddCost;
+
+    int iTab = 0;
+    int iEfcAddCost = 0;
+
+    void Awake()
+    {
+        curMgr = this;
+        txtEfcAddCost = canvasUi.transform.Find("txtEfcAddCost").GetComponent<TextMeshProUGUI>();
+        canvasUi.enabled = false;
+    }
+
+    /// <summary>
+    /// Tab 0 is pet, 1 petSprit.
+    /// </summary>
+    public static void SMovePet(eEventMoveType type)
+    {
+        if (curMgr != null)
+            curMgr.OpenPet((int)type - (int)eEventMoveType.pet);
+    }
+
+    public void OpenPet(int itab)
+    {
+        iTab = itab;
+        for (int i = 0; i < goTabs.Length; i++)
+            goTabs[i].SetActive(i == iTab);
+        SetEfcAddCost();
+        canvasUi.enabled = true;
+    }
+
+    public void ClosePet()
+    {
+        canvasUi.enabled = false;
+    }
+
+    public static void SSetEfcAddCost()
+    {
+        if (curMgr != null)
+            curMgr.SetEfcAddCost();
+    }
+
+    /// <summary>
+    /// A reroll of the pet's extra effects costs more for each locked line.
+    /// </summary>
+    void SetEfcAddCost()
+    {
+        int ilocked = 0;
+        foreach (EfcAddItem item in efcAddItems)
+        {
+            if (item.gameObject.activeSelf && item.GetComponent<Toggle>().isOn)
+                ilocked++;
+        }
+        iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, ilocked);
+        txtEfcAddCost.text = FormatString.TextInt(iEfcAddCost);
+    }
+}
