@@ -850,6 +850,15 @@ namespace IVDataFormat
         public nPlayEvent playEventTrade;
     }
 
+    /// <summary>
+    /// The user the server keeps, with the server's time.
+    /// </summary>
+    [Serializable]
+    public class nUserReturn : nSaveData
+    {
+        public DateTime serverTime;
+    }
+
     [Serializable]
     public class nSaveReturn
     {

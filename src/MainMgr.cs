@@ -1,23 +1,30 @@
 using System;
-using System.Collections.Concurrent;
-using System.Threading;
+using System.Collections;
+using IVDataFormat;
+using IVServerFormat;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The title screen: its login panels and start button, and the popups shown before the game is
-/// entered. SingleMgr reports the login steps here.
+/// The title screen and the program's start: the app and SDK setup, the login panels, the user's
+/// load from the server, and entering the game. SingleMgr reports the login steps here.
 /// </summary>
 public class MainMgr : MonoBehaviour
 {
     private static MainMgr curMgr;
 
     /// <summary>
-    /// Firebase answers on a worker thread, and SingleMgr passes those answers straight on; a call
-    /// from another thread waits here and runs on the next Update.
+    /// The in-game managers made when the game is entered, each on its own object.
     /// </summary>
-    static readonly ConcurrentQueue<Action> queueMain = new ConcurrentQueue<Action>();
-    static int iMainThread = -1;
+    static readonly Type[] arrInGameMgrs =
+    {
+        typeof(GameUIMgr), typeof(BattleMgr), typeof(MissionMgr), typeof(StageMgr), typeof(DungeonMgr),
+        typeof(GuardianMgr), typeof(PvpMgr), typeof(EventMgr), typeof(AdBuffMgr), typeof(ShopMgr),
+        typeof(PassMgr), typeof(BagMgr), typeof(ProfileMgr), typeof(QuestMgr), typeof(AttendMgr),
+        typeof(EnhanceMgr), typeof(GachaMgr), typeof(TreasureMgr), typeof(SkillMgr), typeof(PetMgr),
+        typeof(SettingMgr), typeof(SleepModeMgr), typeof(CustomizeMgr), typeof(NoticeMgr),
+        typeof(NotifyMgr), typeof(GoodsInfo)
+    };
 
     [SerializeField] Canvas canvasMain;
     [SerializeField] Canvas canvasPopup;
@@ -30,16 +37,18 @@ public class MainMgr : MonoBehaviour
     IVPpToast ppToast;
 
     int iLoginPanel = 0;
-    bool bPlatformLogin = false;
+    bool bLoading = false;
 
     void Awake()
     {
         curMgr = this;
-        iMainThread = Thread.CurrentThread.ManagedThreadId;
-        while (queueMain.TryDequeue(out _)) { }
 
         trfLoginPanels = canvasMain.transform.Find("LoginPanels");
+        trfLoginPanels.Find("btnGuest").GetComponent<Button>().onClick.AddListener(BtnGuest);
         goBtnStart = canvasMain.transform.Find("btnStart").gameObject;
+        // Nothing is offered until the saved login is checked.
+        trfLoginPanels.gameObject.SetActive(false);
+        goBtnStart.SetActive(false);
 
         Transform trf = canvasPopup.transform;
         ppCheckNet = InitPopup<IVPp1Button>(trf, "PopupCheckNet");
@@ -50,28 +59,19 @@ public class MainMgr : MonoBehaviour
         ppToast.gameObject.SetActive(false);
     }
 
+    void Start()
+    {
+        CoverCamera.Init();
+        SingleMgr.Instance.Init();
+        SingleMgr.Instance.InitializeSDK();
+    }
+
     static T InitPopup<T>(Transform trfparent, string strname) where T : IVPp1Button
     {
         T pp = trfparent.Find(strname).GetComponent<T>();
         pp.Init();
         pp.gameObject.SetActive(false);
         return pp;
-    }
-
-    void Update()
-    {
-        while (queueMain.TryDequeue(out Action action))
-            action();
-    }
-
-    static void RunOnMain(Action action)
-    {
-        if (curMgr == null)
-            return;
-        if (Thread.CurrentThread.ManagedThreadId == iMainThread)
-            action();
-        else
-            queueMain.Enqueue(action);
     }
 
     public static bool IsMain()
@@ -81,31 +81,35 @@ public class MainMgr : MonoBehaviour
 
     public static void SOpenPopupCheckNet(string strmsg, Action actionyes, string strtitle, string stryes, bool bclose, float ftime, int igroup)
     {
-        RunOnMain(() => curMgr.ppCheckNet.Open(strmsg, actionyes, strtitle, stryes, bclose, ftime, igroup));
+        curMgr.ppCheckNet.Open(strmsg, actionyes, strtitle, stryes, bclose, ftime, igroup);
     }
 
     public static void SOpenPopup1Button(string strmsg, Action actionyes, string strtitle, string stryes, bool bclose, float ftime)
     {
-        RunOnMain(() => curMgr.pp1Button.Open(strmsg, actionyes, strtitle, stryes, bclose, ftime));
+        curMgr.pp1Button.Open(strmsg, actionyes, strtitle, stryes, bclose, ftime);
     }
 
     public static void SOpenPopup2Button(string strmsg, Action actionyes, Action actionno, string strtitle, string stryes, string strno)
     {
-        RunOnMain(() => curMgr.pp2Button.Open(strmsg, actionyes, actionno, strtitle, stryes, strno));
+        curMgr.pp2Button.Open(strmsg, actionyes, actionno, strtitle, stryes, strno);
     }
 
     public static void SOpenToast(string strmsg, float ftime)
     {
-        RunOnMain(() => curMgr.ppToast.Open(strmsg, ftime));
+        curMgr.ppToast.Open(strmsg, ftime);
     }
 
     /// <summary>
-    /// ipanel is the login panel offered while logged out (0: the guest login). Once logged in the
-    /// panels give way to the start button.
+    /// ipanel is the login panel offered while logged out (0: the guest login). A user already
+    /// logged in is loaded at once.
     /// </summary>
     public static void SSetLoginUi(int ipanel)
     {
-        RunOnMain(() => curMgr.SetLoginUi(ipanel));
+        if (curMgr == null)
+            return;
+        curMgr.SetLoginUi(ipanel);
+        if (SingleMgr.UserState == SingleMgr.eUserState.Login)
+            curMgr.LoadUser();
     }
 
     void SetLoginUi(int ipanel)
@@ -115,22 +119,23 @@ public class MainMgr : MonoBehaviour
         for (int i = 0; i < trfLoginPanels.childCount; i++)
             trfLoginPanels.GetChild(i).gameObject.SetActive(blogout && i == iLoginPanel);
         trfLoginPanels.gameObject.SetActive(blogout);
-        // While the login is refreshed or the user loads, neither is offered.
         goBtnStart.SetActive(SingleMgr.UserState == SingleMgr.eUserState.Login);
     }
 
+    public void BtnGuest()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        SingleMgr.AuthAnonymous();
+    }
+
     /// <summary>
-    /// A platform login finished (SingleMgr holds the user and token); the title shows the start
-    /// button.
+    /// A platform login finished (SingleMgr holds the user and token): the user is loaded.
     /// </summary>
     public static void SPlatformLoginSucc()
     {
-        RunOnMain(() =>
-        {
-            curMgr.bPlatformLogin = true;
-            Debug.Log("MainMgr - platform login");
-            curMgr.SetLoginUi(curMgr.iLoginPanel);
-        });
+        Debug.Log("MainMgr - platform login");
+        curMgr.SetLoginUi(curMgr.iLoginPanel);
+        curMgr.LoadUser();
     }
 
     /// <summary>
@@ -138,10 +143,68 @@ public class MainMgr : MonoBehaviour
     /// </summary>
     public static void SLoginFail()
     {
-        RunOnMain(() =>
+        curMgr.SetLoginUi(curMgr.iLoginPanel);
+    }
+
+    /// <summary>
+    /// The server answers with the user it keeps, or a new user's first data.
+    /// </summary>
+    void LoadUser()
+    {
+        if (bLoading)
+            return;
+        bLoading = true;
+        SvConnectManager.Instance.RequestSvGet(true, 2, UrlApi.GetUrl("user/load"), typeof(nUserReturn), ALoadUserSucc, ALoadUserFail, false);
+    }
+
+    void ALoadUserFail(SvError error)
+    {
+        bLoading = false;
+    }
+
+    void ALoadUserSucc(object result)
+    {
+        nUserReturn user = result as nUserReturn;
+        if (user == null)
         {
-            curMgr.bPlatformLogin = false;
-            curMgr.SetLoginUi(curMgr.iLoginPanel);
-        });
+            ALoadUserFail(new SvError(eErrorCode.NULL_OR_EMPTY));
+            return;
+        }
+        DataHandler.LoadData();
+        DataHandler.SetUserData(user);
+        TimeUtils.SetNetworkTime(user.serverTime, true);
+        Debug.Log("MainMgr - user loaded, stage " + DataHandler.PlayData.curStage);
+        StartCoroutine(EnterGame());
+    }
+
+    /// <summary>
+    /// Makes the in-game managers, lets them start for a frame, then starts the battle and play.
+    /// </summary>
+    IEnumerator EnterGame()
+    {
+        BuffMgr.Init();
+        BuffMgr.Instance.InitExtra();
+        BuffMgr.Instance.CalcAllStat();
+
+        var trfGame = new GameObject("InGame").transform;
+        var rig = new GameObject("CameraRig").AddComponent<IVCameraController>();
+        rig.transform.SetParent(trfGame);
+        Camera camMain = rig.transform.GetChild(0).GetComponent<Camera>();
+        Camera camUI = new GameObject("UICamera").AddComponent<Camera>();
+        camUI.transform.SetParent(trfGame);
+        foreach (Type t in arrInGameMgrs)
+            new GameObject(t.Name).AddComponent(t).transform.SetParent(trfGame);
+        yield return null;
+
+        canvasMain.gameObject.SetActive(false);
+        SvConnectManager.Instance.RequestEventImageList(false);
+        MissionMgr.SLocalize();
+        BattleMgr.SInit(camMain, camUI);
+        BattleMgr.SInitCostume();
+        while (BattleMgr.I_InitCos > 0)
+            yield return null;
+        BattleMgr.SInitStage();
+        SingleMgr.SetPlay(true);
+        Debug.Log("MainMgr - play");
     }
 }

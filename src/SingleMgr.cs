@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Firebase.Auth;
+using Firebase.Extensions;
 using GoogleMobileAds.Api;
 using System;
 using System.Collections;
@@ -805,9 +806,9 @@ public class SingleMgr : MonoBehaviour
 
     void InitFirebase()
     {
-        // The continuation can run off the main thread. Invoke hands the next step to a one-second
-        // delayed call on this component.
-        Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(
+        // The continuation runs on the main thread, where Unity calls such as Invoke are allowed.
+        // The next step waits one second.
+        Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWithOnMainThread(
             task =>
             {
                 var dependencyStatus = task.Result;
@@ -857,7 +858,7 @@ public class SingleMgr : MonoBehaviour
             else
             {
                 // Passing true forces a fresh ID token before the user is treated as logged in.
-                user.TokenAsync(true).ContinueWith(tasktoken =>
+                user.TokenAsync(true).ContinueWithOnMainThread(tasktoken =>
                 {
                     if (tasktoken.IsCompleted && !tasktoken.IsCanceled && !tasktoken.IsFaulted)
                     {
@@ -972,14 +973,14 @@ public class SingleMgr : MonoBehaviour
         Debug.Log("AuthAnonymous - SignInAnonymouslyAsync");
         // Guest sign-in needs two steps, the anonymous sign-in and then a forced token. A failure
         // at either step is reported through AuthResult with its own code.
-        auth.SignInAnonymouslyAsync().ContinueWith(task =>
+        auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(task =>
         {
             Debug.Log("AuthAnonymous - CheckTask");
             if (task != null && task.IsCompleted && !task.IsCanceled && !task.IsFaulted && task.Result != null)
             {
                 Debug.Log("AuthAnonymous - RequestToken");
                 FirebaseUser user = task.Result;
-                user.TokenAsync(true).ContinueWith(tasktoken =>
+                user.TokenAsync(true).ContinueWithOnMainThread(tasktoken =>
                 {
                     Debug.Log("AuthAnonymous - CheckToken");
                     if (tasktoken != null && tasktoken.IsCompleted && !tasktoken.IsCanceled && !tasktoken.IsFaulted && tasktoken.Result != null)

@@ -48,13 +48,13 @@ public class TimeUtils
 
     public static DateTime Now()
     {
-        return DateTime.UtcNow;
+        return DT_Now;
     }
 
     public static DateTime NowLocal()
     {
         // Fixed UTC+9 regardless of device locale, so day-of-week logic matches for every player.
-        return DateTime.UtcNow.AddHours(9);
+        return DT_Now.AddHours(9);
     }
 
     public static DateTime NextDay()
@@ -157,7 +157,7 @@ public class TimeUtils
     /// </summary>
     private static void CalcNextDay()      // UTC로 한다. 다음날은 UTC 01:00 에 시작
     {
-        DateTime datetime = DateTime.UtcNow;
+        DateTime datetime = Now();
         datetime = datetime.AddHours(-1);
         datetime = datetime.AddDays(1);    // 다음날이 UTC 기준 다음날 01시에 시작함
         datetime = datetime.Date;

@@ -32,17 +32,16 @@ namespace Firebase.Auth
         /// <summary>The anonymous user already signed in on this device, or a new one.</summary>
         public Task<FirebaseUser> SignInAnonymouslyAsync()
         {
-            return Task.Run(() =>
+            lock (objLock)
             {
-                lock (objLock)
+                FirebaseUser user = CurrentUser;
+                if (user == null)
                 {
-                    FirebaseUser user = CurrentUser;
-                    if (user != null) return user;
-                    string uid = Guid.NewGuid().ToString("N");
-                    File.WriteAllText(UserFile, uid);
-                    return new FirebaseUser(uid);
+                    user = new FirebaseUser(Guid.NewGuid().ToString("N"));
+                    File.WriteAllText(UserFile, user.UserId);
                 }
-            });
+                return Task.FromResult(user);
+            }
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Firebase.Extensions: continuations that run on the engine's main thread, at the start
-// of the next frame (EngineLoop.Post).
+// of the next frame (EngineLoop.Post); a task already done hands its continuation over at once.
 using System;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -10,12 +10,12 @@ namespace Firebase.Extensions
     {
         public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
         {
-            return task.ContinueWith(t => OnMainThread(() => continuation(t))).Unwrap();
+            return task.ContinueWith(t => OnMainThread(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously).Unwrap();
         }
 
         public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
         {
-            return task.ContinueWith(t => OnMainThread(() => continuation(t))).Unwrap();
+            return task.ContinueWith(t => OnMainThread(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously).Unwrap();
         }
 
         static Task OnMainThread(Action action)
