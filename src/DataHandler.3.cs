@@ -108,8 +108,8 @@ public static partial class DataHandler
             dicGearEquip[(int)part] = NewItems(Const.gearPerPart);
         dicGearTreasure = NewItems(Const.treasureCount);
         dicPet = NewItems(Const.petCount);
-        sysProfileTitle = NewItems(LoadRows<dMission>("ProfileTitle").Length);
-        sysProfileIcon = NewItems(LoadRows<dMission>("ProfileIcon").Length);
+        sysProfileTitle = NewItems(LoadRows<dProfile>("ProfileTitle").Length);
+        sysProfileIcon = NewItems(LoadRows<dProfile>("ProfileIcon").Length);
         dicCharStat = NewStats(3);
         dicCharLvPoint = NewStats(3);
         dicPlayGuardian = new Dictionary<int, nPlayGuardian>();
@@ -487,21 +487,24 @@ public static partial class DataHandler
     #region Daily resets and achievements
 
     /// <summary>
-    /// At the daily reset the day's record starts again; true when the pass has a new day to claim.
+    /// At the daily reset the day's record starts again and the pass's day claim opens; true when
+    /// the pass was claimed, so its screen must reset.
     /// </summary>
     public static bool ResetPass()
     {
         ResetDailyRecord();
+        bool bclaimed = PlayContent.passClaimed;
+        ResetPassClaim();
         IsNeedDataSave = true;
-        return true;
+        return bclaimed;
     }
 
     /// <summary>
-    /// The shop's daily limits start again: the boxes bought today are cleared.
+    /// The shop's daily limits start again.
     /// </summary>
     public static void ResetShop()
     {
-        PlayBox.boxes.Clear();
+        PlayBox.buyToday.Clear();
         IsNeedDataSave = true;
     }
 
@@ -510,8 +513,8 @@ public static partial class DataHandler
     /// </summary>
     public static void CheckAllAchivement()
     {
-        CheckProfile(sysProfileTitle, LoadRows<dMission>("ProfileTitle"), eContentType.Title);
-        CheckProfile(sysProfileIcon, LoadRows<dMission>("ProfileIcon"), eContentType.Icon);
+        CheckProfile(sysProfileTitle, LoadRows<dProfile>("ProfileTitle"), eContentType.Title);
+        CheckProfile(sysProfileIcon, LoadRows<dProfile>("ProfileIcon"), eContentType.Icon);
     }
 
     static void CheckProfile(Dictionary<int, nPlayItem> owned, dMission[] rows, eContentType type)

@@ -233,14 +233,7 @@ public class EnhanceMgr : MonoBehaviour
         }
         slot.Save();
 
-        BuffMgr.Instance.AwakenReset();
-        for (int i = 0; i < slot.awaken && i < extras.Length; i++)
-        {
-            if (extras[i] < 0)
-                continue;
-            dExtraAbility ability = DataHandler.GetExtraAbility(extras[i]);
-            BuffMgr.Instance.ChangeAwakenStat(ability.abilityType, ability.abilityValue, false);
-        }
+        DataHandler.SetAwakenStats(BuffMgr.Instance);
         BuffMgr.Instance.CalcAllStat();
 
         if (awakenItems != null)

@@ -389,6 +389,8 @@ namespace IVDataFormat
         public int gearPerPart;
         public int treasureCount;
         public int petCount;
+        /// <summary>Skill damage per skill level above 1, on the 1,000,000 scale.</summary>
+        public int skillLvDamage;
     }
 
     [Serializable]
@@ -784,7 +786,10 @@ namespace IVDataFormat
     [Serializable]
     public class nPlayBox
     {
+        /// <summary>The chests the player holds, by chest id.</summary>
         public Dictionary<int, int> boxes = new Dictionary<int, int>();
+        /// <summary>The chests bought in the shop today, by chest id.</summary>
+        public Dictionary<int, int> buyToday = new Dictionary<int, int>();
     }
 
     [Serializable]
@@ -920,6 +925,31 @@ namespace IVDataFormat
     {
         public int id;
         public bool have;
+        public eEffectType effectType;
+        public long effectValue;
+    }
+
+    /// <summary>
+    /// A profile title or icon: the condition that gives it, and a title's effect.
+    /// </summary>
+    [Serializable]
+    public class dProfile : dMission
+    {
+        public eEffectType effectType;
+        public long effectValue;
+    }
+
+    /// <summary>
+    /// A stat row: the stat of a gold enhancement (by its key), a gear (by part and id) or a pet.
+    /// </summary>
+    [Serializable]
+    public class dStatRow
+    {
+        public int id;
+        public int part;
+        public eEffectType effectType;
+        public long valueBase;
+        public long valueInc;
     }
 
     [Serializable]

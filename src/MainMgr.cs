@@ -182,9 +182,7 @@ public class MainMgr : MonoBehaviour
     /// </summary>
     IEnumerator EnterGame()
     {
-        BuffMgr.Init();
-        BuffMgr.Instance.InitExtra();
-        BuffMgr.Instance.CalcAllStat();
+        DataHandler.SetBuffStats();
 
         var trfGame = new GameObject("InGame").transform;
         var rig = new GameObject("CameraRig").AddComponent<IVCameraController>();

@@ -53,9 +53,10 @@ public class StartTests : GameTestBase
     {
         StartGame(true);
         string uid = SingleMgr.UserID;
+        CreatureBase.SetBattlePause(true);
         DataHandler.GoToStage(1, 3);
-        DataHandler.AddGoods(new[] { new nGoods { propertyType = (int)eItemType.Credit, propertyId = 1, propertyCount = 777 } }, DataHandler.Goods, false);
-        var gold = DataHandler.GetGoods(1);
+        DataHandler.AddGoods(new[] { new nGoods { propertyType = (int)eItemType.Cash, propertyId = 11, propertyCount = 777 } }, DataHandler.Goods, false);
+        var dia = DataHandler.GetGoods(11);
         SingleMgr.CheckSaveData(true);
         Assert.True(EngineLoop.RunUntil(() => !SingleMgr.IsNeedSave, 10f));
         // Only the server keeps it: the device's copy of the player's data goes.
@@ -66,7 +67,7 @@ public class StartTests : GameTestBase
         StartGame(false);
         Assert.Equal(uid, SingleMgr.UserID);
         Assert.Equal(103, DataHandler.PlayData.curStage);
-        Assert.Equal(gold, DataHandler.GetGoods(1));
+        Assert.Equal(dia, DataHandler.GetGoods(11));
     }
 
     [Fact]
@@ -99,14 +100,14 @@ public class StartTests : GameTestBase
         Assert.Equal(1, DataHandler.GetMailCount());
 
         // A box opened with unsaved changes waits for the save, then opens once.
-        DataHandler.AddGoods(new[] { new nGoods { propertyType = (int)eItemType.Chest, propertyId = 1, propertyCount = 2 } }, DataHandler.Goods, false);
-        UnityEngine.Object.FindObjectOfType<BagMgr>().BtnUseConsume(1);
-        Assert.Equal(2, DataHandler.GetBoxPlayDatas().boxes[1]);
+        DataHandler.AddGoods(new[] { new nGoods { propertyType = (int)eItemType.Chest, propertyId = 2, propertyCount = 2 } }, DataHandler.Goods, false);
+        UnityEngine.Object.FindObjectOfType<BagMgr>().BtnUseConsume(2);
+        Assert.Equal(2, DataHandler.GetBoxPlayDatas().boxes[2]);
         EngineLoop.RunSeconds(1f);
-        Assert.Equal(1, DataHandler.GetBoxPlayDatas().boxes[1]);
+        Assert.Equal(1, DataHandler.GetBoxPlayDatas().boxes[2]);
         SingleMgr.CheckSaveData(true);
         EngineLoop.RunSeconds(1f);
-        Assert.Equal(1, DataHandler.GetBoxPlayDatas().boxes[1]);
+        Assert.Equal(1, DataHandler.GetBoxPlayDatas().boxes[2]);
 
         server.Dispose();
         SingleMgr.CheckSaveData(true);
