@@ -860,6 +860,10 @@ public class BuffMgr
 	{
 		activeLvDamage = ivalue;
 		CalcCharStat(IVDataFormat.eEffectType.SkillDamage);
+		CalcCharStat(IVDataFormat.eEffectType.SkillCool);
+		CalcCharStat(IVDataFormat.eEffectType.HealPerSec);
+		CalcCharStat(IVDataFormat.eEffectType.EnemyAtk);
+		CalcCharStat(IVDataFormat.eEffectType.EnemyHp);
 	}
 
 	public void ChangePassiveStat(IVDataFormat.eEffectType type, long ivalue, bool brecalc)
@@ -1172,8 +1176,7 @@ public class BuffMgr
 
     /// <summary>
     /// Rebuilds guardian awakening from each playing guardian's extra lines. Guardians are indexed
-    /// from 1 to the count, and negative extra ids mean an empty line. Stats are added to the
-    /// shared Instance, not to this object, and nothing is recalculated here.
+    /// from 1 to the count, and negative extra ids mean an empty line. Nothing is recalculated here.
     /// </summary>
     public void SetGuardianAwakenStat()
     {
@@ -1185,18 +1188,16 @@ public class BuffMgr
             {
                 if (DataHandler.GetPlayGuardian(i).extras[j] < 0) continue;
 
-                Instance.ChangeGuardianAwakenStat(DataHandler.GetExtraAbility(DataHandler.GetPlayGuardian(i).extras[j]).abilityType,
+                ChangeGuardianAwakenStat(DataHandler.GetExtraAbility(DataHandler.GetPlayGuardian(i).extras[j]).abilityType,
                     DataHandler.GetExtraAbility(DataHandler.GetPlayGuardian(i).extras[j]).abilityValue, false);
             }
         }
     }
 
     #region Relic
-    /// <summary>
-    /// The dungeon gold value is not cleared here, so ChangeRelicStat keeps adding to it.
-    /// </summary>
     public void RelicStatReset()
     {
+        RelicDgGoldBase = 0;
         RelicAtkBase = 0;
         RelicHpBase = 0;
         RelicAtkBuff = 0;
@@ -1243,8 +1244,7 @@ public class BuffMgr
     #endregion
 
     /// <summary>
-    /// Refreshes most totals in dependency-free order. SkillCool, HealPerSec, EnemyAtk and EnemyHp
-    /// are left out and are never recalculated, so only calls by type reach them.
+    /// Refreshes every total in dependency-free order.
     /// </summary>
     public void CalcAllStat()
 	{
@@ -1264,6 +1264,10 @@ public class BuffMgr
 		CalcCharStat(IVDataFormat.eEffectType.DgPetBonus);
         CalcCharStat(IVDataFormat.eEffectType.DgAwakneStoneBonus);
 		CalcCharStat(IVDataFormat.eEffectType.SkillDamage);
+		CalcCharStat(IVDataFormat.eEffectType.SkillCool);
+		CalcCharStat(IVDataFormat.eEffectType.HealPerSec);
+		CalcCharStat(IVDataFormat.eEffectType.EnemyAtk);
+		CalcCharStat(IVDataFormat.eEffectType.EnemyHp);
 	}
 
 	/// <summary>
@@ -1447,10 +1451,10 @@ public class BuffMgr
 				biAtk = CalcBaseInt(biAtk, RelicAtkBase);
 				biAtk = CalcBaseInt(biAtk, dicCosValues[IVDataFormat.eEffectType.AtkBase], dicTitleValues[IVDataFormat.eEffectType.AtkBase], dicPassiveValues[IVDataFormat.eEffectType.AtkBase]);
 				biAtk = CalcBaseInt(biAtk, awakenAtkBuffDg, PvpAtkAble, PvpAtkWill);
-				// The ad buff is applied last. Without an ad, totalAtkAd equals totalAtk.
+				// The ad buff is applied last, to totalAtkAd only. Without an ad, totalAtkAd equals totalAtk.
 				System.Numerics.BigInteger bi = adBuffAttack + IVDataFormat.dConst.RateMaxBi;
-				totalAtk = biAtk * bi / IVDataFormat.dConst.RateMaxBi;
-				totalAtkAd = totalAtk;
+				totalAtk = biAtk;
+				totalAtkAd = biAtk * bi / IVDataFormat.dConst.RateMaxBi;
 				break;
 			case IVDataFormat.eEffectType.HpBase:
 			case IVDataFormat.eEffectType.HpAble:

@@ -28,6 +28,10 @@ public static partial class DataHandler
         SetGearStats(buff);
         SetPetStats(buff);
 
+        // Costume and title effects add up, so a new load starts them from nothing.
+        foreach (var efcs in new[] { buff.GetCostumeEfcs(), buff.GetTitleEfcs() })
+            foreach (eEffectType key in new List<eEffectType>(efcs.Keys))
+                efcs[key] = 0;
         foreach (dCosCloth cos in dicCosCloth.Values)
             if (cos.have)
                 buff.AddCostumeEfc(cos.effectType, cos.effectValue, false);
