@@ -80,6 +80,8 @@ public static partial class DataHandler
         PlayerDailyRecord = new nPlayRecord();
         PlayerTotalRecord = new nPlayRecord();
         playQuestRepeat = new List<nPlayQuest>();
+        foreach (dMission quest in LoadRows<dMission>("RepeatQuest"))
+            playQuestRepeat.Add(new nPlayQuest { id = quest.id });
         PlayDgAwaken = new nPlayDungeon();
         PlayDgGold = new nPlayDungeon();
         PlayDgReinStone = new nPlayDungeon();
@@ -190,6 +192,7 @@ public static partial class DataHandler
         ES3.Save("gears", dicGearEquip, Global.ES3_PlayDatas);
         ES3.Save("treasures", dicGearTreasure, Global.ES3_PlayDatas);
         ES3.Save("pets", dicPet, Global.ES3_PlayDatas);
+        ES3.Save("haveGears", new object[] { arrHaveWeapon, arrHaveArmor, arrHaveAcc }, Global.ES3_PlayDatas);
         ES3.Save("cloths", dicCosCloth, Global.ES3_PlayDatas);
         ES3.Save("charStats", dicCharStat, Global.ES3_PlayDatas);
         ES3.Save("charLvPoints", dicCharLvPoint, Global.ES3_PlayDatas);
@@ -222,6 +225,13 @@ public static partial class DataHandler
         dicGearEquip = ES3.Load("gears", Global.ES3_PlayDatas, dicGearEquip);
         dicGearTreasure = ES3.Load("treasures", Global.ES3_PlayDatas, dicGearTreasure);
         dicPet = ES3.Load("pets", Global.ES3_PlayDatas, dicPet);
+        object[] haves = ES3.Load<object[]>("haveGears", Global.ES3_PlayDatas, null);
+        if (haves != null)
+        {
+            arrHaveWeapon = (int[])haves[0];
+            arrHaveArmor = (int[,])haves[1];
+            arrHaveAcc = (int[,])haves[2];
+        }
         dicCosCloth = ES3.Load("cloths", Global.ES3_PlayDatas, dicCosCloth);
         dicCharStat = ES3.Load("charStats", Global.ES3_PlayDatas, dicCharStat);
         dicCharLvPoint = ES3.Load("charLvPoints", Global.ES3_PlayDatas, dicCharLvPoint);
@@ -348,11 +358,42 @@ public static partial class DataHandler
                     if (dicCosCloth.TryGetValue(g.propertyId, out dCosCloth cloth))
                         cloth.have = true;
                     break;
+                case (int)eItemType.Weapon:
+                case (int)eItemType.Armor:
+                case (int)eItemType.Bag:
+                case (int)eItemType.Shoes:
+                case (int)eItemType.Artifact:
+                case (int)eItemType.Pendant:
+                case (int)eItemType.Ring:
+                    AddGear(g.propertyType, g.propertyId, (int)g.propertyCount);
+                    break;
             }
         }
         IsNeedDataSave = true;
         if (bsave)
             SaveData();
+    }
+
+    /// <summary>
+    /// Gear goods by part: weapon; armor as cape, bag as hat, shoes; artifact as earring, pendant
+    /// as necklace, ring. The owned counts go by the gear's rarity (D to SR).
+    /// </summary>
+    static void AddGear(int itype, int id, int cnt)
+    {
+        int[] parts = { (int)eItemType.Weapon, (int)eItemType.Armor, (int)eItemType.Bag, (int)eItemType.Shoes, (int)eItemType.Artifact, (int)eItemType.Pendant, (int)eItemType.Ring };
+        int[] codes = { 201, 211, 212, 213, 221, 222, 223 };
+        int ipart = Array.IndexOf(parts, itype);
+        if (dicGearEquip[codes[ipart]].TryGetValue(id, out nPlayItem gear))
+            gear.have = true;
+        dGear row = GetGearEquip(itype, id);
+        if (row == null)
+            return;
+        if (ipart == 0)
+            arrHaveWeapon[row.rarity - 1] += cnt;
+        else if (ipart <= 3)
+            arrHaveArmor[ipart - 1, row.rarity - 1] += cnt;
+        else
+            arrHaveAcc[ipart - 4, row.rarity - 1] += cnt;
     }
 
     #endregion
