@@ -118,6 +118,7 @@ public static partial class DataHandler
         arrHaveWeapon = new int[7];
         arrHaveArmor = new int[3, 7];
         arrHaveAcc = new int[3, 7];
+        arrNotices = new dNotice[0];
         IsNeedDataSave = false;
     }
 

@@ -39,7 +39,7 @@ public class NoticeMgr : MonoBehaviour
     /// inside ANoticeSucc.
     /// </summary>
     bool bInitNeedNotice = true;
-    bool bRefreshNotice = false;
+    bool bRefreshNotice = true;
 
     public static void SLocalize(bool bmain)
     {

@@ -47,7 +47,7 @@ public class NotifyMgr : MonoBehaviour
         if (!isNotiflyOn)  //알림설정 괸련
             return;
 
-        if (datetimeutc >= korNightStartTime || datetimeutc <= korMorningEndTime)  // 야간 알림설정 관련
+        if (datetimeutc.AddHours(9d).TimeOfDay >= korNightStartTime.TimeOfDay && datetimeutc.AddHours(9d).TimeOfDay <= korMorningEndTime.TimeOfDay)  // 야간 알림설정 관련
         { 
             if (!isNightNotiflyOn)
                 return;

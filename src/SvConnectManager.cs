@@ -1137,7 +1137,7 @@ public class SvConnectManager : MonoBehaviour
         var request_A = request.SendWebRequest();
         yield return request_A;
 
-        if (!request.isDone || request.result == UnityWebRequest.Result.ConnectionError || request.downloadHandler.data == null)
+        if (!request.isDone || request.result == UnityWebRequest.Result.ConnectionError || request.result == UnityWebRequest.Result.ProtocolError || request.downloadHandler.data == null)
         {
             Debug.LogWarning("Error: RecvDataFromServer : " + request.error);
 

@@ -103,7 +103,11 @@ namespace UnityEngine
         internal static List<GameObject> AllObjects() { return listAll.ToList(); }
         internal static void ClearScene()
         {
-            foreach (GameObject go in listAll.ToList()) go.bDestroyed = true;
+            foreach (GameObject go in listAll.ToList())
+            {
+                go.bDestroyed = true;
+                foreach (Component c in go.components) c.bDestroyed = true;
+            }
             listAll.Clear();
         }
 
