@@ -137,9 +137,12 @@ public partial class BattleMgr : SerializedMonoBehaviour
             return;
         }
         if (battleType == BattleType.Stage)
+        {
             StageClear();
-        else
-            seqDungeonStageArea.Restart();
+            return;
+        }
+        DungeonMgr.SClearDungeon();
+        seqDungeonStageArea.Restart();
     }
 
     /// <summary>
@@ -186,10 +189,13 @@ public partial class BattleMgr : SerializedMonoBehaviour
     }
 
     /// <summary>
-    /// Shows the unlock windows of the contents opened by the stages passed since the last check.
+    /// The battle's windows start closed; ContentUnlockCheck later opens the unlock windows of the
+    /// contents opened by the stages passed since this check.
     /// </summary>
     private void UnlockCheck()
     {
+        canvasStageFail.enabled = false;
+        CloseSuccessWindow();
         for (int i = 0; i < canvasStageUnlock.Length; i++)
         {
             canvasStageUnlock[i].SetActive(false);
@@ -494,6 +500,19 @@ public partial class BattleMgr : SerializedMonoBehaviour
         if (itarget >= ivMonsters.Length)
             return null;
         return ivMonsters[itarget];
+    }
+
+    /// <summary>
+    /// The player's skill an effect belongs to: the key it is kept under; -1 for the enemy's.
+    /// </summary>
+    public int GetSkillId(IVSkill skill)
+    {
+        foreach (KeyValuePair<int, IVSkill> pair in dicIvSkill)
+        {
+            if (pair.Value == skill)
+                return pair.Key;
+        }
+        return -1;
     }
 
     /// <summary>

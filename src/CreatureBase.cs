@@ -219,6 +219,7 @@ public class CreatureBase : MonoBehaviour
     /// <summary>
     /// Walks to the target until it is in range, then hits it every fAtkTime seconds (the first
     /// hit as soon as it is in range); true on the frame of a hit. An attack time of 0 never hits.
+    /// In test mode the player's character's hits count on the damage meter.
     /// </summary>
     protected bool UpdateAttack(CreatureBase target)
     {
@@ -240,6 +241,8 @@ public class CreatureBase : MonoBehaviour
         bool bcrt;
         BigInteger dmg = CalcCritical(biAtk, fCrtDam, iCrtRate, out bcrt);
         target.Damage(dmg, bcrt);
+        if (creatureClass == eCreatureClass.character && SettingMgr.SGetTest())
+            BattleMgr.SSetNormalDamage(dmg);
         return true;
     }
 

@@ -2,12 +2,14 @@ using System.Numerics;
 using IVDataFormat;
 
 /// <summary>
-/// The battle's tables (stages, the areas' monsters, the exp table) and the player's exp.
+/// The battle's tables (stages, the areas' monsters, the dungeons' rewards, the exp table) and the
+/// player's exp.
 /// </summary>
 public static partial class DataHandler
 {
     public static dStage GetStage(int stage) { return Find(LoadTable<dStage>("Stage", r => r.id), stage); }
     public static dStage[] GetStages() { return LoadRows<dStage>("Stage"); }
+    public static nReward[] GetDungeonReward(DungeonMgr.DungeonKind kind, int lv) { return Find(LoadTable<dDungeonReward>("DungeonReward", r => r.kind), (int)kind).rewards[lv - 1]; }
     public static dAreaMonster GetAreaMonster(int area) { return Find(LoadTable<dAreaMonster>("AreaMonster", r => r.id), area); }
 
     /// <summary>

@@ -87,14 +87,34 @@ public class DungeonMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Back to the stage the player was on.
+    /// Back to the stage the player was on; not while the battle moves to the next level.
     /// </summary>
     public void BtnDungeonOut()
     {
+        if (BattleMgr.doNotInterupt)
+            return;
         OnOffBtnDungeonOut(false);
         int stage = DataHandler.PlayData.curStage;
         BattleMgr.SGoToStage(stage / 100, stage % 100);
         BattleMgr.ChangeBattleTypeNormal();
+    }
+
+    /// <summary>
+    /// The level fought is cleared: it counts for the kind, its reward is given and shown, and the
+    /// next level (the last one at most) is fought next and reached.
+    /// </summary>
+    public static void SClearDungeon()
+    {
+        nReward[] rewards = DataHandler.GetDungeonReward(curMgr.dungeonKind, curMgr.iLevel);
+        curMgr.iLevel = Mathf.Min(curMgr.iLevel + 1, DataHandler.GetDungeonTypeInfo(curMgr.dungeonKind).diffs.Length);
+        nPlayDungeon dungeon = DataHandler.GetPlayDungeon(curMgr.dungeonKind);
+        if (dungeon != null)
+        {
+            dungeon.totalClear++;
+            dungeon.lv = Mathf.Max(dungeon.lv, curMgr.iLevel);
+        }
+        BattleMgr.SettingDungeonClearReward(rewards);
+        BattleMgr.GetClearDungeonReward(rewards);
     }
 
     public static int GetDungeonBg()

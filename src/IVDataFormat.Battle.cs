@@ -49,6 +49,16 @@ namespace IVDataFormat
     }
 
     /// <summary>
+    /// A dungeon kind's clear rewards, one list for each level, as its diffs (rewards[level - 1]).
+    /// </summary>
+    [Serializable]
+    public class dDungeonReward
+    {
+        public int kind;
+        public nReward[][] rewards;
+    }
+
+    /// <summary>
     /// The exp a player level needs to reach the next one.
     /// </summary>
     [Serializable]

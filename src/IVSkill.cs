@@ -6,8 +6,8 @@ using Vector3 = UnityEngine.Vector3;
 /// <summary>
 /// One active skill's effect on the field. Cast on a target, it lands after fHitDelay on the
 /// target and on every foe within iArea of it, each hit rolling its own critical; a debuff set
-/// before the cast goes onto everything hit. Ranges are on the 1,000,000 scale, like the
-/// characters' (6,000,000 is 6 world units).
+/// before the cast goes onto everything hit. The player's hits count on the damage meter. Ranges
+/// are on the 1,000,000 scale, like the characters' (6,000,000 is 6 world units).
 /// </summary>
 public class IVSkill : MonoBehaviour
 {
@@ -21,6 +21,7 @@ public class IVSkill : MonoBehaviour
     private float fHitDelay = 0.3f;
 
     private BattleMgr battleMgr;
+    private int iSkillId;
     private bool bFriendly;
     private float fCrtDam;
     private int iCrtRate;
@@ -35,6 +36,7 @@ public class IVSkill : MonoBehaviour
     public void Init(BattleMgr mgr)
     {
         battleMgr = mgr;
+        iSkillId = mgr.GetSkillId(this);
         bCasting = false;
         gameObject.SetActive(false);
     }
@@ -91,6 +93,8 @@ public class IVSkill : MonoBehaviour
                 if (fDebuffTime > 0f)
                     listHits[i].SetDebuff(biDebuffDam, fDebuffTime);
                 listHits[i].Damage(dmg, bcrt);
+                if (bFriendly)
+                    BattleMgr.SSetTotalDamage(dmg, iSkillId);
             }
         }
         fDebuffTime = 0f;

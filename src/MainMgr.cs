@@ -198,6 +198,8 @@ public class MainMgr : MonoBehaviour
         SvConnectManager.Instance.RequestEventImageList(false);
         MissionMgr.SLocalize();
         BattleMgr.SInit(camMain, camUI);
+        BattleMgr.SSetPet(DataHandler.PlayData.usePreset);
+        BattleMgr.SSetGuardian();
         BattleMgr.SInitCostume();
         while (BattleMgr.I_InitCos > 0)
             yield return null;

@@ -59,6 +59,9 @@ public abstract class GameTestBase : TestBase
         DataHandler.InitPlayData();
         Time.timeScale = 1f;
         CreatureBase.SetBattlePause(true);
+        // The battle's static state starts again as in a new process.
+        typeof(BattleMgr).GetProperty("doNotInterupt").SetValue(null, false);
+        typeof(BattleMgr).GetProperty("I_InitCos").SetValue(null, 1);
     }
 
     protected static Button GuestButton(GameObject title)
