@@ -358,9 +358,9 @@ public partial class BattleMgr : SerializedMonoBehaviour // 전투 프로던 가
     }
     public static void ChangeBattleTypeNormal()
     {
+        curMgr.battleType = BattleType.Stage;
         MissionMgr.SRefreshMission();
         GameUIMgr.SSetActiveHotTime(true);
-        curMgr.battleType = BattleType.Stage;
     }
     public static void OpenFailScroll()
     {

@@ -186,6 +186,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
         int cur = DataHandler.PlayData.curStage;
         SGoToStage(cur / 100, cur % 100);
         ChangeBattleTypeNormal();
+        MissionMgr.SOpenMission();
     }
 
     /// <summary>

@@ -82,6 +82,7 @@ public class DungeonMgr : MonoBehaviour
         iLevel = GetPlayLevel(dungeonKind);
         DataHandler.AddDungeonTry(dungeonKind);
         canvasUi.enabled = false;
+        MissionMgr.SCloseMission();
         BattleMgr.SetBattleTypeDungeon((int)dungeonKind);
         BattleMgr.DungeonStart(iLevel);
     }
@@ -97,6 +98,7 @@ public class DungeonMgr : MonoBehaviour
         int stage = DataHandler.PlayData.curStage;
         BattleMgr.SGoToStage(stage / 100, stage % 100);
         BattleMgr.ChangeBattleTypeNormal();
+        MissionMgr.SOpenMission();
     }
 
     /// <summary>

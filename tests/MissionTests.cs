@@ -21,7 +21,7 @@ public class MissionTests : GameTestBase
         CreatureBase.SetBattlePause(true);
         DataHandler.AddRecord(eCondition.MonsterCnt, 3);
         MissionMgr.SRefreshMission();
-        int kills = DataHandler.GetTotalRecord().monsterKill;
+        int kills = System.Math.Min(DataHandler.GetTotalRecord().monsterKill, 10);
         Assert.Equal(FormatString.TextCondition(eCondition.MonsterCnt, 10), PanelText("txtCond"));
         Assert.Equal(kills + "/10", PanelText("txtClearRate"));
         Assert.Equal(kills / 10f, Panel.Find("sldPanel").GetComponent<Slider>().value, 3);
@@ -31,6 +31,21 @@ public class MissionTests : GameTestBase
         Assert.Equal(-260f, ((RectTransform)Panel).anchoredPosition.x);
         Mission.FoldOpenCloseUi(true);
         Assert.Equal(0f, ((RectTransform)Panel).anchoredPosition.x);
+    }
+
+    [Fact]
+    public void PanelIsHiddenInADungeonAndBackOnTheStage()
+    {
+        StartGame(true);
+        Canvas canvas = GameObject.Find("MissionMgr").transform.Find("canvasUi").GetComponent<Canvas>();
+        DungeonMgr.SMoveDungeon(eEventMoveType.DgGold);
+        Object.FindObjectOfType<DungeonMgr>().BtnEnter();
+        Assert.False(canvas.enabled);
+        Assert.True(EngineLoop.RunUntil(() => !BattleMgr.doNotInterupt, 10f));
+        DataHandler.AddRecord(eCondition.MonsterCnt, 1);
+        Object.FindObjectOfType<DungeonMgr>().BtnDungeonOut();
+        Assert.True(canvas.enabled);
+        Assert.Equal(System.Math.Min(DataHandler.GetTotalRecord().monsterKill, 10) + "/10", PanelText("txtClearRate"));
     }
 
     [Fact]
