@@ -91,10 +91,11 @@ public class AwakenItem : MonoBehaviour
 			isUnlock = true;
 			awakenUnlock.SetActive(true);
 			awakenLock.SetActive(false);
-			// A negative extra id marks an empty slot, and empty slots start with the toggle on.
+			// A negative extra id marks an empty slot; it cannot be locked, so the line it gets from a
+			// reroll starts unlocked.
 			if (DataHandler.GetServerAwakenSlots().extras[DataHandler.AwakenSlot.usePreset][key - 1] < 0)
 			{
-				abilityLock.SetIsOnWithoutNotify(true);
+				abilityLock.SetIsOnWithoutNotify(false);
 			}
 			ShowAbility();
 		}

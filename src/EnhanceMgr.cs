@@ -133,8 +133,7 @@ public class EnhanceMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// An empty line shows no lock toggle (its item starts locked), so only a filled line can be
-    /// locked.
+    /// An empty line shows no lock toggle, so only a filled line can be locked.
     /// </summary>
     bool IsLineLocked(int i)
     {

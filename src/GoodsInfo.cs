@@ -30,6 +30,7 @@ public class GoodsInfo : MonoBehaviour
     {
         curMgr = this;
         init();
+        canvasUi.enabled = false;
     }
 
     /// <summary>

@@ -20,6 +20,13 @@ public class GoodsItemSimple : GoodsItem
 
 
 
+    // The prefab's own sprites, put back before each fill: only some types set their own, and a
+    // reused tile must not keep the last item's.
+    Sprite sprBg;
+    Sprite sprRarity;
+    Sprite sprRarityLatter;
+    Sprite sprRarityBg;
+
     /// <summary>
     /// Finds child widgets by fixed names, so the prefab must have "icon", "spirit", "rarity",
     /// "stars" and "txtRarity" children or this throws.
@@ -41,6 +48,10 @@ public class GoodsItemSimple : GoodsItem
             .GetComponentsInChildren<Image>();
         txtRarity = transform.Find("txtRarity").
             GetComponent<TextMeshProUGUI>();
+        sprBg = imgBg.sprite;
+        sprRarity = imgRarity.sprite;
+        sprRarityLatter = imgRarityLatter != null ? imgRarityLatter.sprite : null;
+        sprRarityBg = imgRarityBg != null ? imgRarityBg.sprite : null;
 
     }
 
@@ -80,6 +91,12 @@ public class GoodsItemSimple : GoodsItem
 
         if (imgIcon == null)
             Init();
+        imgBg.sprite = sprBg;
+        imgRarity.sprite = sprRarity;
+        if (imgRarityLatter != null)
+            imgRarityLatter.sprite = sprRarityLatter;
+        if (imgRarityBg != null)
+            imgRarityBg.sprite = sprRarityBg;
 
 
 

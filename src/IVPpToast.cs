@@ -57,12 +57,9 @@ public class IVPpToast : MonoBehaviour
 				gameObject.SetActive(false);
 			}).Pause();
 		}
-		else
-		{
-			// Reuses the tween with the new hold time. Restart replays it from full alpha.
-			twcFade = twcFade.SetDelay(ftime);
-		}
 
-		twcFade.Restart();
+		// SetDelay does nothing on a tween that has played, so each message's hold time goes to
+		// Restart, which replays it from full alpha.
+		twcFade.Restart(true, ftime);
 	}
 }

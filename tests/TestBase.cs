@@ -17,6 +17,8 @@ public abstract class TestBase : IDisposable
         EngineLoop.Reset();
         strDataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = strDataPath;
+        Application.systemLanguage = SystemLanguage.English;
+        LocalizationText.SetLanguage("EN");
     }
 
     public virtual void Dispose()

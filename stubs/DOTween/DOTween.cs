@@ -40,7 +40,11 @@ namespace DG.Tweening
         {
             // Tweens made during this frame's callbacks start on the next frame.
             foreach (Tween t in listActive.ToList())
-                if (t.bPlaying && !t.bKilled) t.Advance(t.bIndependent ? Time.unscaledDeltaTime : Time.deltaTime);
+                if (t.bPlaying && !t.bKilled)
+                {
+                    t.bCreationLocked = true;
+                    t.Advance(t.bIndependent ? Time.unscaledDeltaTime : Time.deltaTime);
+                }
         }
     }
 
@@ -49,6 +53,7 @@ namespace DG.Tweening
         internal bool bPlaying = true;  // tweens play as soon as they are made unless paused
         internal bool bKilled;
         internal bool bComplete;
+        internal bool bCreationLocked;
         internal bool bAutoKill = true;
         internal bool bIndependent;
         internal float fDuration;
@@ -63,9 +68,11 @@ namespace DG.Tweening
 
         public bool IsPlaying() { return bPlaying && !bKilled; }
 
-        public void Restart(bool includeDelay = true)
+        // changeDelayTo at 0 or above sets a tweener's delay, also once SetDelay no longer can.
+        public void Restart(bool includeDelay = true, float changeDelayTo = -1f)
         {
             if (bKilled) return;
+            if (changeDelayTo >= 0f && this is Tweener) fDelay = changeDelayTo;
             Rewind();
             fPosition = 0f;
             iLoopsDone = 0;
@@ -239,11 +246,12 @@ namespace DG.Tweening
             return t;
         }
 
-        // Also taken by a reused tween: the next Restart waits the new delay.
+        // As in DOTween, it does nothing once the tween has started (had its first update).
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
+            if (t.bCreationLocked) return t;
             t.fDelay = delay;
-            if (t.fPosition == 0f && t.iLoopsDone == 0) t.fDelayLeft = delay;
+            t.fDelayLeft = delay;
             return t;
         }
 
