@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using TMPro;
 using IVDataFormat;
 
@@ -120,13 +119,7 @@ public class BagMgr : MonoBehaviour
     /// </summary>
     void SetEfcAddCost()
     {
-        int ilocked = 0;
-        foreach (EfcAddItem item in efcAddItems)
-        {
-            if (item.gameObject.activeSelf && item.GetComponent<Toggle>().isOn)
-                ilocked++;
-        }
-        iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, ilocked);
+        iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, EfcAddItem.CountLocked(efcAddItems));
         txtEfcAddCost.text = FormatString.TextInt(iEfcAddCost);
     }
 }

@@ -7,6 +7,20 @@ using UnityEngine.UI;
 /// </summary>
 public class EfcAddItem : MonoBehaviour
 {
+	/// <summary>
+	/// The shown lines whose lock is on; each makes a reroll of the others cost more.
+	/// </summary>
+	public static int CountLocked(EfcAddItem[] items)
+	{
+		int ilocked = 0;
+		foreach (EfcAddItem item in items)
+		{
+			if (item.gameObject.activeSelf && item.GetComponent<Toggle>().isOn)
+				ilocked++;
+		}
+		return ilocked;
+	}
+
 	[SerializeField]
 	private int iType;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using TMPro;
 using IVDataFormat;
 
@@ -62,13 +61,7 @@ public class PetMgr : MonoBehaviour
     /// </summary>
     void SetEfcAddCost()
     {
-        int ilocked = 0;
-        foreach (EfcAddItem item in efcAddItems)
-        {
-            if (item.gameObject.activeSelf && item.GetComponent<Toggle>().isOn)
-                ilocked++;
-        }
-        iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, ilocked);
+        iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, EfcAddItem.CountLocked(efcAddItems));
         txtEfcAddCost.text = FormatString.TextInt(iEfcAddCost);
     }
 }
