@@ -238,6 +238,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
         trfLvUpChar.position = pos;
         ptcLvUpChar.gameObject.SetActive(true);
         ptcLvUpChar.Play();
+        LevelUpEffectOn();
     }
 
     /// <summary>
@@ -415,6 +416,10 @@ public partial class BattleMgr : SerializedMonoBehaviour
     public void MonsterDie(IVMonster mon)
     {
         DataHandler.AddRecord(eCondition.MonsterCnt, 1);
+        // The mission panel follows the kills while its mission counts them.
+        dMission mission = DataHandler.GetQuestMission(DataHandler.GetTotalRecord().missionLv);
+        if (mission != null && mission.condType == eCondition.MonsterCnt)
+            MissionMgr.SSetMissionMonCnt();
         if (battleType == BattleType.Stage)
             DropItem(mon.transform.position);
         waveMonCount--;

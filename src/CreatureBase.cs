@@ -241,7 +241,7 @@ public class CreatureBase : MonoBehaviour
         bool bcrt;
         BigInteger dmg = CalcCritical(biAtk, fCrtDam, iCrtRate, out bcrt);
         target.Damage(dmg, bcrt);
-        if (creatureClass == eCreatureClass.character && SettingMgr.SGetTest())
+        if (creatureClass == eCreatureClass.character)
             BattleMgr.SSetNormalDamage(dmg);
         return true;
     }

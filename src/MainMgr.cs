@@ -14,7 +14,8 @@ public class MainMgr : MonoBehaviour
     private static MainMgr curMgr;
 
     /// <summary>
-    /// The in-game managers made when the game is entered, each on its own object.
+    /// The in-game managers made when the game is entered, each on its own object, with Quit for
+    /// the back key.
     /// </summary>
     static readonly Type[] arrInGameMgrs =
     {
@@ -23,7 +24,7 @@ public class MainMgr : MonoBehaviour
         typeof(PassMgr), typeof(BagMgr), typeof(ProfileMgr), typeof(QuestMgr), typeof(AttendMgr),
         typeof(EnhanceMgr), typeof(GachaMgr), typeof(TreasureMgr), typeof(SkillMgr), typeof(PetMgr),
         typeof(SettingMgr), typeof(SleepModeMgr), typeof(CustomizeMgr), typeof(NoticeMgr),
-        typeof(NotifyMgr), typeof(GoodsInfo)
+        typeof(NotifyMgr), typeof(GoodsInfo), typeof(Quit)
     };
 
     [SerializeField] Canvas canvasMain;
@@ -46,6 +47,7 @@ public class MainMgr : MonoBehaviour
         trfLoginPanels = canvasMain.transform.Find("LoginPanels");
         trfLoginPanels.Find("btnGuest").GetComponent<Button>().onClick.AddListener(BtnGuest);
         goBtnStart = canvasMain.transform.Find("btnStart").gameObject;
+        goBtnStart.GetComponent<Button>().onClick.AddListener(BtnStart);
         // Nothing is offered until the saved login is checked.
         trfLoginPanels.gameObject.SetActive(false);
         goBtnStart.SetActive(false);
@@ -128,6 +130,12 @@ public class MainMgr : MonoBehaviour
         SingleMgr.AuthAnonymous();
     }
 
+    public void BtnStart()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        LoadUser();
+    }
+
     /// <summary>
     /// A platform login finished (SingleMgr holds the user and token): the user is loaded.
     /// </summary>
@@ -192,6 +200,14 @@ public class MainMgr : MonoBehaviour
         camUI.transform.SetParent(trfGame);
         foreach (Type t in arrInGameMgrs)
             new GameObject(t.Name).AddComponent(t).transform.SetParent(trfGame);
+        // The joystick sits directly under a canvas of the UI camera.
+        Canvas canvasPad = new GameObject("canvasPad").AddComponent<Canvas>();
+        canvasPad.worldCamera = camUI;
+        canvasPad.transform.SetParent(trfGame);
+        var goPad = new GameObject("VirtualPad");
+        goPad.transform.SetParent(canvasPad.transform);
+        goPad.AddComponent<VirtualPad>();
+        VirtualPad.setCamera(camUI);
         yield return null;
 
         canvasMain.gameObject.SetActive(false);

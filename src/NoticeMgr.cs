@@ -102,6 +102,7 @@ public class NoticeMgr : MonoBehaviour
     void Awake()
     {
         curMgr = this;
+        canvasNoticeUI.enabled = false;
     }
 
     void Start()

@@ -12,10 +12,21 @@ public class Quit : MonoBehaviour
     public void Update()
     {
         // On Android the back button arrives as KeyCode.Escape, so this handles both the back
-        // button and the escape key.
+        // button and the escape key. It closes the screen on top; with none open it asks to quit.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            Application.Quit();
+            if (GoodsInfo.SCloseMenu() || NoticeMgr.SCloseMenu())
+                return;
+            SingleMgr.OpenPopup2Button(LocalizationText.GetText("all_quitdo"), QuitYes);
         }
+    }
+
+    void QuitYes()
+    {
+        // Data still waiting for its server save is saved there before quitting.
+        if (SingleMgr.IsNeedSave)
+            SingleMgr.GameFinishSvSave();
+        else
+            SingleMgr.GameFinish();
     }
 }

@@ -66,6 +66,13 @@ public class BattleTests : GameTestBase
         Assert.Equal(102, ServerUser().Value<int>("clearStage"));
         Assert.True(EngineLoop.RunUntil(() => Fighting, 10f));
         Assert.Equal(DataHandler.GetStage(102).normalCount, MonstersAlive);
+
+        // A clear that reaches the next level shows the level-up effect.
+        LevelUpEffect lvup = F<LevelUpEffect>("levelUpEffect");
+        lvup.HideObject();
+        DataHandler.PlayData.playerExp = DataHandler.GetNeedExp(1) - 1;
+        Assert.True(EngineLoop.RunUntil(() => lvup.gameObject.activeSelf, 60f));
+        Assert.Equal(2, DataHandler.PlayData.playerLv);
     }
 
     [Fact]
@@ -336,8 +343,7 @@ public class BattleTests : GameTestBase
     public void JoystickDragMovesTheCharacterButNotInATransition()
     {
         StartGame(true);
-        var canvas = new GameObject("PadCanvas").AddComponent<Canvas>();
-        VirtualPad pad = Make<VirtualPad>("VirtualPad", canvas.transform);
+        VirtualPad pad = Object.FindObjectOfType<VirtualPad>();
         pad.OnPointerDown(new UnityEngine.EventSystems.PointerEventData { position = new Vector2(500f, 800f) });
         pad.OnDrag(new UnityEngine.EventSystems.PointerEventData { position = new Vector2(700f, 800f) });
         Vector3 from = Char.transform.position;
@@ -369,5 +375,11 @@ public class BattleTests : GameTestBase
         Assert.True(EngineLoop.RunUntil(() => !string.IsNullOrEmpty(F<TextMeshProUGUI[]>("txtTestDpsDam")[0].text), 10f));
         Assert.True(F<TextMeshProUGUI>("txtNormalAttackDpsDam").transform.parent.gameObject.activeSelf);
         Assert.True(F<BigInteger>("TestNormalAttackDps") > 0);
+
+        // With the setting off, the normal-attack row hides and the battle goes on.
+        typeof(SettingMgr).GetField("bTest", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Object.FindObjectOfType<SettingMgr>(), false);
+        int kills = DataHandler.GetTotalRecord().monsterKill;
+        Assert.True(EngineLoop.RunUntil(() => !F<TextMeshProUGUI>("txtNormalAttackDpsDam").transform.parent.gameObject.activeSelf, 10f));
+        Assert.True(EngineLoop.RunUntil(() => DataHandler.GetTotalRecord().monsterKill > kills, 30f));
     }
 }

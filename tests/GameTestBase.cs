@@ -66,7 +66,7 @@ public abstract class GameTestBase : TestBase
 
     protected static Button GuestButton(GameObject title)
     {
-        return title.transform.Find("canvasMain/LoginPanels/btnGuest").GetComponent<Button>();
+        return title.transform.Find("canvasMainParent/canvasMain/LoginPanels/btnGuest").GetComponent<Button>();
     }
 
     /// <summary>

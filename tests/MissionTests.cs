@@ -11,7 +11,7 @@ using Xunit;
 public class MissionTests : GameTestBase
 {
     static MissionMgr Mission { get { return Object.FindObjectOfType<MissionMgr>(); } }
-    static Transform Panel { get { return GameObject.Find("MissionMgr").transform.Find("canvasUi/MainPanel"); } }
+    static Transform Panel { get { return GameObject.Find("MissionMgr").transform.Find("canvasUiParent/canvasUi/MainPanel"); } }
     static string PanelText(string name) { return Panel.Find(name).GetComponent<TextMeshProUGUI>().text; }
 
     [Fact]
@@ -25,7 +25,11 @@ public class MissionTests : GameTestBase
         Assert.Equal(FormatString.TextCondition(eCondition.MonsterCnt, 10), PanelText("txtCond"));
         Assert.Equal(kills + "/10", PanelText("txtClearRate"));
         Assert.Equal(kills / 10f, Panel.Find("sldPanel").GetComponent<Slider>().value, 3);
-        Assert.Equal("100", GameObject.Find("MissionMgr").transform.Find("canvasUi/GoodsItem/txtCount").GetComponent<TextMeshProUGUI>().text);
+        // Each kill reaches the panel as it happens.
+        CreatureBase.SetBattlePause(false);
+        Assert.True(EngineLoop.RunUntil(() => DataHandler.GetTotalRecord().monsterKill > kills, 30f));
+        Assert.Equal(System.Math.Min(DataHandler.GetTotalRecord().monsterKill, 10) + "/10", PanelText("txtClearRate"));
+        Assert.Equal("100", GameObject.Find("MissionMgr").transform.Find("canvasUiParent/canvasUi/GoodsItem/txtCount").GetComponent<TextMeshProUGUI>().text);
 
         Mission.FoldOpenCloseUi(false);
         Assert.Equal(-260f, ((RectTransform)Panel).anchoredPosition.x);
@@ -37,7 +41,7 @@ public class MissionTests : GameTestBase
     public void PanelIsHiddenInADungeonAndBackOnTheStage()
     {
         StartGame(true);
-        Canvas canvas = GameObject.Find("MissionMgr").transform.Find("canvasUi").GetComponent<Canvas>();
+        Canvas canvas = GameObject.Find("MissionMgr").transform.Find("canvasUiParent/canvasUi").GetComponent<Canvas>();
         DungeonMgr.SMoveDungeon(eEventMoveType.DgGold);
         Object.FindObjectOfType<DungeonMgr>().BtnEnter();
         Assert.False(canvas.enabled);
@@ -54,7 +58,7 @@ public class MissionTests : GameTestBase
         StartGame(true);
         Assert.True(EngineLoop.RunUntil(() => DataHandler.GetTotalRecord().monsterKill >= 10, 120f));
         MissionMgr.SRefreshMission();
-        Assert.True(GameObject.Find("MissionMgr").transform.Find("canvasUi/ptcMissionClear").gameObject.activeSelf);
+        Assert.True(GameObject.Find("MissionMgr").transform.Find("canvasUiParent/canvasUi/ptcMissionClear").gameObject.activeSelf);
 
         var stage = new nAchivement(eContentType.QuestMission, eCondition.StageClear, 102, 2);
         Assert.Equal(0, DataHandler.isClearAchievements(stage));
@@ -69,7 +73,7 @@ public class MissionTests : GameTestBase
         DataHandler.AddRecord(eCondition.MissionClearLv, 2);
         MissionMgr.SRefreshMission();
         Mission.btnMission();
-        Assert.True(GameObject.Find("GachaMgr").transform.Find("canvasUi").GetComponent<Canvas>().enabled);
+        Assert.True(GameObject.Find("GachaMgr").transform.Find("canvasUiParent/canvasUi").GetComponent<Canvas>().enabled);
     }
 
     [Fact]

@@ -319,17 +319,6 @@ public class SceneComponentsTests : TestBase
     }
 
     [Fact]
-    public void BackKeyQuits()
-    {
-        Make<Quit>();
-        EngineLoop.RunFrames(3);
-        Assert.False(EngineLoop.IsQuit);
-        Input.Press(KeyCode.Escape);
-        EngineLoop.Step();
-        Assert.True(EngineLoop.IsQuit);
-    }
-
-    [Fact]
     public void SharedWaitsAndGlobalHelpers()
     {
         Assert.Same(YieldInstructionCache.WaitForSeconds(0.5f), YieldInstructionCache.WaitForSeconds(0.5f));

@@ -38,7 +38,16 @@ public class StartTests : GameTestBase
         Assert.Equal("JA", LocalizationText.GetLanguage());
         Assert.Equal(SingleMgr.eUserState.Logout, SingleMgr.UserState);
 
+        // The server is down at the guest login: once it is back, the start button loads the user.
+        string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1/");
         GuestButton(title).Press();
+        Assert.True(EngineLoop.RunUntil(() => OpenPopupText("Popup1Button") != null, 30f));
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        GameObject.Find("Popup1Button").GetComponent<IVPp1Button>().BtnYesPressed();
+        EngineLoop.RunSeconds(1f);
+        Assert.Null(GameObject.Find("InGame"));
+        title.transform.Find("canvasMainParent/canvasMain/btnStart").GetComponent<UnityEngine.UI.Button>().Press();
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find("InGame") != null && !CreatureBase.GetBattlePause(), 30f));
         Assert.Equal(SingleMgr.eUserState.Login, SingleMgr.UserState);
         Assert.Equal(1, ES3.Load<int>("login", 0));
@@ -185,18 +194,34 @@ public class StartTests : GameTestBase
     }
 
     [Fact]
-    public void FinishingSavesAndQuits()
+    public void BackKeyClosesTheOpenScreenThenAsksAndQuitsWithASave()
     {
         StartGame(true);
         DataHandler.GoToStage(1, 4);
-        SingleMgr.GameFinish();
+        NoticeMgr.SOpenNotice();
+        EngineLoop.RunSeconds(1f);
+        Canvas notice = GameObject.Find("NoticeMgr").transform.Find("canvasNoticeUIParent/canvasNoticeUI").GetComponent<Canvas>();
+        Assert.True(notice.enabled);
+        Input.Press(KeyCode.Escape);
+        EngineLoop.Step();
+        Assert.False(notice.enabled);
+        Assert.Null(GameObject.Find("Popup2Button"));
+        Input.Press(KeyCode.Escape);
+        EngineLoop.Step();
+        Assert.Equal(LocalizationText.GetText("all_quitdo"), OpenPopupText("Popup2Button"));
+        GameObject.Find("Popup2Button").GetComponent<IVPp2Button>().BtnYesPressed();
         Assert.True(EngineLoop.RunUntil(() => EngineLoop.IsQuit, 5f));
         Assert.Equal(104, ES3.Load<nPlayUser>("playUser", Global.ES3_PlayDatas, null).curStage);
 
+        // Data waiting for its server save is saved there before quitting.
         Restart();
         StartGame(false);
         DataHandler.GoToStage(1, 6);
-        SingleMgr.GameFinishSvSave();
+        SingleMgr.CheckSaveData(true);
+        Input.Press(KeyCode.Escape);
+        EngineLoop.Step();
+        GameObject.Find("Popup2Button").GetComponent<IVPp2Button>().BtnYesPressed();
+        Assert.True(EngineLoop.RunUntil(() => OpenPopupText("Toast1") == LocalizationText.GetText("msg_exitsave"), 1f));
         Assert.True(EngineLoop.RunUntil(() => EngineLoop.IsQuit, 10f));
         Assert.Equal(106, ServerSave()["playUser"].Value<int>("curStage"));
     }
@@ -206,6 +231,6 @@ public class StartTests : GameTestBase
     {
         StartGame(true);
         SingleMgr.MoveContent(eEventMoveType.EnhancePoint);
-        Assert.True(GameObject.Find("EnhanceMgr").transform.Find("canvasUi").GetComponent<Canvas>().enabled);
+        Assert.True(GameObject.Find("EnhanceMgr").transform.Find("canvasUiParent/canvasUi").GetComponent<Canvas>().enabled);
     }
 }

@@ -46,8 +46,8 @@ public class UiTests : TestBase
     public void OneAndTwoButtonPopupsShowTheirTextsRunTheirActionOnceAndClose()
     {
         var ui = Make<GameUIMgr>();
-        var pp1 = ui.transform.Find("canvasPopup/Popup1Button").GetComponent<IVPp1Button>();
-        var pp2 = ui.transform.Find("canvasPopup/Popup2Button").GetComponent<IVPp2Button>();
+        var pp1 = ui.transform.Find("canvasPopupParent/canvasPopup/Popup1Button").GetComponent<IVPp1Button>();
+        var pp2 = ui.transform.Find("canvasPopupParent/canvasPopup/Popup2Button").GetComponent<IVPp2Button>();
         int yes = 0, no = 0;
         GameUIMgr.SOpenPopup1Button("Saved", () => yes++);
         Assert.Equal(new[] { "Notice", "Saved", "OK" }, new[] { Txt(pp1, "txtTitle").text, Txt(pp1, "txtMsg").text, Txt(pp1, "btnYes/txt").text });
@@ -83,7 +83,7 @@ public class UiTests : TestBase
     {
         var ui = Make<GameUIMgr>();
         GameUIMgr.SOpenToast("first", 1f, 1);
-        var toast = ui.transform.Find("canvasPopup/Toast1").GetComponent<IVPpToast>();
+        var toast = ui.transform.Find("canvasPopupParent/canvasPopup/Toast1").GetComponent<IVPpToast>();
         Assert.Equal("first", Txt(toast, "txtMsg").text);
         EngineLoop.RunSeconds(1.1f);
         Assert.True(toast.IsOpen());
@@ -101,7 +101,7 @@ public class UiTests : TestBase
     public void GoodsPopupListsTheGoodsByNameAndCountAndReleasesItsTilesOnYes()
     {
         var ui = Make<GameUIMgr>();
-        Transform pp = ui.transform.Find("canvasPopup/PopupGoods");
+        Transform pp = ui.transform.Find("canvasPopupParent/canvasPopup/PopupGoods");
         int yes = 0;
         GameUIMgr.SOpenPopupGoods(new[] { Goods(eItemType.Cash, 11, 1500), Goods(eItemType.Credit, 1, 20) }, () => yes++, null);
         Assert.Equal("Rewards received", Txt(pp, "titlebg/txtTitle").text);
@@ -224,7 +224,7 @@ public class UiTests : TestBase
     public void GoodsInfoOpensWithEachCurrencyAndClosesWithTheBackButton()
     {
         var info = Make<GoodsInfo>();
-        Canvas canvas = info.transform.Find("canvasUi").GetComponent<Canvas>();
+        Canvas canvas = info.transform.Find("canvasUiParent/canvasUi").GetComponent<Canvas>();
         Assert.False(GoodsInfo.SCloseMenu());
         info.OpenGoodsInfo();
         Assert.True(canvas.enabled);
@@ -260,9 +260,9 @@ public class UiTests : TestBase
     public void AwakenSlotShowsItsAbilityAndItsLockKeepsItThroughRerollsButNotDuringAutoReroll()
     {
         EnhanceMgr mgr = OpenAwaken(2, 3, -1);
-        AwakenItem first = mgr.transform.Find("canvasUi/Awaken/AwakenItem0").GetComponent<AwakenItem>();
-        AwakenItem second = mgr.transform.Find("canvasUi/Awaken/AwakenItem1").GetComponent<AwakenItem>();
-        AwakenItem third = mgr.transform.Find("canvasUi/Awaken/AwakenItem2").GetComponent<AwakenItem>();
+        AwakenItem first = mgr.transform.Find("canvasUiParent/canvasUi/Awaken/AwakenItem0").GetComponent<AwakenItem>();
+        AwakenItem second = mgr.transform.Find("canvasUiParent/canvasUi/Awaken/AwakenItem1").GetComponent<AwakenItem>();
+        AwakenItem third = mgr.transform.Find("canvasUiParent/canvasUi/Awaken/AwakenItem2").GetComponent<AwakenItem>();
         Assert.True(Shown(first, "AwakenUnlock"));
         Assert.Equal(("Critical Damage +10%", Global.CLR_RarityBack[3]), (Txt(first, "AwakenUnlock/txtEffect").text, Txt(first, "AwakenUnlock/txtEffect").color));
         Assert.Equal(("Empty", false), (Txt(second, "AwakenUnlock/txtEffect").text, Shown(second, "AwakenUnlock/btnLock")));
@@ -321,7 +321,7 @@ public class UiTests : TestBase
         mgr.BtnAutoReroll();
         Assert.False(EnhanceMgr.GetAutoReroll());
         Assert.Equal(1, DataHandler.AwakenSlot.extras[0][0]);
-        Assert.Equal("Not enough goods.", Txt(ui, "canvasPopup/Toast1/txtMsg").text);
+        Assert.Equal("Not enough goods.", Txt(ui, "canvasPopupParent/canvasPopup/Toast1/txtMsg").text);
     }
 
     [Fact]
@@ -329,7 +329,7 @@ public class UiTests : TestBase
     {
         var guardian = Make<GuardianMgr>();
         guardian.OpenGuardian(1);
-        EfcAddItem item = guardian.transform.Find("efcAddItems0").GetComponent<EfcAddItem>();
+        EfcAddItem item = guardian.transform.Find("efcAddItems0Parent/efcAddItems0").GetComponent<EfcAddItem>();
         item.Init();
         item.SetChangeOpen(false);
         item.SetCondition(4);
@@ -340,7 +340,7 @@ public class UiTests : TestBase
         Assert.Equal((true, false), (Shown(item, "open"), Shown(item, "close")));
         Assert.Equal(("Critical Damage +10%", Global.CLR_RarityBack[3]), (Txt(item, "open/txtAbility").text, Txt(item, "open/txtAbility").color));
 
-        TextMeshProUGUI cost = Txt(guardian, "canvasUi/txtEfcAddCost");
+        TextMeshProUGUI cost = Txt(guardian, "canvasUiParent/canvasUi/txtEfcAddCost");
         Assert.Equal("200", cost.text);
         Toggle tgl = item.GetComponent<Toggle>();
         tgl.onValueChanged.AddListener(item.ToggleLock);
@@ -352,12 +352,12 @@ public class UiTests : TestBase
         // A bag slot (type 200 in its prefab) reprices the bag.
         var bag = Make<BagMgr>();
         bag.OpenBag(0);
-        EfcAddItem bagItem = bag.transform.Find("efcAddItems0").GetComponent<EfcAddItem>();
+        EfcAddItem bagItem = bag.transform.Find("efcAddItems0Parent/efcAddItems0").GetComponent<EfcAddItem>();
         SetSerialized(bagItem, "iType", 200);
         bagItem.Init();
         bagItem.GetComponent<Toggle>().onValueChanged.AddListener(bagItem.ToggleLock);
         bagItem.GetComponent<Toggle>().isOn = true;
-        Assert.Equal(("200", "400"), (Txt(bag, "canvasUi/txtEfcAddCost").text, cost.text));
+        Assert.Equal(("200", "400"), (Txt(bag, "canvasUiParent/canvasUi/txtEfcAddCost").text, cost.text));
     }
 
     [Fact]
@@ -369,8 +369,8 @@ public class UiTests : TestBase
         for (int i = 0; i < 5; i++)
             PvpMgr.SResultPvp(1, 50, 0, 10, 10);
         pvp.OpenPvp();
-        PvpRewItem first = pvp.transform.Find("canvasUi/Rewards/PvpRewItem0").GetComponent<PvpRewItem>();
-        PvpRewItem second = pvp.transform.Find("canvasUi/Rewards/PvpRewItem1").GetComponent<PvpRewItem>();
+        PvpRewItem first = pvp.transform.Find("canvasUiParent/canvasUi/Rewards/PvpRewItem0").GetComponent<PvpRewItem>();
+        PvpRewItem second = pvp.transform.Find("canvasUiParent/canvasUi/Rewards/PvpRewItem1").GetComponent<PvpRewItem>();
         Assert.Equal(("5 tries", "10 tries"), (Txt(first, "txtCond").text, Txt(second, "txtCond").text));
         Assert.Equal(("2_11", "100"), (SpriteName(first, "GoodsItem/icon"), Txt(first, "GoodsItem/txtCount").text));
         Assert.Equal(Color.clear, first.transform.Find("GoodsItem").GetComponent<Image>().color);
@@ -389,7 +389,7 @@ public class UiTests : TestBase
     public void TabBarShowsItsArrowsAsItScrolls()
     {
         var tab = Make<TabWrapTop>();
-        ScrollRect bar = tab.transform.Find("scrollTopBar").GetComponent<ScrollRect>();
+        ScrollRect bar = tab.transform.Find("scrollTopBarParent/scrollTopBar").GetComponent<ScrollRect>();
         EngineLoop.Step();
         bool[] Arrows() { return new[] { Shown(bar, "LeftArrow"), Shown(bar, "RightArrow") }; }
         bar.horizontalNormalizedPosition = 0f;
@@ -417,9 +417,9 @@ public class UiTests : TestBase
         Assert.All(names.nameEffectText.Take(4), go => Assert.False(go.activeSelf));
 
         Assert.Equal(new Color(166 / 255f, 166 / 255f, 166 / 255f, 178 / 255f), check.image.color);
-        check.transform.Find("toggle").GetComponent<Toggle>().isOn = true;
+        check.transform.Find("toggleParent/toggle").GetComponent<Toggle>().isOn = true;
         Assert.Equal(Color.white, check.image.color);
-        checkImg.transform.Find("toggle").GetComponent<Toggle>().isOn = true;
+        checkImg.transform.Find("toggleParent/toggle").GetComponent<Toggle>().isOn = true;
         Assert.Equal(Color.black, checkImg.image.color);
     }
 

@@ -17,7 +17,7 @@ public static class Program
 
         var title = new GameObject("Title");
         title.AddComponent<MainMgr>();
-        Button btnGuest = title.transform.Find("canvasMain/LoginPanels/btnGuest").GetComponent<Button>();
+        Button btnGuest = title.transform.Find("canvasMainParent/canvasMain/LoginPanels/btnGuest").GetComponent<Button>();
         GameObject goLogin = btnGuest.transform.parent.gameObject;
         bool bpressed = false;
 

@@ -1,8 +1,9 @@
 // Stand-in for the scene and prefab data the engine would load: a component's null serialized
-// references get blank objects when it is added. Fields named prf* are prefabs (assets kept out
-// of the scene until instantiated); a serialized array gets ArrayCount blank entries, and an empty
-// serialized dictionary of objects keyed by int gets them under keys 1..ArrayCount. A blank
-// object whose children are counted or listed before it has any gets ChildCount blank children.
+// references get blank objects, each under a blank parent of its own, when it is added. Fields
+// named prf* are prefabs (assets kept out of the scene until instantiated); a serialized array
+// gets ArrayCount blank entries, and an empty serialized dictionary of objects keyed by int gets
+// them under keys 1..ArrayCount. A blank object whose children are counted or listed before it
+// has any gets ChildCount blank children.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,7 +93,13 @@ namespace UnityEngine
                 foreach (Component filling in listFilling)
                     if (type.IsInstanceOfType(filling) && filling != owner) return filling;
                 GameObject go = NewBlank(name, bprefab);
-                if (!bprefab) go.transform.SetParent(owner.transform, false);
+                if (!bprefab)
+                {
+                    // A scene object has a parent of its own in the hierarchy, a blank one here.
+                    GameObject parent = NewBlank(name + "Parent", false);
+                    parent.transform.SetParent(owner.transform, false);
+                    go.transform.SetParent(parent.transform, false);
+                }
                 if (type == typeof(GameObject)) return go;
                 if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
                 return go.AddComponent(type);
