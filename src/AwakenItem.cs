@@ -91,6 +91,7 @@ public class AwakenItem : MonoBehaviour
 			isUnlock = true;
 			awakenUnlock.SetActive(true);
 			awakenLock.SetActive(false);
+			SetIsUnlock(DataHandler.AwakenSlot.awakenUnlock[DataHandler.AwakenSlot.usePreset][key - 1]);
 			// A negative extra id marks an empty slot; it cannot be locked, so the line it gets from a
 			// reroll starts unlocked.
 			if (DataHandler.GetServerAwakenSlots().extras[DataHandler.AwakenSlot.usePreset][key - 1] < 0)

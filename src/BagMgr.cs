@@ -68,6 +68,8 @@ public class BagMgr : MonoBehaviour
         iTab = itab;
         for (int i = 0; i < goTabs.Length; i++)
             goTabs[i].SetActive(i == iTab);
+        // The player's gear data holds no extra lines, so the slots show empty.
+        EfcAddItem.SetLines(efcAddItems, null);
         SetEfcAddCost();
         canvasUi.enabled = true;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Numerics;
 using UnityEngine;
 using IVDataFormat;
@@ -75,7 +76,7 @@ public static partial class DataHandler
         PlayCostume = new nPlayCostume();
         AwakenSlot = new nAwakenSlot { extras = NewPresets(Const.presetCount, Const.awakenSlotCount), awakenUnlock = new bool[Const.presetCount][] };
         for (int i = 0; i < Const.presetCount; i++)
-            AwakenSlot.awakenUnlock[i] = new bool[Const.awakenSlotCount];
+            AwakenSlot.awakenUnlock[i] = Enumerable.Repeat(true, Const.awakenSlotCount).ToArray();
         pvpPlay = new nPlayPvp();
         PlayerDailyRecord = new nPlayRecord();
         PlayerTotalRecord = new nPlayRecord();

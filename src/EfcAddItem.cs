@@ -21,6 +21,32 @@ public class EfcAddItem : MonoBehaviour
 		return ilocked;
 	}
 
+	/// <summary>
+	/// Sets the slots up from the lines their owner holds; the slots past them open at a later
+	/// awakening. An owner with no lines in the player's data (null) shows its slots empty.
+	/// </summary>
+	public static void SetLines(EfcAddItem[] items, int[] lines)
+	{
+		for (int i = 0; i < items.Length; i++)
+		{
+			items[i].Init();
+			if (lines == null)
+			{
+				items[i].SetEffect(-1);
+			}
+			else if (i < lines.Length)
+			{
+				items[i].SetOpen(true);
+				items[i].SetEffect(lines[i]);
+			}
+			else
+			{
+				items[i].SetOpen(false);
+				items[i].SetCondition(i + 1);
+			}
+		}
+	}
+
 	[SerializeField]
 	private int iType;
 

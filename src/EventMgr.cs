@@ -1,12 +1,14 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using IVDataFormat;
 
 /// <summary>
-/// Events: the hot time (event 5) that raises the drop rates while it runs, the event screen opened
-/// from an event tab, the trade event's exchange and the grow event's mission rewards.
+/// Events: the hot time (event 5) that raises the drop rates while it runs, the event list with a
+/// tab for each running event, the event screen opened from a tab, the trade event's exchange and
+/// the grow event's mission rewards.
 /// </summary>
 public class EventMgr : MonoBehaviour
 {
@@ -17,6 +19,13 @@ public class EventMgr : MonoBehaviour
     /// Whether the hot time's stats are on in BuffMgr; it changes only through CheckHotTimeOnOff.
     /// </summary>
     static bool bHotTime = false;
+
+    [SerializeField] Canvas canvasList;
+    [SerializeField] EventTab prfEventTab;
+    /// <summary>
+    /// Made when the list first opens.
+    /// </summary>
+    List<EventTab> listTabs;
 
     [SerializeField] Canvas canvasUi;
     Image imgEvent;
@@ -50,6 +59,7 @@ public class EventMgr : MonoBehaviour
         goShopTimer = trf.Find("ShopTimer").gameObject;
         txtShopTimer = goShopTimer.transform.Find("txtTimer").GetComponent<TextMeshProUGUI>();
         canvasUi.enabled = false;
+        canvasList.enabled = false;
     }
 
     void Start()
@@ -128,7 +138,41 @@ public class EventMgr : MonoBehaviour
 
     #endregion
 
-    #region Event screen
+    #region Event list and screen
+
+    /// <summary>
+    /// One tab for each event that has started and not ended, as the list first opens.
+    /// </summary>
+    public void OpenEventList()
+    {
+        if (listTabs == null)
+        {
+            listTabs = new List<EventTab>();
+            DateTime now = TimeUtils.Now();
+            foreach (dEvent ev in DataHandler.GetEvents().Values)
+            {
+                if (ToUtc(ev.startAt) > now || now >= ToUtc(ev.endAt))
+                    continue;
+                EventTab tab = Instantiate(prfEventTab, canvasList.transform);
+                tab.SetKey(ev.id);
+                tab.FirstOpen();
+                listTabs.Add(tab);
+            }
+        }
+        else
+        {
+            foreach (EventTab tab in listTabs)
+                tab.SecondOpen();
+        }
+        canvasList.enabled = true;
+    }
+
+    public void CloseEventList()
+    {
+        canvasList.enabled = false;
+        foreach (EventTab tab in listTabs)
+            tab.Close();
+    }
 
     public static void SOpenEvent(int key, Sprite img, Color bg, string title, string explain, string timer, string shopTimer = null, bool soloupdate = true)
     {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using IVDataFormat;
 
 /// <summary>
 /// The guardian screen (growth and awakening tabs, with the price of rerolling the awakening's
@@ -50,7 +51,12 @@ public class GuardianMgr : MonoBehaviour
             goTabs[i].SetActive(i == iTab);
         canvasUi.enabled = true;
         if (iTab == I_TabAwaken)
+        {
+            // The guardian in play is guardian 1.
+            nPlayGuardian guardian = DataHandler.GetPlayGuardian(1);
+            EfcAddItem.SetLines(efcAddItems, guardian == null ? null : guardian.extras);
             SetEfcAddCost();
+        }
     }
 
     public void CloseGuardian()

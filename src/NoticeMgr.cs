@@ -154,8 +154,7 @@ public class NoticeMgr : MonoBehaviour
 
         canvasNoticeUI.enabled = true;
 
-        // Checked after the possible refresh request, but that request finishes later, so this
-        // reflects the notices already loaded.
+        // Follows the notices already loaded; a refresh's answer sets it again when it comes.
         if(DataHandler.GetNotices().Length == 0)
         {
             txtNoNotice.gameObject.SetActive(true);
@@ -269,6 +268,7 @@ public class NoticeMgr : MonoBehaviour
         // first open builds the list from it.
         if(!bInitNeedNotice)
         {
+            txtNoNotice.gameObject.SetActive(data.sysNotice.Length == 0);
             // A changed count means the index list is trimmed or extended to match and the
             // scroller reloads. The same count only redraws the visible cells.
             if (notices.Count != data.sysNotice.Length)

@@ -1,10 +1,11 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 using IVDataFormat;
 
 /// <summary>
-/// The setting screen (system and account tabs) and the saved settings it keeps: sound, and the
-/// test mode that shows the battle's damage meter.
+/// The setting screen (system and account tabs) and the saved settings it keeps: sound,
+/// notifications, and the test mode that shows the battle's damage meter.
 /// </summary>
 public class SettingMgr : MonoBehaviour
 {
@@ -29,6 +30,24 @@ public class SettingMgr : MonoBehaviour
         canvasSetting.enabled = false;
         // Read once here: the battle asks for it on every hit.
         bTest = ES3.Load<bool>(Global.ES3_TestMod, false);
+        InitNotifyToggle("tglNotify", Global.ES3_Notify, NotifyMgr.SetNotifiON);
+        InitNotifyToggle("tglNightNotify", Global.ES3_NightNotify, NotifyMgr.SetnightNotifiON);
+    }
+
+    /// <summary>
+    /// The saved setting goes to NotifyMgr at the start; the toggle saves each change and hands it on.
+    /// </summary>
+    void InitNotifyToggle(string strname, string strkey, Action<bool> actionset)
+    {
+        bool bon = ES3.Load<bool>(strkey, true);
+        actionset(bon);
+        Toggle tgl = goTabSys.transform.Find(strname).GetComponent<Toggle>();
+        tgl.SetIsOnWithoutNotify(bon);
+        tgl.onValueChanged.AddListener(b =>
+        {
+            ES3.Save(strkey, b);
+            actionset(b);
+        });
     }
 
     /// <summary>

@@ -44,6 +44,7 @@ public class NoticeTimeTests : GameTestBase
         Assert.True(canvas.enabled);
         Assert.True(EngineLoop.RunUntil(() => NoticeTitles(mgr).Length == 2, 5f));
         Assert.Equal(new[] { "メンテナンスのお知らせ", "イベントのお知らせ" }, NoticeTitles(mgr));
+        Assert.False(canvas.transform.Find("txtNoNotice").gameObject.activeSelf);
 
         // A notice opens in detail and the board closes.
         NoticeCell cell = (NoticeCell)mgr.GetComponentInChildren<EScrController>(true).scroller.ActiveCellViews[1];
@@ -87,9 +88,11 @@ public class NoticeTimeTests : GameTestBase
     {
         StartGame(true);
         TimeUtils.SetNetworkTime(new DateTime(2027, 3, 1, 11, 30, 0, DateTimeKind.Utc), false);
-        var tab = Make<EventTab>();
-        tab.SetKey(1);
-        tab.FirstOpen();
+        var mgr = UnityEngine.Object.FindObjectOfType<EventMgr>();
+        mgr.OpenEventList();
+        EventTab[] tabs = mgr.GetComponentsInChildren<EventTab>();
+        Assert.Equal(3, tabs.Length);
+        EventTab tab = tabs[0];
         Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString("evimg_exchange.png", "") == "1", 5f));
         string local = Path.Combine(strDataPath, "Events", "exchange.png");
         Assert.Equal(File.ReadAllBytes(ServerImage("exchange.png")), File.ReadAllBytes(local));
@@ -100,11 +103,24 @@ public class NoticeTimeTests : GameTestBase
         Assert.Equal("Shop period : 307d 12h", tab.transform.Find("bgDoubleTime/txtTabLimitShopTime").GetComponent<TextMeshProUGUI>().text);
 
         tab.BtnOpenEvent();
-        Transform ev = GameObject.Find("EventMgr").GetComponentInChildren<Canvas>(true).transform;
+        Transform ev = mgr.transform.Find("canvasUiParent/canvasUi");
         Assert.True(ev.GetComponent<Canvas>().enabled);
         Assert.Same(img.sprite, ev.Find("imgEvent").GetComponent<Image>().sprite);
         Assert.Equal("Collect event tokens and trade them for rewards.", ev.Find("txtExplain").GetComponent<TextMeshProUGUI>().text);
         Assert.Equal("Shop period : 307d 12h", ev.Find("ShopTimer/txtTimer").GetComponent<TextMeshProUGUI>().text);
+
+        // Closed, the tabs let their banners go; opened again, they ask for them.
+        mgr.CloseEventList();
+        Assert.Null(img.sprite);
+        mgr.OpenEventList();
+        Assert.True(EngineLoop.RunUntil(() => img.sprite != null, 5f));
+        Assert.Equal(3, mgr.GetComponentsInChildren<EventTab>().Length);
+
+        // Once the events have ended, a new list holds no tab.
+        TimeUtils.SetNetworkTime(new DateTime(2028, 1, 1, 0, 0, 0, DateTimeKind.Utc), false);
+        var later = Make<EventMgr>();
+        later.OpenEventList();
+        Assert.Empty(later.GetComponentsInChildren<EventTab>(true));
     }
 
     [Fact]
@@ -159,20 +175,28 @@ public class NoticeTimeTests : GameTestBase
     [Fact]
     public void PauseSchedulesTheLocalizedEndOfDayNotificationAsTheSettingsAllow()
     {
+        ES3.Save(Global.ES3_Notify, false);
         Application.systemLanguage = SystemLanguage.Japanese;
         StartGame(true);
         Application.systemLanguage = SystemLanguage.English;
         Assert.Contains(AndroidNotificationCenter.Channels, c => c.Id == "myChannel");
-        NotifyMgr.SetnightNotifiON(false);
+        EngineLoop.SendApplicationPause(true);
+        Assert.Empty(AndroidNotificationCenter.Scheduled);
+        EngineLoop.SendApplicationPause(false);
+
+        // The setting screen's toggles save a change and hand it on.
+        Transform sys = GameObject.Find("SettingMgr").transform.Find("canvasSettingParent/canvasSetting/SettingSys");
+        Toggle tgl = sys.Find("tglNotify").GetComponent<Toggle>();
+        Assert.False(tgl.isOn);
+        tgl.isOn = true;
+        sys.Find("tglNightNotify").GetComponent<Toggle>().isOn = false;
+        Assert.Equal((true, false), (ES3.Load<bool>(Global.ES3_Notify, false), ES3.Load<bool>(Global.ES3_NightNotify, true)));
+        Assert.False((bool)typeof(NotifyMgr).GetField("midNightNotifiOn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
         EngineLoop.SendApplicationPause(true);
         AndroidNotification sent = AndroidNotificationCenter.Scheduled.Single().Notification;
         Assert.Equal("報酬がたまっています！", sent.Title);
         Assert.Equal("戻って放置報酬を受け取りましょう。", sent.Text);
         EngineLoop.SendApplicationPause(false);
-        Assert.Empty(AndroidNotificationCenter.Scheduled);
-
-        NotifyMgr.SetNotifiON(false);
-        EngineLoop.SendApplicationPause(true);
         Assert.Empty(AndroidNotificationCenter.Scheduled);
     }
 

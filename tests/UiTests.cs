@@ -103,9 +103,9 @@ public class UiTests : TestBase
         var ui = Make<GameUIMgr>();
         Transform pp = ui.transform.Find("canvasPopupParent/canvasPopup/PopupGoods");
         int yes = 0;
-        GameUIMgr.SOpenPopupGoods(new[] { Goods(eItemType.Cash, 11, 1500), Goods(eItemType.Credit, 1, 20) }, () => yes++, null);
+        GameUIMgr.SOpenPopupGoods(new[] { Goods(eItemType.Cash, 11, 1500), Goods(eItemType.Chest, 2, 1) }, () => yes++, null);
         Assert.Equal("Rewards received", Txt(pp, "titlebg/txtTitle").text);
-        Assert.Equal(new[] { "Diamond", "1.5K", "Gold", "20" }, new[] { Txt(pp, "wrapper/wrapper0/txtName").text, Txt(pp, "wrapper/wrapper0/txtCount").text, Txt(pp, "wrapper/wrapper1/txtName").text, Txt(pp, "wrapper/wrapper1/txtCount").text });
+        Assert.Equal(new[] { "Diamond", "1.5K", "Treasure Chest", "1" }, new[] { Txt(pp, "wrapper/wrapper0/txtName").text, Txt(pp, "wrapper/wrapper0/txtCount").text, Txt(pp, "wrapper/wrapper1/txtName").text, Txt(pp, "wrapper/wrapper1/txtCount").text });
         Assert.Equal("2_11", SpriteName(pp, "wrapper/wrapper0/icon"));
         Assert.Equal(new[] { true, true, false }, new[] { Shown(pp, "wrapper/wrapper0"), Shown(pp, "wrapper/wrapper1"), Shown(pp, "wrapper/wrapper2") });
         Assert.Equal((200f, 140f), (pp.GetComponent<RectTransform>().sizeDelta.y, pp.Find("wrapper").GetComponent<RectTransform>().sizeDelta.y));
@@ -115,6 +115,16 @@ public class UiTests : TestBase
         Assert.Equal(1, yes);
         Assert.Null(Txt(pp, "wrapper/wrapper0/txtName").text);
         Assert.Null(SpriteName(pp, "wrapper/wrapper0/icon"));
+
+        // Every goods row of the data files has its name in each language.
+        foreach (var (file, type) in new[] { ("Gear", 0), ("PetRarity", 11), ("SkillActive", 13), ("SpellRarity", 14), ("CosCloth", 18), ("Box", 20) })
+            foreach (var row in Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Data", file + ".json"))))
+                foreach (string lang in new[] { "KO", "EN", "JA" })
+                {
+                    LocalizationText.SetLanguage(lang);
+                    Assert.DoesNotContain("goods", FormatString.GetGoodsName(type == 0 ? (int)row["type"] : type, (int)row["id"]));
+                }
+        LocalizationText.SetLanguage("EN");
 
         // Twelve goods take two lines.
         GameUIMgr.SOpenPopupGoods(Enumerable.Repeat(Goods(eItemType.Credit, 1, 5), 12).ToArray(), null, "Box");
@@ -269,10 +279,24 @@ public class UiTests : TestBase
         Assert.False(Shown(third, "AwakenUnlock"));
         Assert.Equal("Opens at awaken 3", Txt(third, "AwakenLock/txtUnlockCondition").text);
 
+        Assert.False(first.GetIsAbilityLock());
         Toggle tglLock = first.transform.Find("AwakenUnlock/btnLock").GetComponent<Toggle>();
         tglLock.onValueChanged.AddListener(_ => first.AwakenLockButton());
         tglLock.isOn = true;
         Assert.False(ES3.Load<nAwakenSlot>("awakenSlot", Global.ES3_CharAwaken, null).awakenUnlock[0][0]);
+
+        // After a restart the screen sets the line up locked, as saved.
+        DataHandler.SaveData();
+        EngineLoop.Reset();
+        DataHandler.InitPlayData();
+        DataHandler.LoadData();
+        mgr = Make<EnhanceMgr>();
+        mgr.OpenEnhance(2);
+        first = mgr.transform.Find("canvasUiParent/canvasUi/Awaken/AwakenItem0").GetComponent<AwakenItem>();
+        second = mgr.transform.Find("canvasUiParent/canvasUi/Awaken/AwakenItem1").GetComponent<AwakenItem>();
+        tglLock = first.transform.Find("AwakenUnlock/btnLock").GetComponent<Toggle>();
+        tglLock.onValueChanged.AddListener(_ => first.AwakenLockButton());
+        Assert.True(tglLock.isOn);
         // One locked line costs 2 stones a reroll; the empty line it fills is not locked.
         mgr.BtnReroll();
         mgr.BtnReroll();
@@ -327,18 +351,15 @@ public class UiTests : TestBase
     [Fact]
     public void ExtraOptionSlotShowsItsEffectAndItsLockRepricesItsManager()
     {
+        // Guardian 1 holds one line; the next opens at guardian awaken 2.
+        DataHandler.GetPlayGuardians()[1] = new nPlayGuardian { id = 1, lv = 1, extras = new[] { 3 } };
         var guardian = Make<GuardianMgr>();
         guardian.OpenGuardian(1);
         EfcAddItem item = guardian.transform.Find("efcAddItems0Parent/efcAddItems0").GetComponent<EfcAddItem>();
-        item.Init();
-        item.SetChangeOpen(false);
-        item.SetCondition(4);
-        Assert.Equal((false, true), (Shown(item, "open"), Shown(item, "close")));
-        Assert.Equal("Opens at guardian awaken 4", item.transform.Find("close").GetChild(0).GetComponent<TextMeshProUGUI>().text);
-        item.SetChangeOpen(true);
-        item.SetEffect(3);
-        Assert.Equal((true, false), (Shown(item, "open"), Shown(item, "close")));
+        EfcAddItem next = guardian.transform.Find("efcAddItems1Parent/efcAddItems1").GetComponent<EfcAddItem>();
+        Assert.Equal((true, false, false, true), (Shown(item, "open"), Shown(item, "close"), Shown(next, "open"), Shown(next, "close")));
         Assert.Equal(("Critical Damage +10%", Global.CLR_RarityBack[3]), (Txt(item, "open/txtAbility").text, Txt(item, "open/txtAbility").color));
+        Assert.Equal("Opens at guardian awaken 2", next.transform.Find("close").GetChild(0).GetComponent<TextMeshProUGUI>().text);
 
         TextMeshProUGUI cost = Txt(guardian, "canvasUiParent/canvasUi/txtEfcAddCost");
         Assert.Equal("200", cost.text);
@@ -353,8 +374,8 @@ public class UiTests : TestBase
         var bag = Make<BagMgr>();
         bag.OpenBag(0);
         EfcAddItem bagItem = bag.transform.Find("efcAddItems0Parent/efcAddItems0").GetComponent<EfcAddItem>();
+        Assert.Equal("Empty", Txt(bagItem, "open/txtAbility").text);
         SetSerialized(bagItem, "iType", 200);
-        bagItem.Init();
         bagItem.GetComponent<Toggle>().onValueChanged.AddListener(bagItem.ToggleLock);
         bagItem.GetComponent<Toggle>().isOn = true;
         Assert.Equal(("200", "400"), (Txt(bag, "canvasUiParent/canvasUi/txtEfcAddCost").text, cost.text));
