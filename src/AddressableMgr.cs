@@ -12,10 +12,8 @@ using Spine;
 /// nobody uses them. Icons come from Resources and are kept once loaded. One manager lives for the
 /// whole run, made on first use.
 /// </summary>
-public class AddressableMgr : MonoBehaviour
+public class AddressableMgr : Singleton<AddressableMgr>
 {
-    private static AddressableMgr curMgr;
-
     /// <summary>
     /// Releases counted by SAddUnload before they are unloaded together.
     /// </summary>
@@ -91,38 +89,16 @@ public class AddressableMgr : MonoBehaviour
     readonly List<CosLoad> listUnused = new List<CosLoad>();
     readonly Dictionary<string, Sprite> dicIcons = new Dictionary<string, Sprite>();
 
-    /// <summary>
-    /// Loads running at once; one until Init sets it.
-    /// </summary>
     int iMaxLoading = 1;
     int iLoading = 0;
     int iAddUnload = 0;
-
-    static AddressableMgr Mgr
-    {
-        get
-        {
-            if (curMgr == null)
-            {
-                GameObject obj = new GameObject("AddressableMgr");
-                DontDestroyOnLoad(obj);
-                obj.AddComponent<AddressableMgr>();
-            }
-            return curMgr;
-        }
-    }
-
-    void Awake()
-    {
-        curMgr = this;
-    }
 
     /// <summary>
     /// imaxloading is how many costume loads run at once.
     /// </summary>
     public static void Init(int imaxloading)
     {
-        AddressableMgr mgr = Mgr;
+        AddressableMgr mgr = Instance;
         mgr.iMaxLoading = Mathf.Max(1, imaxloading);
         mgr.Pump();
     }
@@ -134,7 +110,7 @@ public class AddressableMgr : MonoBehaviour
 
     public static void LoadWeaponSpine(int id, Action<Skin> actioncomp)
     {
-        Mgr.LoadCos(WeaponKey(id), actioncomp, false);
+        Instance.LoadCos(WeaponKey(id), actioncomp, false);
     }
 
     /// <summary>
@@ -143,17 +119,17 @@ public class AddressableMgr : MonoBehaviour
     /// </summary>
     public static void LoadWeaponAdd(int id)
     {
-        Mgr.LoadCos<Skin>(WeaponKey(id), null, false);
+        Instance.LoadCos<Skin>(WeaponKey(id), null, false);
     }
 
     public static void LoadClothSpine(int id, Action<Texture2D> actioncomp)
     {
-        Mgr.LoadCos(ClothKey(id), actioncomp, false);
+        Instance.LoadCos(ClothKey(id), actioncomp, false);
     }
 
     public static void LoadClothAdd(int id)
     {
-        Mgr.LoadCos<Texture2D>(ClothKey(id), null, false);
+        Instance.LoadCos<Texture2D>(ClothKey(id), null, false);
     }
 
     /// <summary>
@@ -161,17 +137,17 @@ public class AddressableMgr : MonoBehaviour
     /// </summary>
     public static void LoadClothSpineSoon(int id, Action<Texture2D> actioncomp)
     {
-        Mgr.LoadCos(ClothKey(id), actioncomp, true);
+        Instance.LoadCos(ClothKey(id), actioncomp, true);
     }
 
     public static void ReleaseWeaponSpine(int id)
     {
-        Mgr.ReleaseCos(WeaponKey(id));
+        Instance.ReleaseCos(WeaponKey(id));
     }
 
     public static void ReleaseClothSpine(int id)
     {
-        Mgr.ReleaseCos(ClothKey(id));
+        Instance.ReleaseCos(ClothKey(id));
     }
 
     /// <summary>
@@ -181,7 +157,7 @@ public class AddressableMgr : MonoBehaviour
     {
         string key = ClothKey(id);
         CosLoad load;
-        if (!Mgr.dicCosLoads.TryGetValue(key, out load))
+        if (!Instance.dicCosLoads.TryGetValue(key, out load))
             return FormatString.CombineAllString(key, " not loaded");
 
         string state = !load.bStarted ? "queued" : load.IsDone() ? "loaded" : "loading";
@@ -256,7 +232,7 @@ public class AddressableMgr : MonoBehaviour
     /// </summary>
     public static void SForceUnload()
     {
-        Mgr.Unload();
+        Instance.Unload();
     }
 
     /// <summary>
@@ -264,7 +240,7 @@ public class AddressableMgr : MonoBehaviour
     /// </summary>
     public static void SAddUnload()
     {
-        AddressableMgr mgr = Mgr;
+        AddressableMgr mgr = Instance;
         mgr.iAddUnload++;
         if (mgr.iAddUnload >= I_AddUnloadMax)
             mgr.Unload();
@@ -292,27 +268,27 @@ public class AddressableMgr : MonoBehaviour
 
     public static Sprite GetIcon(int itype, int id)
     {
-        return Mgr.GetSprite(FormatString.StringFormat("icon/item/{0}_{1}", itype, id));
+        return Instance.GetSprite(FormatString.StringFormat("icon/item/{0}_{1}", itype, id));
     }
 
     public static Sprite GetGoodsIcon(int id)
     {
-        return Mgr.GetSprite(FormatString.StringFormat("icon/goods/{0}", id));
+        return Instance.GetSprite(FormatString.StringFormat("icon/goods/{0}", id));
     }
 
     public static Sprite GetGradeIcon(int igrade)
     {
-        return Mgr.GetSprite(FormatString.StringFormat("icon/grade/grade{0}", igrade));
+        return Instance.GetSprite(FormatString.StringFormat("icon/grade/grade{0}", igrade));
     }
 
     public static Sprite GetGradeLatterIcon(int igrade)
     {
-        return Mgr.GetSprite(FormatString.StringFormat("icon/grade/latter{0}", igrade));
+        return Instance.GetSprite(FormatString.StringFormat("icon/grade/latter{0}", igrade));
     }
 
     public static Sprite GetSkillActiveIconS(int id)
     {
-        return Mgr.GetSprite(FormatString.StringFormat("icon/skill/active_s{0}", id));
+        return Instance.GetSprite(FormatString.StringFormat("icon/skill/active_s{0}", id));
     }
 
     Sprite GetSprite(string key)

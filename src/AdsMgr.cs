@@ -5,36 +5,15 @@ using GoogleMobileAds.Api;
 /// <summary>
 /// The ads SDK. One manager lives for the whole run, made on first use; the SDK is started once.
 /// </summary>
-public class AdsMgr : MonoBehaviour
+public class AdsMgr : Singleton<AdsMgr>
 {
-    private static AdsMgr curMgr;
-
     bool bInitStarted = false;
     bool bSdkAnswered = false;
     bool bReady = false;
 
-    static AdsMgr Mgr
-    {
-        get
-        {
-            if (curMgr == null)
-            {
-                GameObject obj = new GameObject("AdsMgr");
-                DontDestroyOnLoad(obj);
-                obj.AddComponent<AdsMgr>();
-            }
-            return curMgr;
-        }
-    }
-
-    void Awake()
-    {
-        curMgr = this;
-    }
-
     public static void SInit()
     {
-        Mgr.Init();
+        Instance.Init();
     }
 
     void Init()
@@ -62,10 +41,10 @@ public class AdsMgr : MonoBehaviour
     /// </summary>
     public static void SForceStopCoroutines()
     {
-        if (curMgr == null)
+        if (IsNull())
             return;
-        curMgr.StopAllCoroutines();
-        if (!curMgr.bReady)
-            curMgr.bInitStarted = false;
+        Instance.StopAllCoroutines();
+        if (!Instance.bReady)
+            Instance.bInitStarted = false;
     }
 }

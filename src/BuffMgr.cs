@@ -860,10 +860,6 @@ public class BuffMgr
 	{
 		activeLvDamage = ivalue;
 		CalcCharStat(IVDataFormat.eEffectType.SkillDamage);
-		CalcCharStat(IVDataFormat.eEffectType.SkillCool);
-		CalcCharStat(IVDataFormat.eEffectType.HealPerSec);
-		CalcCharStat(IVDataFormat.eEffectType.EnemyAtk);
-		CalcCharStat(IVDataFormat.eEffectType.EnemyHp);
 	}
 
 	public void ChangePassiveStat(IVDataFormat.eEffectType type, long ivalue, bool brecalc)

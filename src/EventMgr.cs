@@ -36,12 +36,6 @@ public class EventMgr : MonoBehaviour
     GameObject goShopTimer;
     TextMeshProUGUI txtShopTimer;
 
-    int iEventKey;
-    /// <summary>
-    /// True when the open event shows one timer; false adds the shop timer (trade, raise, roulette).
-    /// </summary>
-    bool bSoloUpdate = true;
-    float fTick = 0f;
     /// <summary>
     /// The trade waiting for the server save; 0 when none.
     /// </summary>
@@ -65,18 +59,6 @@ public class EventMgr : MonoBehaviour
     void Start()
     {
         SetHotTimeTimer();
-    }
-
-    void Update()
-    {
-        if (!canvasUi.enabled)
-            return;
-        fTick += Time.unscaledDeltaTime;
-        if (fTick >= 1f)
-        {
-            fTick -= 1f;
-            RefreshTimer();
-        }
     }
 
     /// <summary>
@@ -182,8 +164,6 @@ public class EventMgr : MonoBehaviour
 
     void OpenEvent(int key, Sprite img, Color bg, string title, string explain, string timer, string shopTimer, bool soloupdate)
     {
-        iEventKey = key;
-        bSoloUpdate = soloupdate;
         imgEvent.sprite = img;
         imgBg.color = bg;
         txtTitle.text = title;
@@ -191,38 +171,12 @@ public class EventMgr : MonoBehaviour
         txtTimer.text = timer;
         goShopTimer.SetActive(!soloupdate);
         txtShopTimer.text = shopTimer ?? "";
-        fTick = 0f;
         canvasUi.enabled = true;
     }
 
     public void CloseEvent()
     {
         canvasUi.enabled = false;
-    }
-
-    /// <summary>
-    /// The same timers the event tab shows: the event's end, attendance events by their
-    /// attendance row, and the shop three days after the drop period.
-    /// </summary>
-    void RefreshTimer()
-    {
-        dEvent ev = DataHandler.GetEvent(iEventKey);
-        if (ev == null || ToUtc(ev.startAt) > TimeUtils.Now())
-            return;
-        if (bSoloUpdate)
-        {
-            DateTime end = ev.endAt;
-            if (ev.moveType == eEventMoveType.Attend10)
-                end = DataHandler.GetSysAttend()[0].endAt;
-            else if (ev.moveType == eEventMoveType.Attend7)
-                end = DataHandler.GetSysAttend()[2].endAt;
-            txtTimer.text = FormatString.CombineAllString(LocalizationText.GetText("event_time"), " : ", FormatString.TextLeftTimeDH(end));
-        }
-        else
-        {
-            txtTimer.text = FormatString.CombineAllString(LocalizationText.GetText("event_drop_time"), " : ", FormatString.TextLeftTimeDH(ev.endAt));
-            txtShopTimer.text = FormatString.CombineAllString(LocalizationText.GetText("event_shop_time"), " : ", FormatString.TextLeftTimeDH(ev.endAt.AddDays(3.0)));
-        }
     }
 
     #endregion

@@ -1,45 +1,18 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
 /// The in-app billing service. One manager lives for the whole run, made on first use; the store
-/// is started once, with a few retries if it fails. Goods bought are granted by the game server,
-/// never here.
+/// is started once. Goods bought are granted by the game server, never here.
 /// </summary>
-public class IapMgr : MonoBehaviour, IStoreListener
+public class IapMgr : Singleton<IapMgr>, IStoreListener
 {
-    private static IapMgr curMgr;
-
-    const int I_InitTry = 3;
-    const float F_InitRetrySec = 5f;
-
     IStoreController storeController;
     bool bInitStarted = false;
-    bool bWaitStore = false;
-
-    static IapMgr Mgr
-    {
-        get
-        {
-            if (curMgr == null)
-            {
-                GameObject obj = new GameObject("IapMgr");
-                DontDestroyOnLoad(obj);
-                obj.AddComponent<IapMgr>();
-            }
-            return curMgr;
-        }
-    }
-
-    void Awake()
-    {
-        curMgr = this;
-    }
 
     public static void SInit()
     {
-        Mgr.Init();
+        Instance.Init();
     }
 
     void Init()
@@ -47,32 +20,17 @@ public class IapMgr : MonoBehaviour, IStoreListener
         if (bInitStarted)
             return;
         bInitStarted = true;
-        StartCoroutine(InitStore());
-    }
-
-    IEnumerator InitStore()
-    {
-        for (int i = 0; i < I_InitTry && storeController == null; i++)
-        {
-            if (i > 0)
-                yield return YieldInstructionCache.WaitForSeconds(F_InitRetrySec);
-
-            bWaitStore = true;
-            UnityPurchasing.Initialize(this, ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()));
-            yield return new WaitUntil(() => !bWaitStore);
-        }
+        UnityPurchasing.Initialize(this, ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()));
     }
 
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
     {
         storeController = controller;
-        bWaitStore = false;
         Debug.Log("IapMgr - store ready");
     }
 
     public void OnInitializeFailed(InitializationFailureReason error)
     {
-        bWaitStore = false;
         Debug.LogWarning(FormatString.CombineAllString("IapMgr - store failed: ", error.ToString()));
     }
 
@@ -82,10 +40,10 @@ public class IapMgr : MonoBehaviour, IStoreListener
     /// </summary>
     public static void SForceStopCoroutines()
     {
-        if (curMgr == null)
+        if (IsNull())
             return;
-        curMgr.StopAllCoroutines();
-        if (curMgr.storeController == null)
-            curMgr.bInitStarted = false;
+        Instance.StopAllCoroutines();
+        if (Instance.storeController == null)
+            Instance.bInitStarted = false;
     }
 }

@@ -4,15 +4,13 @@ using UnityEngine;
 /// Music and effect sounds. One manager lives for the whole run; it is made on first use and keeps
 /// the music index, so a pause and resume carries on with the same track.
 /// </summary>
-public class SoundMgr : MonoBehaviour
+public class SoundMgr : Singleton<SoundMgr>
 {
-    private static SoundMgr curMgr;
-
     /// <summary>
     /// Effect sounds are on while the effect volume is above zero; battle code checks this before
     /// playing its own sources.
     /// </summary>
-    public static bool EfcOn { get { return Mgr.fEfcVol > 0f; } }
+    public static bool EfcOn { get { return Instance.fEfcVol > 0f; } }
 
     [SerializeField] AudioSource asBgm;
     [SerializeField] AudioSource[] asSfxs;
@@ -28,34 +26,16 @@ public class SoundMgr : MonoBehaviour
     /// </summary>
     int iNextSfx = 0;
 
-    static SoundMgr Mgr
-    {
-        get
-        {
-            if (curMgr == null)
-            {
-                GameObject obj = new GameObject("SoundMgr");
-                DontDestroyOnLoad(obj);
-                obj.AddComponent<SoundMgr>();
-            }
-            return curMgr;
-        }
-    }
-
     void Awake()
     {
-        curMgr = this;
         asBgm.loop = true;
         // A new manager starts with the player's saved sound settings.
         SettingMgr.SLoadSettingSound();
     }
 
-    /// <summary>
-    /// Sets the music switch and the two volumes, as the setting screen saves them.
-    /// </summary>
     public static void SSetSound(bool bbgm, float fbgmvol, float fefcvol)
     {
-        Mgr.SetSound(bbgm, fbgmvol, fefcvol);
+        Instance.SetSound(bbgm, fbgmvol, fefcvol);
     }
 
     void SetSound(bool bbgm, float fbgmvol, float fefcvol)
@@ -76,7 +56,7 @@ public class SoundMgr : MonoBehaviour
     /// </summary>
     public static void SMute()
     {
-        Mgr.SetSound(false, 0f, 0f);
+        Instance.SetSound(false, 0f, 0f);
     }
 
     /// <summary>
@@ -84,7 +64,7 @@ public class SoundMgr : MonoBehaviour
     /// </summary>
     public static void SPlayBgm(int ibgm)
     {
-        Mgr.PlayBgm(ibgm);
+        Instance.PlayBgm(ibgm);
     }
 
     void PlayBgm(int ibgm)
@@ -106,28 +86,24 @@ public class SoundMgr : MonoBehaviour
 
     public static void SPauseBgm()
     {
-        Mgr.asBgm.Pause();
+        Instance.asBgm.Pause();
     }
 
     public static void SResumeBgm()
     {
-        if (Mgr.iBgm >= 0)
-            curMgr.asBgm.UnPause();
+        if (Instance.iBgm >= 0)
+            Instance.asBgm.UnPause();
     }
 
     public static void PrintBgmLog()
     {
-        SoundMgr mgr = Mgr;
+        SoundMgr mgr = Instance;
         Debug.Log(FormatString.StringFormat("BGM {0} playing:{1} on:{2} volume:{3}", mgr.iBgm, mgr.asBgm.isPlaying, mgr.bBgmOn, mgr.fBgmVol));
     }
 
-    /// <summary>
-    /// Plays up to three effects at once; none in any slot is skipped. Nothing sounds while
-    /// effects are off.
-    /// </summary>
     public static void PlaySfx(SoundName a, SoundName b = SoundName.none, SoundName c = SoundName.none)
     {
-        SoundMgr mgr = Mgr;
+        SoundMgr mgr = Instance;
         mgr.PlayOne(a);
         mgr.PlayOne(b);
         mgr.PlayOne(c);
