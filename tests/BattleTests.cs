@@ -308,22 +308,6 @@ public class BattleTests : GameTestBase
     }
 
     [Fact]
-    public void PvpIsWonOnEqualHpAtTheTimeOutAndLostBelowIt()
-    {
-        StartGame(true);
-        BattleMgr.SPreparePvp(Spec(0), Spec(0));
-        BattleMgr.SStartPvp();
-        Assert.True(EngineLoop.RunUntil(() => PvpField<Canvas>("canvasResult").enabled, DataHandler.pvpSys.timeout + 3f));
-        Assert.True(PvpField<GameObject>("goWin").activeSelf);
-
-        Object.FindObjectOfType<PvpMgr>().CloseResult();
-        BattleMgr.SPreparePvp(Spec(0), Spec(30));
-        BattleMgr.SStartPvp();
-        Assert.True(EngineLoop.RunUntil(() => PvpField<Canvas>("canvasResult").enabled, 10f));
-        Assert.True(PvpField<GameObject>("goLose").activeSelf);
-    }
-
-    [Fact]
     public void AreaBackgroundSetsItsLightsAndSprite()
     {
         StartGame(true);

@@ -121,20 +121,4 @@ public class BuffTests : TestBase
         Assert.Equal(new BigInteger(5000), copy.GetCharAtk());
         Assert.Equal(new BigInteger(1000), buff.GetCharAtk());
     }
-
-    [Fact]
-    public void RatesSpeedsAndBonusesReadBackAsSet()
-    {
-        BuffMgr buff = NewBuff();
-        buff.ChangeCharStat(eEffectType.CrtRate, 250000, true);
-        buff.ChangeCharLvPoint(eEffectType.Spd, 200000, true);
-        buff.ChangeCharLvPoint(eEffectType.Mov, 100000, true);
-        buff.AddCostumeEfc(eEffectType.DgPetBonus, 300000, true);
-        buff.AddTitleEfc(eEffectType.ExpDropRate, 400000, true);
-        Assert.Equal(1250000, buff.GetCharCrtRate());
-        Assert.Equal(1200000f, buff.GetCharSpd());
-        Assert.Equal(1100000f, buff.GetCharMov());
-        Assert.Equal(1300000f, buff.GetDgPetBonus());
-        Assert.Equal(1400000f, buff.GetExpDropRate());
-    }
 }

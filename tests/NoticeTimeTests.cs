@@ -173,34 +173,6 @@ public class NoticeTimeTests : GameTestBase
     }
 
     [Fact]
-    public void PauseSchedulesTheLocalizedEndOfDayNotificationAsTheSettingsAllow()
-    {
-        ES3.Save(Global.ES3_Notify, false);
-        Application.systemLanguage = SystemLanguage.Japanese;
-        StartGame(true);
-        Application.systemLanguage = SystemLanguage.English;
-        Assert.Contains(AndroidNotificationCenter.Channels, c => c.Id == "myChannel");
-        EngineLoop.SendApplicationPause(true);
-        Assert.Empty(AndroidNotificationCenter.Scheduled);
-        EngineLoop.SendApplicationPause(false);
-
-        // The setting screen's toggles save a change and hand it on.
-        Transform sys = GameObject.Find("SettingMgr").transform.Find("canvasSettingParent/canvasSetting/SettingSys");
-        Toggle tgl = sys.Find("tglNotify").GetComponent<Toggle>();
-        Assert.False(tgl.isOn);
-        tgl.isOn = true;
-        sys.Find("tglNightNotify").GetComponent<Toggle>().isOn = false;
-        Assert.Equal((true, false), (ES3.Load<bool>(Global.ES3_Notify, false), ES3.Load<bool>(Global.ES3_NightNotify, true)));
-        Assert.False((bool)typeof(NotifyMgr).GetField("midNightNotifiOn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
-        EngineLoop.SendApplicationPause(true);
-        AndroidNotification sent = AndroidNotificationCenter.Scheduled.Single().Notification;
-        Assert.Equal("報酬がたまっています！", sent.Title);
-        Assert.Equal("戻って放置報酬を受け取りましょう。", sent.Text);
-        EngineLoop.SendApplicationPause(false);
-        Assert.Empty(AndroidNotificationCenter.Scheduled);
-    }
-
-    [Fact]
     public void NightNotificationsWaitForTheNightSetting()
     {
         // 16:00 UTC is 01:00 in Korea, inside the night from 00:00 to 03:00.

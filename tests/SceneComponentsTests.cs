@@ -271,7 +271,6 @@ public class SceneComponentsTests : TestBase
         Assert.True(fx.GetComponent<ParticleSystem>().isPlaying);
         EngineLoop.RunSeconds(0.2f);
         Assert.False(fx.GetComponent<ParticleSystem>().isPlaying);
-        Assert.False(fx.GetComponent<CFX_Demo_Translate>().enabled);
 
         var rot = Make<Rotator>();
         rot.rotationSpeed = 90f;

@@ -175,15 +175,32 @@ public class StartTests : GameTestBase
     }
 
     [Fact]
-    public void PauseSchedulesTheEndOfDayNoticeAndResumeCancelsIt()
+    public void PauseSchedulesTheLocalizedEndOfDayNoticeAsTheSettingsAllowAndResumeCancelsIt()
     {
+        ES3.Save(Global.ES3_Notify, false);
+        Application.systemLanguage = SystemLanguage.Japanese;
         StartGame(true);
+        Application.systemLanguage = SystemLanguage.English;
+        Assert.Contains(AndroidNotificationCenter.Channels, c => c.Id == "myChannel");
         SoundMgr.SPlayBgm(1);
         AudioSource bgm = GameObject.Find("asBgm").GetComponent<AudioSource>();
-        Assert.True(bgm.isPlaying);
         EngineLoop.SendApplicationPause(true);
         Assert.False(bgm.isPlaying);
-        Assert.Equal(TimeUtils.NextDayUtc(), AndroidNotificationCenter.Scheduled.Single().Notification.FireTime);
+        Assert.Empty(AndroidNotificationCenter.Scheduled);
+        EngineLoop.SendApplicationPause(false);
+
+        // The setting screen's toggles save a change and hand it on.
+        Transform sys = GameObject.Find("SettingMgr").transform.Find("canvasSettingParent/canvasSetting/SettingSys");
+        var tgl = sys.Find("tglNotify").GetComponent<UnityEngine.UI.Toggle>();
+        Assert.False(tgl.isOn);
+        tgl.isOn = true;
+        sys.Find("tglNightNotify").GetComponent<UnityEngine.UI.Toggle>().isOn = false;
+        Assert.Equal((true, false), (ES3.Load<bool>(Global.ES3_Notify, false), ES3.Load<bool>(Global.ES3_NightNotify, true)));
+        Assert.False((bool)typeof(NotifyMgr).GetField("midNightNotifiOn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
+        EngineLoop.SendApplicationPause(true);
+        AndroidNotification sent = AndroidNotificationCenter.Scheduled.Single().Notification;
+        Assert.Equal(TimeUtils.NextDayUtc(), sent.FireTime);
+        Assert.Equal(("報酬がたまっています！", "戻って放置報酬を受け取りましょう。"), (sent.Title, sent.Text));
 
         DateTime before = TimeUtils.Now();
         System.Threading.Thread.Sleep(1100);

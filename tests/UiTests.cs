@@ -480,7 +480,8 @@ public class UiTests : TestBase
         btn.onClick.AddListener(sound.SFXBtnPress);
         btn.Press();
         AudioSource played = sounds.GetComponentsInChildren<AudioSource>().Single(a => a.isPlaying);
-        Assert.Equal("clipSfxs" + (int)SoundName.BtnPress, played.clip.name);
+        AudioClip[] clips = (AudioClip[])typeof(SoundMgr).GetField("clipSfxs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sounds);
+        Assert.Same(clips[(int)SoundName.BtnPress], played.clip);
     }
 
     [Fact]
