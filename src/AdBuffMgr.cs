@@ -2,10 +2,6 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// The ad buffs (attack, exp, gold): their timers in the player's data count down each second of
-/// play, and a buff's stat goes off when its timer ends.
-/// </summary>
 public class AdBuffMgr : MonoBehaviour
 {
     private static AdBuffMgr curMgr;

@@ -2,10 +2,6 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// Attendance: the first check of each game day counts the day and pays its row of the Attend
-/// table, starting again after the last row; the attendance screen then shows the day.
-/// </summary>
 public class AttendMgr : MonoBehaviour
 {
     private static AttendMgr curMgr;
@@ -51,9 +47,6 @@ public class AttendMgr : MonoBehaviour
         OpenAttend(0);
     }
 
-    /// <summary>
-    /// Tab 0 is the attendance; the event attendances Attend10 and Attend7 follow.
-    /// </summary>
     public static void SMoveAttend(eEventMoveType type)
     {
         if (curMgr == null)

@@ -2,10 +2,6 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// The bag: gear tabs and the consumables tab. A consumable is a box the player holds; using one
-/// opens it for its BoxReward row, after a server save when data is waiting to be saved.
-/// </summary>
 public class BagMgr : MonoBehaviour
 {
     private static BagMgr curMgr;
@@ -37,9 +33,6 @@ public class BagMgr : MonoBehaviour
         SetBadge();
     }
 
-    /// <summary>
-    /// The badge shows while a box waits to be opened.
-    /// </summary>
     public static void SSetBadge()
     {
         if (curMgr != null)
@@ -116,9 +109,6 @@ public class BagMgr : MonoBehaviour
             curMgr.SetEfcAddCost();
     }
 
-    /// <summary>
-    /// A reroll of the gear's extra effects costs more for each locked line.
-    /// </summary>
     void SetEfcAddCost()
     {
         iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, EfcAddItem.CountLocked(efcAddItems));

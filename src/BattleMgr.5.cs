@@ -7,10 +7,6 @@ using UnityEngine;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
 
-/// <summary>
-/// The waves, the monsters on the field, the clear and fail of a stage or dungeon, the drops and
-/// the damage texts.
-/// </summary>
 public partial class BattleMgr : SerializedMonoBehaviour
 {
     private const int I_GoldId = 1;
@@ -31,9 +27,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
     #region stage and waves
 
-    /// <summary>
-    /// A stage's time up is a death on the stage; a dungeon's ends the dungeon.
-    /// </summary>
     private void FailTimeOut()
     {
         if (battleType == BattleType.Stage)
@@ -72,10 +65,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         goWaveBossArrow.SetActive(iWave >= iTotalWave);
     }
 
-    /// <summary>
-    /// The stage's drop chances per kill and the gold a drop holds, with the character's drop
-    /// rates: gold's multiplies the amount, the chest's adds to the chance.
-    /// </summary>
     private void GetStageItemGetPercent()
     {
         dStage row = DataHandler.GetStage(DataHandler.PlayData.curStage);
@@ -85,10 +74,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         iDropChestId = row.chestId;
     }
 
-    /// <summary>
-    /// The stage's monster attack and HP for the wave (HP grows by hpInc a wave), lowered by the
-    /// character's enemy attack and HP decreases; the monster kinds are the stage's area's.
-    /// </summary>
     private void SetStageAreaWave(int stage, int wave)
     {
         LoadAreaMonster(stage / 100, false);
@@ -116,8 +101,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
     }
 
     /// <summary>
-    /// Called once the stage's monsters, monster kinds and waves are set up: a wave summons its
-    /// monsters, an empty wave brings the next, the last one clears the stage or dungeon level.
+    /// Called once the stage's monsters, monster kinds and waves are set up.
     /// </summary>
     private void NextWave()
     {
@@ -146,9 +130,8 @@ public partial class BattleMgr : SerializedMonoBehaviour
     }
 
     /// <summary>
-    /// The next stage (the next area's first after the last stage), or the same one while repeat
-    /// is on or the tables end. The server is told of the clear only when the stage moved on,
-    /// since it takes curStage - 1 as the cleared stage.
+    /// The same stage while repeat is on. The server is told of the clear only when the stage moved
+    /// on, since it takes curStage - 1 as the cleared stage.
     /// </summary>
     private void StageClear()
     {
@@ -175,9 +158,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
             SStageMoveSave(true);
     }
 
-    /// <summary>
-    /// The dungeon ends and the player goes back to the stage they were on.
-    /// </summary>
     private void DungeonFail()
     {
         CreatureBase.SetBattlePause(true);
@@ -259,10 +239,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
     #region monsters
 
-    /// <summary>
-    /// The monster kinds (speed and group of each) of the current area, kept until the area
-    /// changes or bforce.
-    /// </summary>
     private void InitMonArea(bool bforce)
     {
         LoadAreaMonster(DataHandler.PlayData.curStage / 100, bforce);
@@ -299,10 +275,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         iMonArea = -1;
     }
 
-    /// <summary>
-    /// The waves before the last bring normal monsters; the last brings elites, or the boss on
-    /// the area's last stage, with the stage's elite or boss rate.
-    /// </summary>
     private void SummonMonStage()
     {
         dStage row = DataHandler.GetStage(DataHandler.PlayData.curStage);
@@ -322,10 +294,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         iMonsterCount = waveMonCount;
     }
 
-    /// <summary>
-    /// The guardian and awaken stone dungeons are one boss a wave; the gold and pet dungeons end
-    /// on epics and a boss; the rest are normal monsters.
-    /// </summary>
     private void SummonMonDungeon()
     {
         DungeonMgr.DungeonKind kind = DungeonMgr.GetDungeonKind();
@@ -351,8 +319,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
     }
 
     /// <summary>
-    /// Takes the class's pool slots from the first; each gets a random kind of the class. The
-    /// monsters stand in groups of ten (V3_AddSummons) around random points on the background.
+    /// The monsters stand in groups of ten (V3_AddSummons) around random points on the background.
     /// </summary>
     private void SummonMon(CreatureBase.eCreatureClass cls, int count, BigInteger atk, BigInteger hp)
     {
@@ -410,9 +377,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         waveMonCount = 0;
     }
 
-    /// <summary>
-    /// Counts the kill, drops by the stage's rates and brings the next wave once the field is empty.
-    /// </summary>
     public void MonsterDie(IVMonster mon)
     {
         DataHandler.AddRecord(eCondition.MonsterCnt, 1);
@@ -427,10 +391,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
             NextWave();
     }
 
-    /// <summary>
-    /// A PvP character down ends the match; the player's character down is a death on the stage or
-    /// the end of the dungeon.
-    /// </summary>
     public void CharDie(bool bfriendly)
     {
         if (battleType == BattleType.Pvp)
@@ -450,10 +410,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
     #region targets
 
-    /// <summary>
-    /// The friendly side goes for the nearest monster (the enemy character in PvP); the other side
-    /// for the player's character.
-    /// </summary>
     public CreatureBase GetTarget(bool bfriendly, Vector3 pos)
     {
         if (!bfriendly)
@@ -476,9 +432,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         return target;
     }
 
-    /// <summary>
-    /// The side's living foes within range of the point, into list.
-    /// </summary>
     public void GetTargetsInRange(bool bfriendly, Vector3 center, float range, List<CreatureBase> list)
     {
         list.Clear();
@@ -521,9 +474,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         return -1;
     }
 
-    /// <summary>
-    /// The character a pet or guardian walks after, and the pet's slot.
-    /// </summary>
     public static IVCharacter SGetOwner(CreatureBase follower, out int islot)
     {
         islot = 0;
@@ -610,10 +560,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
         }
     }
 
-    /// <summary>
-    /// A damage text from the pools over the creature hit: the player's character's in grey from
-    /// its own pool, the others' white, or larger and orange on a critical.
-    /// </summary>
     public void ShowDamage(CreatureBase target, BigInteger dmg, bool bcrt)
     {
         bool bchar = target.GetClass() == CreatureBase.eCreatureClass.character;

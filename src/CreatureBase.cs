@@ -5,9 +5,8 @@ using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
-/// What stands on the battle field: position, HP, attack and the Spine state. Ranges, moves,
-/// attack speeds and critical values come on the 1,000,000 scale (a range of 6,000,000 is 6 world
-/// units, a move of 1,000,000 is 100%). Depth follows height: z = y * 2.
+/// Ranges, moves, attack speeds and critical values come on the 1,000,000 scale (a range of
+/// 6,000,000 is 6 world units, a move of 1,000,000 is 100%). Depth follows height: z = y * 2.
 /// </summary>
 public class CreatureBase : MonoBehaviour
 {
@@ -75,10 +74,9 @@ public class CreatureBase : MonoBehaviour
     }
 
     /// <summary>
-    /// A normal or skill hit. The rate comes as BuffMgr keeps it, 1,000,000 over the chance (out of
-    /// 1,000,000), so 0 or 1,000,000 never crits; a crit adds crtdam (out of 1,000,000) of the
-    /// damage. For example, rate 1,200,000 crits one hit in five, and 100 damage with crtdam
-    /// 500,000 crits for 150.
+    /// The rate comes as BuffMgr keeps it, 1,000,000 over the chance (out of 1,000,000), so 0 or
+    /// 1,000,000 never crits; a crit adds crtdam (out of 1,000,000) of the damage. For example, rate
+    /// 1,200,000 crits one hit in five, and 100 damage with crtdam 500,000 crits for 150.
     /// </summary>
     public static BigInteger CalcCritical(BigInteger dmg, float crtdam, int crtrate, out bool bcrt)
     {
@@ -204,9 +202,6 @@ public class CreatureBase : MonoBehaviour
         return Vector2.Distance(transform.position, trftarget.position);
     }
 
-    /// <summary>
-    /// One frame's step towards the point on the ground plane.
-    /// </summary>
     protected void MoveTowards(Vector3 target, float fspeed)
     {
         Vector3 cur = transform.position;
@@ -217,9 +212,8 @@ public class CreatureBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Walks to the target until it is in range, then hits it every fAtkTime seconds (the first
-    /// hit as soon as it is in range); true on the frame of a hit. An attack time of 0 never hits.
-    /// In test mode the player's character's hits count on the damage meter.
+    /// Hits every fAtkTime seconds, the first hit as soon as the target is in range. In test mode
+    /// the player's character's hits count on the damage meter.
     /// </summary>
     protected bool UpdateAttack(CreatureBase target)
     {

@@ -64,9 +64,6 @@ public static partial class DataHandler
         InitPlayData();
     }
 
-    /// <summary>
-    /// A new player's data: the first stage, empty presets, level 1 of everything in the tables.
-    /// </summary>
     public static void InitPlayData()
     {
         PlayData = new nPlayUser();
@@ -182,9 +179,6 @@ public static partial class DataHandler
             playEventTrade = data.playEventTrade;
     }
 
-    /// <summary>
-    /// Writes the player's data to the device, one ES3 file per part.
-    /// </summary>
     public static void SaveData()
     {
         ES3.Save("playUser", PlayData, Global.ES3_PlayDatas);
@@ -262,9 +256,6 @@ public static partial class DataHandler
         playEventTrade = ES3.Load(Global.ES3_EventTrade, Global.ES3_PlayDatas, playEventTrade);
     }
 
-    /// <summary>
-    /// Before an upload: the save time is stamped and the pending-change flag cleared.
-    /// </summary>
     public static void OnSaveDataServer()
     {
         PlayData.saveDate = TimeUtils.Now();
@@ -285,9 +276,6 @@ public static partial class DataHandler
 
     #region Records and goods
 
-    /// <summary>
-    /// Counts what the player did, in the day's and the total record.
-    /// </summary>
     public static void AddRecord(eCondition cond, int add)
     {
         foreach (nPlayRecord rec in new[] { PlayerDailyRecord, PlayerTotalRecord })
@@ -317,9 +305,6 @@ public static partial class DataHandler
         IsNeedDataSave = true;
     }
 
-    /// <summary>
-    /// The day's record starts again at the daily reset.
-    /// </summary>
     public static void ResetDailyRecord()
     {
         PlayerDailyRecord = new nPlayRecord();
@@ -463,9 +448,6 @@ public static partial class DataHandler
 
     #region Stage, skills, guardians and awakening
 
-    /// <summary>
-    /// Moves to a stage (area x 100 + stage); the highest stage reached is kept as clearStage.
-    /// </summary>
     public static void GoToStage(int area, int stage)
     {
         PlayData.curStage = area * 100 + stage;
@@ -481,9 +463,6 @@ public static partial class DataHandler
     public static Dictionary<int, nPlayGuardian> GetPlayGuardians() { return dicPlayGuardian; }
     public static nPlayGuardian GetPlayGuardian(int id) { return dicPlayGuardian.TryGetValue(id, out nPlayGuardian g) ? g : null; }
 
-    /// <summary>
-    /// The awakening slots as last saved: the number unlocked and each preset's abilities.
-    /// </summary>
     public static nAwakenSlot GetServerAwakenSlots() { return AwakenSlot; }
 
     #endregion
@@ -542,9 +521,6 @@ public static partial class DataHandler
         return bclaimed;
     }
 
-    /// <summary>
-    /// The shop's daily limits start again.
-    /// </summary>
     public static void ResetShop()
     {
         PlayBox.buyToday.Clear();

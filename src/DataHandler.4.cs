@@ -4,9 +4,6 @@ using Newtonsoft.Json;
 using UnityEngine;
 using IVDataFormat;
 
-/// <summary>
-/// The game's tables, read once from the data files under Resources/Data, and their look-ups.
-/// </summary>
 public static partial class DataHandler
 {
     static dConst constData;
@@ -67,9 +64,6 @@ public static partial class DataHandler
         return c == null ? Color.white : new Color(c.rgb[0] / 255f, c.rgb[1] / 255f, c.rgb[2] / 255f);
     }
 
-    /// <summary>
-    /// The area of a stage: the stage's hundreds.
-    /// </summary>
     public static dArea GetArea(int stage) { return Find(LoadTable<dArea>("Area", r => r.id), stage / 100); }
     public static dBg GetBg(int id) { return Find(LoadTable<dBg>("Bg", r => r.id), id); }
     public static float GetMonsterSpeed(int id) { return Find(LoadTable<dMonster>("Monster", r => r.id), id).speed; }
@@ -83,9 +77,6 @@ public static partial class DataHandler
     public static dSkillActive GetSkillActive(int id) { return Find(dicSkillActive, id); }
     public static float GetSkillCool(int id) { return dicSkillActive[id].cool; }
 
-    /// <summary>
-    /// Rarity of a skill (active skills by their row) or of goods of another type by its table.
-    /// </summary>
     public static int GetSkillRarity(int type, int id)
     {
         if (dicSkillActive.TryGetValue(id, out dSkillActive sk) && type != (int)eItemType.Spell)
@@ -110,9 +101,6 @@ public static partial class DataHandler
     public static dSysAttend[] GetSysAttend() { return LoadRows<dSysAttend>("SysAttend"); }
 
     public static dExtraAbility GetExtraAbility(int id) { return Find(LoadTable<dExtraAbility>("ExtraAbility", r => r.id), id); }
-    /// <summary>
-    /// Extra-ability ids by group, then by effect type.
-    /// </summary>
     public static Dictionary<int, Dictionary<eEffectType, List<int>>> GetExtraAbilityIds()
     {
         var groups = new Dictionary<int, Dictionary<eEffectType, List<int>>>();

@@ -1,10 +1,6 @@
 using System.Numerics;
 using IVDataFormat;
 
-/// <summary>
-/// The battle's tables (stages, the areas' monsters, the dungeons' rewards, the exp table) and the
-/// player's exp.
-/// </summary>
 public static partial class DataHandler
 {
     public static dStage GetStage(int stage) { return Find(LoadTable<dStage>("Stage", r => r.id), stage); }
@@ -24,10 +20,6 @@ public static partial class DataHandler
         return row.exp;
     }
 
-    /// <summary>
-    /// Adds exp to the player and raises the level while the exp reaches the next one; true when
-    /// the level went up.
-    /// </summary>
     public static bool AddPlayerExp(BigInteger exp)
     {
         bool blvup = false;

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Numerics;
 using IVDataFormat;
 
-/// <summary>
-/// The content managers' data: their tables, their part of the player's data and the look-ups
-/// they need into the rest of it.
-/// </summary>
 public static partial class DataHandler
 {
     const string ES3_Content = "content";
@@ -72,9 +68,6 @@ public static partial class DataHandler
         SaveContent();
     }
 
-    /// <summary>
-    /// Takes goods from the player; false, taking nothing, when there are not enough.
-    /// </summary>
     public static bool UseGoods(int id, BigInteger cnt)
     {
         if (GetGoods(id) < cnt)
@@ -94,9 +87,6 @@ public static partial class DataHandler
 
     public static nPlayBuff GetPlayBuff() { return PlayBuff; }
 
-    /// <summary>
-    /// The player's progress in a dungeon kind; kinds with no record of their own give null.
-    /// </summary>
     public static nPlayDungeon GetPlayDungeon(DungeonMgr.DungeonKind kind)
     {
         switch (kind)

@@ -1,15 +1,8 @@
 using System.Collections.Generic;
 using IVDataFormat;
 
-/// <summary>
-/// The player's data joined to BuffMgr: each stat source the data holds goes in through BuffMgr's
-/// own setters.
-/// </summary>
 public static partial class DataHandler
 {
-    /// <summary>
-    /// Makes BuffMgr's instance for the loaded player, sets every source and works out the totals.
-    /// </summary>
     public static void SetBuffStats()
     {
         BuffMgr.Init();
@@ -46,9 +39,6 @@ public static partial class DataHandler
         buff.CalcBattlePower();
     }
 
-    /// <summary>
-    /// The equipped gear of each part: its base stat, scaled by its level.
-    /// </summary>
     public static void SetGearStats(BuffMgr buff)
     {
         var equipped = new Dictionary<int, int>
@@ -92,9 +82,6 @@ public static partial class DataHandler
         buff.SetPetLv(lv, true);
     }
 
-    /// <summary>
-    /// The unlocked awakening slots of the preset in use.
-    /// </summary>
     public static void SetAwakenStats(BuffMgr buff)
     {
         buff.AwakenReset();

@@ -2,10 +2,6 @@ using IVDataFormat;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
-/// <summary>
-/// A drop from the pool: it lies where the monster fell for F_Wait seconds, then flies to the
-/// character and adds its goods when it gets there.
-/// </summary>
 public class DropItemObject : MonoBehaviour
 {
     private const float F_Wait = 0.5f;
@@ -31,9 +27,6 @@ public class DropItemObject : MonoBehaviour
         return bDrop;
     }
 
-    /// <summary>
-    /// Takes the drop away without its goods.
-    /// </summary>
     public void CancelDrop()
     {
         bDrop = false;

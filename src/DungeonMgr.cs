@@ -3,9 +3,7 @@ using TMPro;
 using IVDataFormat;
 
 /// <summary>
-/// The dungeon screen: a tab per dungeon kind, entering the chosen kind at the player's level in
-/// it, and the button that leaves a dungeon for the stage. BattleMgr reads the kind and level
-/// entered.
+/// BattleMgr reads the kind and level entered.
 /// </summary>
 public class DungeonMgr : MonoBehaviour
 {
@@ -68,9 +66,6 @@ public class DungeonMgr : MonoBehaviour
         canvasUi.enabled = false;
     }
 
-    /// <summary>
-    /// The level reached in a kind; kinds with no record are played at level 1.
-    /// </summary>
     static int GetPlayLevel(DungeonKind kind)
     {
         nPlayDungeon dungeon = DataHandler.GetPlayDungeon(kind);
@@ -88,7 +83,7 @@ public class DungeonMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Back to the stage the player was on; not while the battle moves to the next level.
+    /// Not while the battle moves to the next level.
     /// </summary>
     public void BtnDungeonOut()
     {
@@ -101,10 +96,6 @@ public class DungeonMgr : MonoBehaviour
         MissionMgr.SOpenMission();
     }
 
-    /// <summary>
-    /// The level fought is cleared: it counts for the kind, its reward is given and shown, and the
-    /// next level (the last one at most) is fought next and reached.
-    /// </summary>
     public static void SClearDungeon()
     {
         nReward[] rewards = DataHandler.GetDungeonReward(curMgr.dungeonKind, curMgr.iLevel);

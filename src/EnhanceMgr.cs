@@ -4,19 +4,11 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// The enhance screen: gold enhance, point enhance (level points bought with goods, after a server
-/// save when data is waiting to be saved) and awakening, whose unlocked lines are rerolled by hand
-/// or automatically until a chosen rarity comes up.
-/// </summary>
 public class EnhanceMgr : MonoBehaviour
 {
     private static EnhanceMgr curMgr;
 
     const int I_TabAwaken = 2;
-    /// <summary>
-    /// The awakening's row in the EfcAddCost table.
-    /// </summary>
     const int I_EfcAddType = 0;
     const float F_AutoRerollSec = 0.5f;
 
@@ -89,9 +81,6 @@ public class EnhanceMgr : MonoBehaviour
             curMgr.APointEnhance();
     }
 
-    /// <summary>
-    /// Buys one level of the waiting level point and sets its stat to the new level's value.
-    /// </summary>
     void APointEnhance()
     {
         dPointEnhance row = DataHandler.GetPointEnhance(iPointKey);
@@ -152,9 +141,6 @@ public class EnhanceMgr : MonoBehaviour
             curMgr.CalcRerollCost();
     }
 
-    /// <summary>
-    /// The reroll costs more for each locked line.
-    /// </summary>
     void CalcRerollCost()
     {
         int ilocked = 0;
@@ -198,9 +184,7 @@ public class EnhanceMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Draws a new ability for every unlocked line that is not locked, from the awakening's
-    /// ability group, and puts the awakening stats on again. -1 when it could not be paid, 1 when
-    /// a stopping rarity came up, otherwise 0.
+    /// -1 when it could not be paid, 1 when a stopping rarity came up, otherwise 0.
     /// </summary>
     int Reroll()
     {

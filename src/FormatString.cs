@@ -5,8 +5,7 @@ using IVDataFormat;
 using UnityEngine;
 
 /// <summary>
-/// Text helpers for the UI: numbers, times, goods names and condition texts. Numbers are written
-/// the same way whatever the device's culture.
+/// Numbers are written the same way whatever the device's culture.
 /// </summary>
 public static class FormatString
 {
@@ -49,9 +48,6 @@ public static class FormatString
         Debug.Log(str);
     }
 
-    /// <summary>
-    /// "mm:ss", or "h:mm:ss" from one hour up. Negative seconds show as 00:00.
-    /// </summary>
     public static string TextTimeSec(int sec)
     {
         if (sec < 0)
@@ -79,8 +75,7 @@ public static class FormatString
 
     /// <summary>
     /// Shortens a big number to one decimal and a unit letter, for example 1550 gives "1.5K". The
-    /// decimal is cut, not rounded, so the text never shows more than the value. Below 1000 the
-    /// number is shown whole.
+    /// decimal is cut, not rounded, so the text never shows more than the value.
     /// </summary>
     public static string BigIntString1(BigInteger value)
     {
@@ -105,10 +100,6 @@ public static class FormatString
         return CombineAll((char)('a' + index / 26), (char)('a' + index % 26));
     }
 
-    /// <summary>
-    /// Time left until end: days and hours from one day up, hours and minutes under a day. A time
-    /// already passed shows as zero.
-    /// </summary>
     public static string TextLeftTimeDH(DateTime end)
     {
         // TimeUtils.Now is UTC; a date parsed with an offset comes in as local time.
@@ -126,9 +117,8 @@ public static class FormatString
     }
 
     /// <summary>
-    /// The effect's name ("efc" + type) and its value. AtkBase and HpBase are flat numbers; every
-    /// other effect is a rate on the 1,000,000 scale shown as a percent, for example 1500000 gives
-    /// "+150%".
+    /// AtkBase and HpBase are flat numbers; every other effect is a rate on the 1,000,000 scale
+    /// shown as a percent, for example 1500000 gives "+150%".
     /// </summary>
     public static string TextEffectTitleValue(eEffectType type, long value)
     {

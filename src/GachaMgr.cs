@@ -1,9 +1,6 @@
 using UnityEngine;
 using IVDataFormat;
 
-/// <summary>
-/// The summon screen, with a tab for each summon: weapon, armor, accessory and treasure.
-/// </summary>
 public class GachaMgr : MonoBehaviour
 {
     private static GachaMgr curMgr;

@@ -4,17 +4,10 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// The in-game UI: the player's level, the hot-time mark, the test log line, and the shared popups
-/// (check-net, one-button, two-button, goods, toasts) that live under the popup canvas.
-/// </summary>
 public class GameUIMgr : MonoBehaviour
 {
     private static GameUIMgr curMgr;
 
-    /// <summary>
-    /// Height of one line of goods in the reward popup's list.
-    /// </summary>
     const float F_GoodsLineHeight = 140f;
 
     [SerializeField] Canvas canvasPopup;
@@ -28,8 +21,7 @@ public class GameUIMgr : MonoBehaviour
     IVPpGoods ppGoods;
     RectTransform rtrfGoodsWrapper;
     /// <summary>
-    /// One toast per type, made on first use; a type is a toast object of its own, so toasts of
-    /// different types can show together.
+    /// A type is a toast object of its own, so toasts of different types can show together.
     /// </summary>
     readonly Dictionary<int, IVPpToast> dicToasts = new Dictionary<int, IVPpToast>();
 
@@ -53,9 +45,6 @@ public class GameUIMgr : MonoBehaviour
         rtrfGoodsWrapper = ppGoods.transform.Find("wrapper").GetComponent<RectTransform>();
     }
 
-    /// <summary>
-    /// The popups start hidden, as the scene holds them.
-    /// </summary>
     static T InitPopup<T>(Transform trfparent, string strname) where T : IVPp1Button
     {
         T pp = trfparent.Find(strname).GetComponent<T>();
@@ -154,9 +143,6 @@ public class GameUIMgr : MonoBehaviour
         SOnClosePopup();
     }
 
-    /// <summary>
-    /// Sizes the reward popup's goods list for 1, 2 or 3 lines.
-    /// </summary>
     public static void SetLineSML(int iline)
     {
         if (curMgr == null)
@@ -180,9 +166,6 @@ public class GameUIMgr : MonoBehaviour
         curMgr.goHotTime.SetActive(bactive);
     }
 
-    /// <summary>
-    /// Always written to the log; shown on screen only in test mode.
-    /// </summary>
     public static void SPrintTestLog(string strlog)
     {
         Debug.Log(FormatString.CombineAllString("[Test] ", strlog));

@@ -4,8 +4,8 @@ using TMPro;
 using Numerics = System.Numerics;
 
 /// <summary>
-/// Base item tile: frame, icon and count. Subclasses paint the rarity widgets; the widgets are
-/// found on first use, so a tile can be filled or cleared before anything else has run.
+/// The widgets are found on first use, so a tile can be filled or cleared before anything
+/// else has run.
 /// </summary>
 public class GoodsItem : MonoBehaviour
 {
@@ -43,8 +43,7 @@ public class GoodsItem : MonoBehaviour
     }
 
     /// <summary>
-    /// The plain tile shows the item's icon and its count; bpvp makes the frame transparent, as on
-    /// the arena reward rows.
+    /// bpvp makes the frame transparent, as on the arena reward rows.
     /// </summary>
     public virtual void SetGoods(int itype, int icode, Numerics.BigInteger icount, bool bpvp = false)
     {

@@ -2,10 +2,6 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// The guardian screen (growth and awakening tabs, with the price of rerolling the awakening's
-/// extra effects) and the guardian robot shown in the guardian dungeon.
-/// </summary>
 public class GuardianMgr : MonoBehaviour
 {
     private static GuardianMgr curMgr;
@@ -36,9 +32,6 @@ public class GuardianMgr : MonoBehaviour
             curMgr.goRobot.SetActive(bactive);
     }
 
-    /// <summary>
-    /// True while the guardian screen shows its awakening tab.
-    /// </summary>
     public static bool GetIsOpenAwaken()
     {
         return curMgr != null && curMgr.canvasUi.enabled && curMgr.iTab == I_TabAwaken;
@@ -70,9 +63,6 @@ public class GuardianMgr : MonoBehaviour
             curMgr.SetEfcAddCost();
     }
 
-    /// <summary>
-    /// A reroll of the awakening's extra effects costs more for each locked line.
-    /// </summary>
     void SetEfcAddCost()
     {
         iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, EfcAddItem.CountLocked(efcAddItems));

@@ -5,8 +5,7 @@ using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
-/// The player's character, or the enemy character in PvP. On its own it goes for the nearest foe,
-/// casts the skills queued for it and attacks in range; the joystick moves it instead.
+/// The player's character, or the enemy character in PvP.
 /// </summary>
 public class IVCharacter : CreatureBase
 {
@@ -99,10 +98,6 @@ public class IVCharacter : CreatureBase
         return bFront;
     }
 
-    /// <summary>
-    /// The joystick's move for this frame, clamped to the background; it takes the place of the
-    /// character's own move and attack for the frame.
-    /// </summary>
     public void MoveToDir(Vector2 dir)
     {
         if (!IsAlive() || GetBattlePause())
@@ -146,8 +141,7 @@ public class IVCharacter : CreatureBase
     }
 
     /// <summary>
-    /// The first queued skill is cast once the target is within the skill's range (or the
-    /// character's when the skill has none); a skill the battle refuses leaves the queue.
+    /// A skill the battle refuses leaves the queue.
     /// </summary>
     private bool UseSkill(CreatureBase target)
     {
@@ -253,9 +247,6 @@ public class IVCharacter : CreatureBase
         clrEye = clr;
     }
 
-    /// <summary>
-    /// The cloth is the texture the character's mesh is drawn with.
-    /// </summary>
     public void SetCostume(Texture2D tx2d)
     {
         tx2dCloth = tx2d;
@@ -269,9 +260,6 @@ public class IVCharacter : CreatureBase
             skeleton.SetSkin(skin);
     }
 
-    /// <summary>
-    /// The cloth texture, the weapon skin and the hair, top and eye colours, for the costume check.
-    /// </summary>
     public string GetCosInfo()
     {
         return FormatString.CombineAllString(tx2dCloth == null ? "null" : tx2dCloth.name, "/", skinWeapon == null ? "null" : skinWeapon.Name,

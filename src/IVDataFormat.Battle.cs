@@ -4,8 +4,7 @@ using System.Numerics;
 namespace IVDataFormat
 {
     /// <summary>
-    /// A stage's row: its waves, its monsters' stats, the clear reward and the drop rates. Rates
-    /// are on the 1,000,000 scale; id is area x 100 + stage.
+    /// Rates are on the 1,000,000 scale; id is area x 100 + stage.
     /// </summary>
     [Serializable]
     public class dStage
@@ -36,9 +35,6 @@ namespace IVDataFormat
         public int unlock = -1;
     }
 
-    /// <summary>
-    /// The monster kinds of an area, by class.
-    /// </summary>
     [Serializable]
     public class dAreaMonster
     {

@@ -56,9 +56,6 @@ namespace IVDataFormat
         public int costInc;
     }
 
-    /// <summary>
-    /// The content managers' part of the player's data, kept on the device.
-    /// </summary>
     [Serializable]
     public class nPlayContent
     {

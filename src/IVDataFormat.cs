@@ -17,9 +17,6 @@ namespace IVDataFormat
         BigObject
     }
 
-    /// <summary>
-    /// What an achievement, quest or mission counts.
-    /// </summary>
     public enum eCondition
     {
         StageClear,
@@ -223,9 +220,6 @@ namespace IVDataFormat
         Acc_Ring = 223
     }
 
-    /// <summary>
-    /// The section a link, mission or event opens.
-    /// </summary>
     public enum eEventMoveType
     {
         None,
@@ -547,9 +541,6 @@ namespace IVDataFormat
         public int[] rgb;
     }
 
-    /// <summary>
-    /// A rarity by id, for pets and skills.
-    /// </summary>
     [Serializable]
     public class dRarity
     {
@@ -564,9 +555,6 @@ namespace IVDataFormat
         public int level;
     }
 
-    /// <summary>
-    /// The stats one side brings to a PvP fight.
-    /// </summary>
     [Serializable]
     public class dPvpSpec
     {
@@ -590,9 +578,6 @@ namespace IVDataFormat
         public string updateMsg;
     }
 
-    /// <summary>
-    /// A notice, with its title and text in each language.
-    /// </summary>
     [Serializable]
     public class dNotice
     {
@@ -706,9 +691,6 @@ namespace IVDataFormat
         public int eyeColor;
     }
 
-    /// <summary>
-    /// Counters of what the player did, for one day or in total.
-    /// </summary>
     [Serializable]
     public class nPlayRecord
     {
@@ -802,9 +784,6 @@ namespace IVDataFormat
 
     // ---- Achievements ----
 
-    /// <summary>
-    /// A condition to check: what is counted, the target, and which content asks.
-    /// </summary>
     public class nAchivement
     {
         public int id;
@@ -855,9 +834,6 @@ namespace IVDataFormat
         public nPlayEvent playEventTrade;
     }
 
-    /// <summary>
-    /// The user the server keeps, with the server's time.
-    /// </summary>
     [Serializable]
     public class nUserReturn : nSaveData
     {
@@ -900,9 +876,6 @@ namespace IVDataFormat
 
     // ---- Owned items and unlocks ----
 
-    /// <summary>
-    /// An item the player can own and level: gear, treasure, pet, profile icon or title.
-    /// </summary>
     [Serializable]
     public class nPlayItem
     {

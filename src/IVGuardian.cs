@@ -1,10 +1,6 @@
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
-/// <summary>
-/// The guardian: once the player has one, it is summoned with the character and walks after it,
-/// in front of it or behind.
-/// </summary>
 public class IVGuardian : CreatureBase
 {
     private const float F_GuardianGapX = 2.5f;
@@ -22,9 +18,6 @@ public class IVGuardian : CreatureBase
         gameObject.SetActive(false);
     }
 
-    /// <summary>
-    /// The guardian's level picks its look: the Spine skin "guardian" + level.
-    /// </summary>
     public void SetGuardian(int lv)
     {
         bHave = true;

@@ -2,17 +2,10 @@ using System.Numerics;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
-/// <summary>
-/// A pooled monster. Summoned with the wave's stats, it closes in on the character and attacks it
-/// in range; at 0 HP it leaves the field and tells the battle.
-/// </summary>
 public class IVMonster : CreatureBase
 {
     private int iGroup;
 
-    /// <summary>
-    /// The group picks the monster's look: the Spine skin "mon" + group.
-    /// </summary>
     public void Summon(int group, Vector3 pos, BigInteger atk, BigInteger hp, float speed, float range)
     {
         iGroup = group;

@@ -2,8 +2,7 @@ using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
-/// A pet of the preset, summoned with its character and walking after it, in front of it or
-/// behind. Slots stand in columns of three.
+/// Pet slots stand in columns of three.
 /// </summary>
 public class IVPet : CreatureBase
 {

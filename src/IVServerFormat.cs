@@ -66,10 +66,6 @@ namespace IVServerFormat
         public ABInfo[] items;
     }
 
-    /// <summary>
-    /// Server addresses. The base comes from the setting GAME_SERVER_URL (default
-    /// http://127.0.0.1:8080/); assets are under its assets/ folder.
-    /// </summary>
     public static class UrlApi
     {
         static string BaseUrl()

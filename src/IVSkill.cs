@@ -4,10 +4,8 @@ using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
-/// One active skill's effect on the field. Cast on a target, it lands after fHitDelay on the
-/// target and on every foe within iArea of it, each hit rolling its own critical; a debuff set
-/// before the cast goes onto everything hit. The player's hits count on the damage meter. Ranges
-/// are on the 1,000,000 scale, like the characters' (6,000,000 is 6 world units).
+/// A debuff set before the cast goes onto everything hit. Ranges are on the 1,000,000 scale, like
+/// the characters' (6,000,000 is 6 world units).
 /// </summary>
 public class IVSkill : MonoBehaviour
 {

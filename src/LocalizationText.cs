@@ -3,9 +3,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// The string table: one row per key with its text in Korean, English and Japanese, read from
-/// Resources/Localization/StringTable on first use. A key with no row gives the key itself, so a
-/// missing entry shows on screen instead of failing.
+/// A key with no row gives the key itself, so a missing entry shows on screen instead of failing.
 /// </summary>
 public static class LocalizationText
 {
@@ -22,9 +20,6 @@ public static class LocalizationText
     static string strLang = "EN";
     static Dictionary<string, Row> dicText;
 
-    /// <summary>
-    /// Takes "KO", "EN" or "JA"; any other code falls back to English.
-    /// </summary>
     public static void SetLanguage(string lang)
     {
         switch (lang)

@@ -6,16 +6,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The title screen and the program's start: the app and SDK setup, the login panels, the user's
-/// load from the server, and entering the game. SingleMgr reports the login steps here.
+/// The title screen; SingleMgr reports the login steps here.
 /// </summary>
 public class MainMgr : MonoBehaviour
 {
     private static MainMgr curMgr;
 
     /// <summary>
-    /// The in-game managers made when the game is entered, each on its own object, with Quit for
-    /// the back key.
+    /// Made when the game is entered, with Quit for the back key.
     /// </summary>
     static readonly Type[] arrInGameMgrs =
     {
@@ -102,8 +100,7 @@ public class MainMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// ipanel is the login panel offered while logged out (0: the guest login). A user already
-    /// logged in is loaded at once.
+    /// ipanel is the login panel offered while logged out (0: the guest login).
     /// </summary>
     public static void SSetLoginUi(int ipanel)
     {
@@ -136,9 +133,6 @@ public class MainMgr : MonoBehaviour
         LoadUser();
     }
 
-    /// <summary>
-    /// A platform login finished (SingleMgr holds the user and token): the user is loaded.
-    /// </summary>
     public static void SPlatformLoginSucc()
     {
         Debug.Log("MainMgr - platform login");
@@ -154,9 +148,6 @@ public class MainMgr : MonoBehaviour
         curMgr.SetLoginUi(curMgr.iLoginPanel);
     }
 
-    /// <summary>
-    /// The server answers with the user it keeps, or a new user's first data.
-    /// </summary>
     void LoadUser()
     {
         if (bLoading)

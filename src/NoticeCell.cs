@@ -4,9 +4,6 @@ using TMPro;
 using EnhancedUI.EnhancedScroller;
 using IVDataFormat;
 
-/// <summary>
-/// One row of the notice list: the notice's title; a press opens the notice in detail.
-/// </summary>
 public class NoticeCell : EnhancedScrollerCellView
 {
     [SerializeField] TextMeshProUGUI txtTitle;

@@ -3,8 +3,7 @@ using TMPro;
 using IVDataFormat;
 
 /// <summary>
-/// The pass: one step of the Pass table can be claimed each day, in order. Its badge shows while
-/// today's step waits.
+/// One step of the Pass table can be claimed each day, in order.
 /// </summary>
 public class PassMgr : MonoBehaviour
 {
@@ -28,9 +27,6 @@ public class PassMgr : MonoBehaviour
         SetBadge(true);
     }
 
-    /// <summary>
-    /// While the pass is open, the time left to the next day's step.
-    /// </summary>
     public static void SUpdateOneSec()
     {
         if (curMgr != null && curMgr.canvasUi.enabled)
@@ -43,9 +39,6 @@ public class PassMgr : MonoBehaviour
         return !content.passClaimed && content.passStep < DataHandler.GetPassSteps().Length;
     }
 
-    /// <summary>
-    /// bcheck true works the badge out from the pass data; false hides it.
-    /// </summary>
     public static void SSetBadge(bool bcheck)
     {
         if (curMgr != null)
@@ -57,9 +50,6 @@ public class PassMgr : MonoBehaviour
         goBadge.SetActive(bcheck && IsClaimable());
     }
 
-    /// <summary>
-    /// A new day: the next step can be claimed again.
-    /// </summary>
     public static void SResetPass()
     {
         DataHandler.ResetPassClaim();

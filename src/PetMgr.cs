@@ -2,10 +2,6 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// The pet screen, with the pet and the pet spirit tabs, and the price of rerolling a pet's extra
-/// effects.
-/// </summary>
 public class PetMgr : MonoBehaviour
 {
     private static PetMgr curMgr;
@@ -58,9 +54,6 @@ public class PetMgr : MonoBehaviour
             curMgr.SetEfcAddCost();
     }
 
-    /// <summary>
-    /// A reroll of the pet's extra effects costs more for each locked line.
-    /// </summary>
     void SetEfcAddCost()
     {
         iEfcAddCost = DataHandler.GetEfcAddCostValue(I_EfcAddType, EfcAddItem.CountLocked(efcAddItems));

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using IVDataFormat;
 
-/// <summary>
-/// The profile screen: the icon tab and the title tabs. Icons and titles owned but not yet seen
-/// there show the badge.
-/// </summary>
 public class ProfileMgr : MonoBehaviour
 {
     private static ProfileMgr curMgr;

@@ -3,10 +3,6 @@ using UnityEngine;
 using TMPro;
 using IVDataFormat;
 
-/// <summary>
-/// PvP: the result screen of a fight, the week's tries, and the weekly rewards they unlock, claimed
-/// in order of id.
-/// </summary>
 public class PvpMgr : MonoBehaviour
 {
     private static PvpMgr curMgr;
@@ -46,9 +42,6 @@ public class PvpMgr : MonoBehaviour
         SetBadge();
     }
 
-    /// <summary>
-    /// A new week starts the tries and the weekly rewards again.
-    /// </summary>
     static void CheckWeek()
     {
         nPlayContent content = DataHandler.PlayContent;
@@ -63,8 +56,7 @@ public class PvpMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// The reward claimed next: the lowest id above the last claimed, if the week's tries reached
-    /// it.
+    /// The lowest id above the last claimed, if the week's tries reached it.
     /// </summary>
     static dPvpRew GetNextReward()
     {
@@ -115,8 +107,7 @@ public class PvpMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// result 1 is a win, 2 a loss; the percentages are each side's HP left. The try counts for
-    /// the week and may unlock a weekly reward.
+    /// result 1 is a win, 2 a loss; the percentages are each side's HP left.
     /// </summary>
     public static void SResultPvp(int result, int myPct, int enemyPct, BigInteger myDmg, BigInteger enemyDmg)
     {
@@ -147,9 +138,6 @@ public class PvpMgr : MonoBehaviour
         SetBadge();
     }
 
-    /// <summary>
-    /// Leaves the result for the stage.
-    /// </summary>
     public void CloseResult()
     {
         canvasResult.enabled = false;

@@ -2,8 +2,7 @@ using UnityEngine;
 using IVDataFormat;
 
 /// <summary>
-/// Daily quests (each pays once a day) and repeat quests (each pays once for every condValue
-/// reached). A claim waits for the server save while data is waiting to be saved.
+/// Daily quests pay once a day; repeat quests pay once for every condValue reached.
 /// </summary>
 public class QuestMgr : MonoBehaviour
 {
@@ -53,8 +52,7 @@ public class QuestMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// A new day: the daily quests can be claimed again. The day's record they count from was
-    /// started again by DataHandler.ResetPass.
+    /// The day's record the daily quests count from was started again by DataHandler.ResetPass.
     /// </summary>
     public static void SRefreshQuest()
     {
@@ -119,9 +117,6 @@ public class QuestMgr : MonoBehaviour
             curMgr.ClearRepeatQuest(id, cnt);
     }
 
-    /// <summary>
-    /// Pays cnt claims, no more than are ready now.
-    /// </summary>
     void ClearRepeatQuest(int id, int cnt)
     {
         dMission quest = DataHandler.GetRepeatQuest(id);

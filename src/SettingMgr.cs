@@ -3,10 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using IVDataFormat;
 
-/// <summary>
-/// The setting screen (system and account tabs) and the saved settings it keeps: sound,
-/// notifications, and the test mode that shows the battle's damage meter.
-/// </summary>
 public class SettingMgr : MonoBehaviour
 {
     private static SettingMgr curMgr;
@@ -34,9 +30,6 @@ public class SettingMgr : MonoBehaviour
         InitNotifyToggle("tglNightNotify", Global.ES3_NightNotify, NotifyMgr.SetnightNotifiON);
     }
 
-    /// <summary>
-    /// The saved setting goes to NotifyMgr at the start; the toggle saves each change and hands it on.
-    /// </summary>
     void InitNotifyToggle(string strname, string strkey, Action<bool> actionset)
     {
         bool bon = ES3.Load<bool>(strkey, true);
@@ -51,7 +44,7 @@ public class SettingMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Works without the setting screen: the saved values are read and handed to SoundMgr.
+    /// Works without the setting screen.
     /// </summary>
     public static void SLoadSettingSound()
     {
@@ -88,8 +81,7 @@ public class SettingMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Account tab button: saves the play data to the server. The button stays locked until
-    /// SingleMgr reports the result through SSaveSucc or SSaveFail.
+    /// The button stays locked until SingleMgr reports the result through SSaveSucc or SSaveFail.
     /// </summary>
     public void BtnSaveServer()
     {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using TMPro;
 
-/// <summary>
-/// The shop screen and the time left to the daily reset of its purchase limits.
-/// </summary>
 public class ShopMgr : MonoBehaviour
 {
     private static ShopMgr curMgr;

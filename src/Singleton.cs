@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// One shared instance of T: the one in the scene, or a new object made on first access.
-/// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
     static T instance;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using IVDataFormat;
 
-/// <summary>
-/// The skill screen, with the active and the passive skill tabs.
-/// </summary>
 public class SkillMgr : MonoBehaviour
 {
     private static SkillMgr curMgr;

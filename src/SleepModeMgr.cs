@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Power-save screen: covers the game, silences it and lowers the frame rate while the battle goes
-/// on underneath. A tap on the screen wakes the game.
+/// The battle goes on underneath the power-save screen.
 /// </summary>
 public class SleepModeMgr : MonoBehaviour
 {
@@ -28,9 +27,6 @@ public class SleepModeMgr : MonoBehaviour
         return curMgr != null && curMgr.bSleep;
     }
 
-    /// <summary>
-    /// The auto sleep setting; on unless the player turned it off.
-    /// </summary>
     public static bool SGetAutoSleep()
     {
         return ES3.Load<bool>(Global.ES3_AutoSleep, true);
@@ -53,9 +49,6 @@ public class SleepModeMgr : MonoBehaviour
         Application.targetFrameRate = I_SleepFrameRate;
     }
 
-    /// <summary>
-    /// The sleep screen's full-screen button.
-    /// </summary>
     public void BtnWake()
     {
         if (!bSleep)

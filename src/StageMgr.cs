@@ -1,9 +1,6 @@
 using UnityEngine;
 using TMPro;
 
-/// <summary>
-/// The current stage's name and number on the battle screen.
-/// </summary>
 public class StageMgr : MonoBehaviour
 {
     private static StageMgr curMgr;

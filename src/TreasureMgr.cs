@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The treasure screen.
-/// </summary>
 public class TreasureMgr : MonoBehaviour
 {
     private static TreasureMgr curMgr;
