@@ -212,8 +212,8 @@ public class CreatureBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Hits every fAtkTime seconds, the first hit as soon as the target is in range. In test mode
-    /// the player's character's hits count on the damage meter.
+    /// Hits every fAtkTime seconds, the first hit as soon as the target is in range. The player's
+    /// character's hits go to the damage meter, which counts them in test mode.
     /// </summary>
     protected bool UpdateAttack(CreatureBase target)
     {
