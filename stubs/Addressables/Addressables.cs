@@ -58,7 +58,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public bool IsValid() { return op != null && !op.bReleased; }
         public bool IsDone { get { return !IsValid() || op.status != AsyncOperationStatus.None; } }
-        public AsyncOperationStatus Status { get { return Op.status; } }
         public TObject Result { get { return Op.result; } }
         public event Action<AsyncOperationHandle<TObject>> Completed
         {

@@ -8,11 +8,6 @@ namespace Firebase.Extensions
 {
     public static class TaskExtension
     {
-        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
-        {
-            return task.ContinueWith(t => OnMainThread(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously).Unwrap();
-        }
-
         public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
         {
             return task.ContinueWith(t => OnMainThread(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously).Unwrap();

@@ -13,8 +13,6 @@ namespace TMPro
     {
         public string linkId;
         public string linkText;
-        public string GetLinkID() { return linkId; }
-        public string GetLinkText() { return linkText; }
     }
 
     public class TMP_TextInfo

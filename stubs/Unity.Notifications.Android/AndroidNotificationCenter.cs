@@ -75,8 +75,6 @@ namespace Unity.Notifications.Android
         public static IReadOnlyList<AndroidNotificationChannel> Channels { get { lock (objLock) return listChannels.ToArray(); } }
         /// <summary>Notifications scheduled and not cancelled.</summary>
         public static IReadOnlyList<ScheduledNotification> Scheduled { get { lock (objLock) return listScheduled.ToArray(); } }
-        /// <summary>Notifications that were scheduled and then cancelled.</summary>
-        public static IReadOnlyList<ScheduledNotification> Cancelled { get { lock (objLock) return listCancelled.ToArray(); } }
 
         public static void RegisterNotificationChannel(AndroidNotificationChannel channel)
         {

@@ -12,16 +12,12 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listCalls = new List<UnityAction>();
         public void AddListener(UnityAction call) { listCalls.Add(call); }
-        public void RemoveListener(UnityAction call) { listCalls.Remove(call); }
-        public void RemoveAllListeners() { listCalls.Clear(); }
         public void Invoke() { foreach (UnityAction a in listCalls.ToArray()) a(); }
     }
     public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> listCalls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listCalls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listCalls.Remove(call); }
-        public void RemoveAllListeners() { listCalls.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listCalls.ToArray()) a(arg0); }
     }
 }
@@ -31,7 +27,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position { get; set; }
-        public Camera pressEventCamera { get; set; }
     }
     public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
@@ -52,24 +47,19 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
     public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public Type type { get; set; }
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
     }
 
     public class Button : Selectable
@@ -111,7 +101,6 @@ namespace UnityEngine.UI
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         Vector2 v2Position;
-        public RectTransform content { get; set; }
         public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
         public Vector2 normalizedPosition
         {

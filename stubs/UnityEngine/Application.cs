@@ -12,7 +12,6 @@ namespace UnityEngine
 {
     public enum SystemLanguage { Afrikaans = 0, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Chinese = 6, Unknown = 43 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android = 11 }
 
     public static class Application
     {
@@ -38,8 +37,6 @@ namespace UnityEngine
         public static string version { get; set; } = "0.1.0";
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
         public static string LastOpenedURL { get; private set; }
 
         public static void Quit()
@@ -76,16 +73,13 @@ namespace UnityEngine
         public static void Log(object message) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         static void Write(string prefix, object message) { lock (objLock) Console.WriteLine(prefix + message); }
     }
 
     public class TextAsset : Object
     {
         public string text { get; internal set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     /// <summary>
@@ -148,10 +142,6 @@ namespace UnityEngine
         }
         public static string GetString(string key, string defaultValue = "") { return Prefs.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
-        public static int GetInt(string key, int defaultValue = 0) { return Prefs.TryGetValue(key, out string v) ? int.Parse(v) : defaultValue; }
-        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
         public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs)); }
     }
 
@@ -179,19 +169,5 @@ namespace UnityEngine
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldResolver() };
 
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
-        public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
-        public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj, settings); }
-        public static void FromJsonOverwrite(string json, object obj) { JsonConvert.PopulateObject(json, obj, settings); }
-    }
-}
-
-namespace UnityEngine.Android
-{
-    /// <summary>Device stand-in: a permission asked for is granted.</summary>
-    public static class Permission
-    {
-        static readonly HashSet<string> setGranted = new HashSet<string>();
-        public static bool HasUserAuthorizedPermission(string permission) { return setGranted.Contains(permission); }
-        public static void RequestUserPermission(string permission) { setGranted.Add(permission); }
     }
 }

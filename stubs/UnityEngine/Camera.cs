@@ -14,7 +14,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public class Camera : Behaviour
@@ -23,9 +22,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
@@ -58,21 +54,15 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
         public int sortingLayerID;
-        public int sortingOrder;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public static class RectTransformUtility

@@ -109,7 +109,6 @@ namespace UnityEngine
 
         internal static void Register(MonoBehaviour mb) { if (!listBehaviours.Contains(mb)) listBehaviours.Add(mb); }
         internal static void Unregister(MonoBehaviour mb) { listBehaviours.Remove(mb); }
-        internal static IEnumerable<MonoBehaviour> Behaviours() { return listBehaviours.ToList(); }
 
         internal static Timer AddTimer(float delay, bool brealtime, Action action, float repeat = -1f)
         {
@@ -246,7 +245,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = EngineLoop.FrameTime;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get { return fTimeScale; } set { fTimeScale = Mathf.Max(0f, value); } }
 

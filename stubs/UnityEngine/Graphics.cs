@@ -65,22 +65,16 @@ namespace UnityEngine
         }
     }
 
-    public class Material : Object
-    {
-        public Color color { get; set; } = Color.white;
-    }
+    public class Material : Object { }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
-        public Material material { get; set; }
     }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
     }
@@ -90,7 +84,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) { Play(); }
         public void Stop() { isPlaying = false; }
         public void Stop(bool withChildren) { isPlaying = false; }
     }
@@ -116,13 +109,9 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
         public void UnPause() { isPlaying = true; }
-        public void PlayOneShot(AudioClip clip) { }
     }
 
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
+    public class Collider : Component { }
     public class BoxCollider : Collider
     {
         public Vector3 size { get; set; } = Vector3.one;

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public TouchPhase phase;
         public Vector2 position;
-        public int fingerId;
     }
 
     public static class Input
@@ -33,14 +32,11 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return listTouches[index]; }
         public static bool GetKeyDown(KeyCode key) { return setDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return setUp.Contains(key); }
-        public static bool GetKey(KeyCode key) { return setHeld.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && bMouseDown; }
         public static float GetAxisRaw(string axisName) { return dicAxes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
 
-        /// <summary>The key goes down in the next frame and stays held until Release.</summary>
+        /// <summary>The key goes down in the next frame.</summary>
         public static void Press(KeyCode key) { setPendingDown.Add(key); }
-        public static void Release(KeyCode key) { setPendingUp.Add(key); }
         /// <summary>A finger or mouse press at this screen point in the next frame.</summary>
         public static void Tap(Vector2 screenPoint) { Touch(screenPoint, TouchPhase.Began); bPendingMouseDown = true; }
         public static void Touch(Vector2 screenPoint, TouchPhase phase)

@@ -11,23 +11,13 @@ namespace UnityEngine
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
         public static Vector2 right { get { return new Vector2(1f, 0f); } }
-        public static Vector2 left { get { return new Vector2(-1f, 0f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 down { get { return new Vector2(0f, -1f); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-        public float sqrMagnitude { get { return x * x + y * y; } }
         public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? new Vector2(x / m, y / m) : zero; } }
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
         internal static Vector2 Scale2(Vector2 a, Vector3 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-        public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public bool Equals(Vector2 other) { return x == other.x && y == other.y; }
@@ -40,15 +30,12 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -66,12 +53,9 @@ namespace UnityEngine
         }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public bool Equals(Vector3 other) { return x == other.x && y == other.y && z == other.z; }
         public override bool Equals(object obj) { return obj is Vector3 v && Equals(v); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
@@ -93,7 +77,6 @@ namespace UnityEngine
         }
         // Z, then X, then Y, as the engine applies Euler angles.
         public static Quaternion Euler(Vector3 e) { return AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward); }
-        public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
@@ -144,8 +127,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float Epsilon = float.Epsilon;
         // As in the engine: with min > max, a value below min gives min, else one above max gives max.
         public static float Clamp(float v, float min, float max) { if (v < min) return min; if (v > max) return max; return v; }
         public static int Clamp(int v, int min, int max) { if (v < min) return min; if (v > max) return max; return v; }
@@ -155,23 +136,13 @@ namespace UnityEngine
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Abs(float v) { return Math.Abs(v); }
-        public static int Abs(int v) { return Math.Abs(v); }
-        public static float Sign(float v) { return v >= 0f ? 1f : -1f; }
-        public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
-        public static float Pow(float a, float b) { return (float)Math.Pow(a, b); }
         public static float Sin(float v) { return (float)Math.Sin(v); }
         public static float Cos(float v) { return (float)Math.Cos(v); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Floor(float v) { return (float)Math.Floor(v); }
-        public static float Ceil(float v) { return (float)Math.Ceiling(v); }
-        public static float Round(float v) { return (float)Math.Round(v, MidpointRounding.ToEven); }
-        public static int FloorToInt(float v) { return (int)Math.Floor(v); }
         public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
         public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-        public static float MoveTowards(float cur, float target, float maxDelta) { return Abs(target - cur) <= maxDelta ? target : cur + Sign(target - cur) * maxDelta; }
-        public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
     }
 
     public struct Color
@@ -182,15 +153,6 @@ namespace UnityEngine
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color Lerp(Color x, Color y, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-        }
         public static bool operator ==(Color x, Color y) { return Math.Abs(x.r - y.r) < 1e-5f && Math.Abs(x.g - y.g) < 1e-5f && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
         public override bool Equals(object obj) { return obj is Color c && this == c; }
@@ -198,28 +160,16 @@ namespace UnityEngine
         public override string ToString() { return $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})"; }
     }
 
-    public struct Color32
-    {
-        public byte r, g, b, a;
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-    }
-
     public struct Rect
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-        public Vector2 size { get { return new Vector2(width, height); } }
         public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
-        /// <summary>Seeds the stand-in's generator (the engine's InitState).</summary>
-        public static void InitState(int seed) { rng = new System.Random(seed); }
-        public static float value { get { return (float)rng.NextDouble(); } }
         // Float range includes both ends; int range excludes max, as in the engine.
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal bool bDestroyed;
 
         public virtual string name { get { return strName; } set { strName = value; } }
-        public int GetInstanceID() { return iId; }
         public override string ToString() { return name; }
         public override int GetHashCode() { return iId; }
         public override bool Equals(object other) { return other is Object o && this == o; }
@@ -112,7 +111,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return bActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -198,7 +196,6 @@ namespace UnityEngine
             return AddComponent(type);
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public bool TryGetComponent<T>(out T component) { component = (T)(object)FindComponent(typeof(T)); return component != null; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             BlankScene.FillChildren(transform, typeof(T));
@@ -302,10 +299,7 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string strtag) { return go.CompareTag(strtag); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
     }
@@ -407,11 +401,6 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in listCoroutines.ToList())
-                if (co.strName == methodName) co.Stop();
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in listCoroutines.ToList()) co.Stop();
@@ -452,9 +441,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool IsInvoking(string methodName) { lock (listInvokes) return listInvokes.Any(t => t.strName == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }

@@ -11,7 +11,6 @@ namespace UnityEngine
         static readonly List<string> listNames = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public int value;
         public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         // A name the blank scene does not have yet gets the next free user layer.
         public static int NameToLayer(string layerName)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public Transform parent { get { return trfParent; } set { SetParent(value, true); } }
         public int childCount { get { BlankScene.FillChildren(this, null); return children.Count; } }
-        public Transform root { get { Transform t = this; while (t.trfParent != null) t = t.trfParent; return t; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -62,10 +61,7 @@ namespace UnityEngine
             set { localPosition = trfParent == null ? value : trfParent.InverseTransformPoint(value); }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.FromToRotation(Vector3.forward, value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -76,8 +72,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-        public void Translate(Vector3 translation) { position += rotation * translation; }
 
         public Transform GetChild(int index)
         {
@@ -85,10 +79,6 @@ namespace UnityEngine
                 BlankScene.NewBlank("GameObject", false).transform.SetParent(this, false);
             return children[index];
         }
-        public int GetSiblingIndex() { return trfParent == null ? 0 : trfParent.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (trfParent == null) return; trfParent.children.Remove(this); trfParent.children.Add(this); }
-        public void SetAsFirstSibling() { if (trfParent == null) return; trfParent.children.Remove(this); trfParent.children.Insert(0, this); }
-        public void SetSiblingIndex(int index) { if (trfParent == null) return; trfParent.children.Remove(this); trfParent.children.Insert(Mathf.Clamp(index, 0, trfParent.children.Count), this); }
 
         // "a/b/c" paths as in the engine; a missing step becomes a blank child of that name.
         public Transform Find(string n)
@@ -108,7 +98,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.trfParent) if (t == p) return true; return false; }
 
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
     }
