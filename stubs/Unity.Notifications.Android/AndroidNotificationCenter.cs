@@ -54,7 +54,6 @@ namespace Unity.Notifications.Android
         static readonly object objLock = new object();
         static readonly List<AndroidNotificationChannel> listChannels = new List<AndroidNotificationChannel>();
         static readonly List<ScheduledNotification> listScheduled = new List<ScheduledNotification>();
-        static readonly List<ScheduledNotification> listCancelled = new List<ScheduledNotification>();
         static int iLastId;
 
         static AndroidNotificationCenter()
@@ -65,7 +64,6 @@ namespace Unity.Notifications.Android
                 {
                     listChannels.Clear();
                     listScheduled.Clear();
-                    listCancelled.Clear();
                     iLastId = 0;
                 }
             };
@@ -99,7 +97,6 @@ namespace Unity.Notifications.Android
         {
             lock (objLock)
             {
-                listCancelled.AddRange(listScheduled);
                 listScheduled.Clear();
             }
         }

@@ -178,16 +178,14 @@ namespace UnityEngine
     {
         readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly string strName;
         object wait;
         float fWaitEnd;
         int iFrameYielded;
         internal bool bDone;
 
-        internal Coroutine(MonoBehaviour mb, IEnumerator routine, string name)
+        internal Coroutine(MonoBehaviour mb, IEnumerator routine)
         {
             owner = mb;
-            strName = name;
             stack.Push(routine);
         }
 

@@ -16,10 +16,8 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> setPendingDown = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> setPendingUp = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> setDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> setUp = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> setHeld = new HashSet<KeyCode>();
         static readonly List<Touch> listPendingTouches = new List<Touch>();
         static readonly List<Touch> listTouches = new List<Touch>();
         static readonly Dictionary<string, float> dicAxes = new Dictionary<string, float>();
@@ -51,11 +49,7 @@ namespace UnityEngine
             setDown.Clear();
             setUp.Clear();
             setDown.UnionWith(setPendingDown);
-            setHeld.UnionWith(setPendingDown);
-            setUp.UnionWith(setPendingUp);
-            setHeld.ExceptWith(setPendingUp);
             setPendingDown.Clear();
-            setPendingUp.Clear();
             listTouches.Clear();
             listTouches.AddRange(listPendingTouches);
             listPendingTouches.Clear();
@@ -65,7 +59,7 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
-            setPendingDown.Clear(); setPendingUp.Clear(); setDown.Clear(); setUp.Clear(); setHeld.Clear();
+            setPendingDown.Clear(); setDown.Clear(); setUp.Clear();
             listPendingTouches.Clear(); listTouches.Clear(); dicAxes.Clear();
             bPendingMouseDown = bMouseDown = false;
             mousePosition = Vector3.zero;

@@ -387,7 +387,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var co = new Coroutine(this, routine, null);
+            var co = new Coroutine(this, routine);
             listCoroutines.Add(co);
             co.Step();
             return co;
@@ -395,7 +395,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             MethodInfo mi = EngineLoop.FindMessage(GetType(), methodName);
-            var co = new Coroutine(this, (IEnumerator)mi.Invoke(this, null), methodName);
+            var co = new Coroutine(this, (IEnumerator)mi.Invoke(this, null));
             listCoroutines.Add(co);
             co.Step();
             return co;
