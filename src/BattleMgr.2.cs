@@ -428,7 +428,7 @@ private void InitObject()
 		SkillFade(false, true);
 	})
 	.Append(imgBattleCover.DOFade(0f, 0.5f))
-	.AppendInterval(F_AddYCharHp)
+	.AppendInterval(2.5f)
 	.AppendCallback(() =>
 	{
 		CloseFailScroll();

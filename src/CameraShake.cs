@@ -16,9 +16,8 @@ public class CameraShake : MonoBehaviour
             float x = Random.Range(-0.7f, 0.7f) * magnitude;
             float y = Random.Range(-0.7f, 0.7f) * magnitude;
 
-            // Replaces the position rather than adding to it: x and y jitter around 0 within ±0.7
-            // × magnitude.
-            transform.localPosition = new Vector3(x, y, originalPos.z);
+            // x and y jitter around the starting position within ±0.7 × magnitude.
+            transform.localPosition = new Vector3(originalPos.x + x, originalPos.y + y, originalPos.z);
 
             elapsed += Time.deltaTime;
 

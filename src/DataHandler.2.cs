@@ -215,9 +215,8 @@ public static partial class DataHandler
 			case eCondition.EnhancePointAll:
 				{
 					dicStat = DataHandler.GetCharLvPoints();
-					// Starts at key 1 and stops before Count, so the entry with key Count is left
-					// out of the sum. Each level above 1 counts once.
-					for (int i = 1; i < dicStat.Count; i++)
+					// Keys run from 1 to Count. Each level above 1 counts once.
+					for (int i = 1; i <= dicStat.Count; i++)
 					{
 						totalLv += (dicStat[i].level - 1);
 					}

@@ -84,9 +84,7 @@ public static partial class DataHandler
                 }
                 else
                 {
-                    // Here the lifetime gacha total must exceed condValue, while the daily branch
-                    // above accepts reaching it exactly.
-                    return ((PlayerTotalRecord.gachaWeaponCnt + PlayerTotalRecord.gachaArmorCnt + PlayerTotalRecord.gachaAccCnt + PlayerTotalRecord.gachaTreasureCnt) > achive.condValue) ? 1 : 0;
+                    return ((PlayerTotalRecord.gachaWeaponCnt + PlayerTotalRecord.gachaArmorCnt + PlayerTotalRecord.gachaAccCnt + PlayerTotalRecord.gachaTreasureCnt) >= achive.condValue) ? 1 : 0;
                 }
             case eCondition.GachaWeapon:
                 if (achive.contentType == eContentType.RepeatQuest)
@@ -176,10 +174,10 @@ public static partial class DataHandler
                 return (GetCharStat((int)ePlayerPower.Hp).level >= totalcnt) ? ((GetCharStat((int)ePlayerPower.Hp).level - totalcnt) / achive.condValue) : 0;
             //강화 레벨
             case eCondition.EnhancePointAll:
-                // This sums keys 1 through Count - 1 of the dictionary. Each entry counts level -
-                // 1, so a point at its base level 1 adds nothing.
+                // This sums keys 1 through Count of the dictionary. Each entry counts level - 1, so a
+                // point at its base level 1 adds nothing.
                 charLvPoints = GetCharLvPoints();
-                for (i = 1; i < charLvPoints.Count; i++)
+                for (i = 1; i <= charLvPoints.Count; i++)
                 {
                     // A key missing in that range throws KeyNotFoundException.
                     totalcnt += charLvPoints[i].level - 1;

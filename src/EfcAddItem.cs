@@ -150,6 +150,8 @@ public class EfcAddItem : MonoBehaviour
 			txtAbility.color = Global.CLR_RarityBack[0];
 			txtNumber.color = txtAbility.color;
 			tglLock.SetIsOnWithoutNotify(false);
+			imgLock.gameObject.SetActive(false);
+			imgUnlock.gameObject.SetActive(true);
 			return;
 		}
 		bEmpty = false;
@@ -178,6 +180,8 @@ public class EfcAddItem : MonoBehaviour
 			txtAbility.color = Global.CLR_RarityBack[0];
 			txtNumber.color = txtAbility.color;
 			tglLock.SetIsOnWithoutNotify(false);
+			imgLock.gameObject.SetActive(false);
+			imgUnlock.gameObject.SetActive(true);
 		}
 		else
 		{

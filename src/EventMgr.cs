@@ -123,7 +123,8 @@ public class EventMgr : MonoBehaviour
     #region Event list and screen
 
     /// <summary>
-    /// One tab for each event that has started and not ended, as the list first opens.
+    /// One tab for each event that has not ended, as the list first opens; one not started yet
+    /// counts down to its start.
     /// </summary>
     public void OpenEventList()
     {
@@ -133,7 +134,7 @@ public class EventMgr : MonoBehaviour
             DateTime now = TimeUtils.Now();
             foreach (dEvent ev in DataHandler.GetEvents().Values)
             {
-                if (ToUtc(ev.startAt) > now || now >= ToUtc(ev.endAt))
+                if (now >= ToUtc(ev.endAt))
                     continue;
                 EventTab tab = Instantiate(prfEventTab, canvasList.transform);
                 tab.SetKey(ev.id);

@@ -85,11 +85,12 @@ public class EventTab : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Passes on the text from whichever timer layout is currently showing.
+	/// Passes on the text from whichever timer layout is currently showing; an event that has not
+	/// started shows neither and passes the single timer.
 	/// </summary>
 	public void BtnOpenEvent()
 	{
-		if (objSingleTimer.activeSelf)
+		if (!objDoubleTimer.activeSelf)
 		{
 			EventMgr.SOpenEvent(Key, imgEvent.sprite, bg.color, txtTitle.text, txtExplain.text, txtSingleTimer.text);
 		}
@@ -139,6 +140,9 @@ public class EventTab : MonoBehaviour
 			return;
 		}
 		objLockTimer.SetActive(false);
+		bool bDouble = @event.moveType == IVDataFormat.eEventMoveType.Exchange || @event.moveType == IVDataFormat.eEventMoveType.Raise || @event.moveType == IVDataFormat.eEventMoveType.Roulette;
+		objSingleTimer.SetActive(!bDouble);
+		objDoubleTimer.SetActive(bDouble);
 		switch (@event.moveType)
 		{
 			case IVDataFormat.eEventMoveType.Attend10:

@@ -124,17 +124,17 @@ public class GoodsInfo : MonoBehaviour
     public void OpenGoodsInfo()
     {
         // iloading counts opens minus closes, so an open is refused while one is already counted;
-        // Localize resets it to 0.
+        // Localize resets it to 0, so it is counted after.
         if (iloading > 0)
         {
             return;
         }
-        iloading++;
 
         if (bReLocalize)
         {
             Localize(false);
         }
+        iloading++;
 
         canvasUi.enabled = true;
         SoundMgr.PlaySfx(SoundName.BtnPress, SoundName.none, SoundName.none);

@@ -44,6 +44,7 @@ public class IVCameraController : MonoBehaviour
     protected bool bTraceTarget;
     protected bool isShaking;
     protected float saveStrength;
+    Tweener twShake;
     protected Vector3 v3MoveTo = Vector3.zero;
 
     Tweener twcMove;
@@ -184,7 +185,9 @@ public class IVCameraController : MonoBehaviour
             curMgr.isShaking = true;
             curMgr.saveStrength = strength;
 
-            curMgr.trfCamera.DOShakePosition(fduration, strength, ivibrato, 90, false, true, ShakeRandomnessMode.Harmonic)
+            // The weaker shake stops first, so its end cannot cut this one short.
+            if (curMgr.twShake != null) curMgr.twShake.Kill();
+            curMgr.twShake = curMgr.trfCamera.DOShakePosition(fduration, strength, ivibrato, 90, false, true, ShakeRandomnessMode.Harmonic)
                 .OnComplete(curMgr.setFalseShake);
         }
 

@@ -30,9 +30,9 @@ public class NotifyMgr : MonoBehaviour
     public static void SSendEndNoti()
     {
         if (bEndNoti) return; //중복방지
-        bEndNoti = true;
 
         SSendLocalNotification(notifiOn, midNightNotifiOn, true, TimeUtils.NextDayUtc());
+        bEndNoti = true;
     }
 
     public static void SCancelAllNotification()

@@ -101,8 +101,8 @@ public class SvConnectManager : MonoBehaviour
     /// </summary>
     private static bool B_INIT = false;
     /// <summary>
-    /// True while the image list download is running. SvEventImageList leaves it true on its early
-    /// failure exits, which keeps RequestEventImageList from running again unless bforce is set.
+    /// True while the image list download is running. SvEventImageList leaves it true on its fatal
+    /// exits, which keeps RequestEventImageList from running again unless bforce is set.
     /// </summary>
     private static bool UpdateImgList = false;
     private static Dictionary<string, IVServerFormat.ABInfo> dicEventImageList = new Dictionary<string, IVServerFormat.ABInfo>();
@@ -610,10 +610,12 @@ public class SvConnectManager : MonoBehaviour
 
                     // A negative result ends the coroutine right here. actionfail is not called,
                     // the cover is not released, and DataSavingCount is not decremented, which
-                    // leaves later data-save calls waiting. The request is also not disposed on
-                    // this path.
+                    // leaves later data-save calls waiting.
                     if (CheckError(error.status, error.code, (int)request.responseCode) < 0)
+                    {
+                        request.Dispose();
                         yield break;
+                    }
                 }
 
                 request.Dispose();
@@ -843,7 +845,10 @@ public class SvConnectManager : MonoBehaviour
                     // Same early exit as in SvGet: on -1 no callback runs, the cover stays held,
                     // and the data-saving count is not released.
                     if (CheckError(error.status, error.code, (int)request.responseCode) < 0)
+                    {
+                        request.Dispose();
                         yield break;
+                    }
                 }
 
                 request.Dispose();
@@ -1063,16 +1068,17 @@ public class SvConnectManager : MonoBehaviour
             Debug.LogWarning(requestevlist.downloadHandler.text);
 
             requestevlist.Dispose();
+            UpdateImgList = false;
 
             SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_unstablenetwork"));
             yield break;
         }
 
         string strevresult = requestevlist.downloadHandler.text.Trim();
-        // An empty list is treated as fatal and the game finishes. Unlike the other paths, this
-        // one returns without disposing the request.
+        // An empty list is treated as fatal and the game finishes.
         if (string.IsNullOrEmpty(strevresult))
         {
+            requestevlist.Dispose();
             SingleMgr.OpenPopup1Button("Failed to resources list from server. Please restart the game.", SingleMgr.GameFinishOnly);
             yield break;
         }

@@ -26,10 +26,12 @@ public class TabWrapTop : MonoBehaviour
         if (scrollPosition.x <= 0.01f)
         {
             LeftArrow.SetActive(false);
+            RightArrow.SetActive(true);
         }
         else if (scrollPosition.x >= 0.99f)
         {
             RightArrow.SetActive(false);
+            LeftArrow.SetActive(true);
         }
         else
         {

@@ -19,10 +19,10 @@ public class TimeUtils
     protected static DateTime DT_NextWeek = DT_Now;
     protected static DateTime DT_NextMonth = DT_Now;
     /// <summary>
-    /// Whole-hour offset of device local time from UTC; adding 0.4 before truncation absorbs tiny
-    /// negative drift between the two clock reads, e.g. 8.9999 becomes 9.
+    /// Whole-hour offset of device local time from UTC; adding 0.4 before rounding down absorbs tiny
+    /// negative drift between the two clock reads, e.g. 8.9999 becomes 9 and -5.0001 becomes -5.
     /// </summary>
-    protected static int I_Locale = (int)((DateTime.Now-DateTime.UtcNow).TotalHours+0.4);
+    protected static int I_Locale = (int)Math.Floor((DateTime.Now-DateTime.UtcNow).TotalHours+0.4);
     public static int NextDaySec = 1 * 86400;
     protected static int NextDayRandDelay = 0;    // 다음날 계산 랜덤 시간(0~9 초)
 

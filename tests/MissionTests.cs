@@ -110,7 +110,8 @@ public class ConditionTests : TestBase
         var cases = new[]
         {
             (eCondition.MonsterCnt, 5), (eCondition.GachaWeapon, 3), (eCondition.PlayTimeM, 60),
-            (eCondition.EnhanceGoldAtk, 4), (eCondition.PlayerLv, 3), (eCondition.EquipHaveWeaponD, 1)
+            (eCondition.EnhanceGoldAtk, 4), (eCondition.PlayerLv, 3), (eCondition.EquipHaveWeaponD, 1),
+            (eCondition.GachaAll, 3), (eCondition.EnhancePointAll, 3)
         };
         foreach (var (cond, value) in cases)
             Assert.Equal(0, DataHandler.isClearAchievements(new nAchivement(eContentType.QuestMission, cond, value, 1)));
@@ -120,6 +121,7 @@ public class ConditionTests : TestBase
         DataHandler.AddRecord(eCondition.PlayTimeM, 60);
         DataHandler.GetCharStat((int)ePlayerPower.Atk).level = 4;
         DataHandler.PlayData.playerLv = 3;
+        DataHandler.GetCharLvPoint(3).level = 4;
         DataHandler.AddGoods(new[] { new nGoods { propertyType = (int)eItemType.Weapon, propertyId = 1, propertyCount = 4 } }, DataHandler.Goods, false);
         foreach (var (cond, value) in cases)
         {
@@ -128,6 +130,7 @@ public class ConditionTests : TestBase
             Assert.NotEqual(-1, DataHandler.GetAchievementValue(achive));
         }
         Assert.Equal(5, DataHandler.GetAchievementValue(new nAchivement(eContentType.QuestMission, eCondition.MonsterCnt, 5, 1)));
+        Assert.Equal(3, DataHandler.GetAchievementValue(new nAchivement(eContentType.QuestMission, eCondition.EnhancePointAll, 3, 1)));
 
         // A stage counts once the player is past it.
         DataHandler.GoToStage(1, 2);

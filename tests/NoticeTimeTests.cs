@@ -87,7 +87,8 @@ public class NoticeTimeTests : GameTestBase
     public void EventTabShowsItsBannerAndOpensTheEvent()
     {
         StartGame(true);
-        TimeUtils.SetNetworkTime(new DateTime(2027, 3, 1, 11, 30, 0, DateTimeKind.Utc), false);
+        // Before the events start, their tabs count down to the start.
+        TimeUtils.SetNetworkTime(new DateTime(2025, 12, 31, 12, 0, 0, DateTimeKind.Utc), false);
         var mgr = UnityEngine.Object.FindObjectOfType<EventMgr>();
         mgr.OpenEventList();
         EventTab[] tabs = mgr.GetComponentsInChildren<EventTab>();
@@ -97,6 +98,17 @@ public class NoticeTimeTests : GameTestBase
         string local = Path.Combine(strDataPath, "Events", "exchange.png");
         Assert.Equal(File.ReadAllBytes(ServerImage("exchange.png")), File.ReadAllBytes(local));
         Image img = tab.transform.Find("EventImage").GetComponent<Image>();
+        Assert.True(EngineLoop.RunUntil(() => img.sprite != null, 5f));
+        Assert.Equal((true, false), (tab.transform.Find("LockEvent").gameObject.activeSelf, tab.transform.Find("bgDoubleTime").gameObject.activeSelf));
+
+        // Closed, the tabs let their banners go; opened again once started, they show their timers.
+        TimeUtils.SetNetworkTime(new DateTime(2027, 3, 1, 11, 30, 0, DateTimeKind.Utc), false);
+        mgr.CloseEventList();
+        Assert.Null(img.sprite);
+        mgr.OpenEventList();
+        Assert.True(EngineLoop.RunUntil(() => img.sprite != null, 5f));
+        Assert.Equal(3, mgr.GetComponentsInChildren<EventTab>().Length);
+        Assert.Equal((false, true), (tab.transform.Find("LockEvent").gameObject.activeSelf, tab.transform.Find("bgDoubleTime").gameObject.activeSelf));
         Assert.Equal(8, img.sprite.texture.width);
         Assert.Equal("Exchange Event", tab.transform.Find("txtTabTitle").GetComponent<TextMeshProUGUI>().text);
         Assert.Equal("Drop period : 304d 12h", tab.transform.Find("bgDoubleTime/txtTabLimitTime").GetComponent<TextMeshProUGUI>().text);
@@ -108,13 +120,6 @@ public class NoticeTimeTests : GameTestBase
         Assert.Same(img.sprite, ev.Find("imgEvent").GetComponent<Image>().sprite);
         Assert.Equal("Collect event tokens and trade them for rewards.", ev.Find("txtExplain").GetComponent<TextMeshProUGUI>().text);
         Assert.Equal("Shop period : 307d 12h", ev.Find("ShopTimer/txtTimer").GetComponent<TextMeshProUGUI>().text);
-
-        // Closed, the tabs let their banners go; opened again, they ask for them.
-        mgr.CloseEventList();
-        Assert.Null(img.sprite);
-        mgr.OpenEventList();
-        Assert.True(EngineLoop.RunUntil(() => img.sprite != null, 5f));
-        Assert.Equal(3, mgr.GetComponentsInChildren<EventTab>().Length);
 
         // Once the events have ended, a new list holds no tab.
         TimeUtils.SetNetworkTime(new DateTime(2028, 1, 1, 0, 0, 0, DateTimeKind.Utc), false);

@@ -93,7 +93,7 @@ public class SceneComponentsTests : TestBase
         shake.StartCoroutine(shake.Shake(0.1f, 0.2f));
         EngineLoop.Step();
         Vector3 p = shake.transform.localPosition;
-        Assert.InRange(p.x, -0.14f, 0.14f);
+        Assert.InRange(p.x, 3.86f, 4.14f);
         Assert.Equal(-10f, p.z);
         EngineLoop.RunSeconds(0.3f);
         Assert.Equal(new Vector3(4f, 5f, -10f), shake.transform.localPosition);

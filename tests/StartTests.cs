@@ -37,6 +37,9 @@ public class StartTests : GameTestBase
         Assert.Equal((int)SystemLanguage.Japanese, ES3.Load<int>("language", -1));
         Assert.Equal("JA", LocalizationText.GetLanguage());
         Assert.Equal(SingleMgr.eUserState.Logout, SingleMgr.UserState);
+        // A trip to the background on the title leaves the clock free to run in play.
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationPause(false);
 
         // The server is down at the guest login: once it is back, the start button loads the user.
         string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
@@ -54,6 +57,9 @@ public class StartTests : GameTestBase
         Assert.Equal(101, DataHandler.PlayData.curStage);
         Assert.Equal(BattleMgr.BattleType.Stage, BattleMgr.GetBattleType());
         Assert.True(File.Exists(Path.Combine(strSaves, SingleMgr.UserID + ".json")));
+        DateTime now = TimeUtils.Now();
+        EngineLoop.RunSeconds(2f);
+        Assert.True(TimeUtils.Now() >= now.AddSeconds(2));
         Application.systemLanguage = SystemLanguage.English;
     }
 

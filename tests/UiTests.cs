@@ -379,6 +379,13 @@ public class UiTests : TestBase
         bagItem.GetComponent<Toggle>().onValueChanged.AddListener(bagItem.ToggleLock);
         bagItem.GetComponent<Toggle>().isOn = true;
         Assert.Equal(("200", "400"), (Txt(bag, "canvasUiParent/canvasUi/txtEfcAddCost").text, cost.text));
+
+        // Emptied, then filled again, the slot shows unlocked.
+        DataHandler.GetPlayGuardian(1).extras = new[] { -1 };
+        guardian.OpenGuardian(1);
+        DataHandler.GetPlayGuardian(1).extras = new[] { 3 };
+        guardian.OpenGuardian(1);
+        Assert.Equal((false, true, false), (Shown(item, "open/imgLock"), Shown(item, "open/imgUnlock"), tgl.isOn));
     }
 
     [Fact]

@@ -222,6 +222,9 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
+        // Stops it where it is; its OnComplete does not run.
+        public static void Kill(this Tween t, bool complete = false) { t.Kill(); }
+
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween
         {
             t.bAutoKill = autoKillOnCompletion;
