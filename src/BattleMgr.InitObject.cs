@@ -38,7 +38,7 @@ private void InitObject()
 	// HP bars and text follow a world target and are projected through the main and UI cameras.
 	// The last value is the height offset above the target.
 	hpBarChar.SetCameraTarget(camMain, camUI, trfHpBars, ivChar.transform, F_AddYCharHp);
-	talkBox.SetCameraTarget(camMain, camUI, trfTxts, ivChar.transform, 2f); // 2f = talkbox height
+	talkBox.SetCameraTarget(camMain, camUI, trfTxts, ivChar.transform, F_AddYCharTalk);
 	levelUpEffect.SetCameraTarget(camMain, camUI, trfTxts, ivChar.transform, 4f);
 
 	ivChar.Init();
@@ -106,12 +106,12 @@ private void InitObject()
 		}
 		else if (i < bossCnt)
 		{
-			hpBarEnemies[i].SetCameraTarget(camMain, camUI, trfHpBars, trfMonsters[i], 5.5f);
+			hpBarEnemies[i].SetCameraTarget(camMain, camUI, trfHpBars, trfMonsters[i], F_AddYBossHp);
 			ivMonsters[i].SetClassIndex(CreatureBase.eCreatureClass.boss, i);
 		}
 		else
 		{
-			hpBarEnemies[i].SetCameraTarget(camMain, camUI, trfHpBars, trfMonsters[i], 7f);
+			hpBarEnemies[i].SetCameraTarget(camMain, camUI, trfHpBars, trfMonsters[i], F_AddYAwakenStoneBossHp);
 			ivMonsters[i].SetClassIndex(CreatureBase.eCreatureClass.bigboss, i);
 		}
 		// Pooled monsters and their HP bars start hidden. Summon code activates them as needed.
