@@ -660,8 +660,8 @@ public partial class BattleMgr : SerializedMonoBehaviour
                 imgSkillBg[i].gameObject.SetActive(true);
                 imgSkillCovers[i].gameObject.SetActive(true);
                 imgSkills[i].sprite = AddressableMgr.GetSkillActiveIconS(key);
-                // Grade icon index is the rarity plus I_ObjDamCnt.
-                imgSkillBg[i].sprite = AddressableMgr.GetGradeIcon(DataHandler.GetSkillRarity(251, key) + I_ObjDamCnt);
+                // Grade icon index is the rarity plus 200.
+                imgSkillBg[i].sprite = AddressableMgr.GetGradeIcon(DataHandler.GetSkillRarity(251, key) + 200);
             }
             btnSkills[i].interactable = false;
             SetSkillUi(i);
