@@ -202,8 +202,8 @@ public partial class BattleMgr : SerializedMonoBehaviour
         for (int i = 0; i < curMgr.ivPets.Length; i++)
         {
             // The preset must hold at least as many entries as there are pet slots.
-            int idx = DataHandler.PlayData.petPresets[presetindex][i];
-            curMgr.ivPets[i].SetPet(idx);
+            int id = DataHandler.PlayData.petPresets[presetindex][i];
+            curMgr.ivPets[i].SetPet(id);
         }
     }
     public static void SSetPetFront(bool bfriendly, bool bfrontright)
@@ -290,10 +290,10 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
     public void TestCosLog()
     {
-        string str1 = FormatString.CombineAllString(iCosCloth.ToString(), "/", tx2dCloth == null ? "null" : tx2dCloth.name);
-        string str2 = AddressableMgr.GetCosInfo(iCosCloth);
-        string str3 = ivChar.GetCosInfo();
-        GameUIMgr.SOpenPopup1Button(FormatString.CombineAllString(str1, "\n", str2, "\n", str3), null);
+        string strCloth = FormatString.CombineAllString(iCosCloth.ToString(), "/", tx2dCloth == null ? "null" : tx2dCloth.name);
+        string strLoad = AddressableMgr.GetCosInfo(iCosCloth);
+        string strChar = ivChar.GetCosInfo();
+        GameUIMgr.SOpenPopup1Button(FormatString.CombineAllString(strCloth, "\n", strLoad, "\n", strChar), null);
     }
 
     private void SetCharCostume()
@@ -302,13 +302,13 @@ public partial class BattleMgr : SerializedMonoBehaviour
         ivChar.SetHairColor(DataHandler.GetColor(DataHandler.PlayCostume.hairColor));
         ivChar.SetTopColor(DataHandler.GetColor(DataHandler.PlayCostume.topColor));
         ivChar.SetEyeColor(DataHandler.GetColor(DataHandler.PlayCostume.eyeColor));
-        int id = DataHandler.PlayCostume.weaponId;
-        if (id != iCosWp)
+        int iwp = DataHandler.PlayCostume.weaponId;
+        if (iwp != iCosWp)
         {
             // I_InitCos counts costume loads still pending. Each load callback decrements it.
             I_InitCos += 1;
             int prevWp = iCosWp;
-            iCosWp = id;
+            iCosWp = iwp;
             AddressableMgr.LoadWeaponSpine(iCosWp, ALoadWeaponComp);
             AddressableMgr.LoadWeaponAdd(iCosWp);
             // The previous weapon is released twice here, matching the two loads made per id (the
@@ -317,12 +317,12 @@ public partial class BattleMgr : SerializedMonoBehaviour
             AddressableMgr.ReleaseWeaponSpine(prevWp);
         }
         
-        int idx = DataHandler.PlayCostume.outfitId;
-        if (idx != iCosCloth)
+        int icloth = DataHandler.PlayCostume.outfitId;
+        if (icloth != iCosCloth)
         {
             I_InitCos += 1;
             int prevCloth = iCosCloth;
-            iCosCloth = idx;
+            iCosCloth = icloth;
             AddressableMgr.LoadClothSpine(iCosCloth, ALoadClothComp);
             AddressableMgr.LoadClothAdd(iCosCloth);
             AddressableMgr.ReleaseClothSpine(prevCloth);
@@ -475,7 +475,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
         return curMgr.iUseSkillid;
     }
     
-    public int UseSkill(bool bfriendly, int key, Transform trfuse, int itarget, Transform trftarget, float icrtdam, int icrtrate, BigInteger biatk)
+    public int UseSkill(bool bfriendly, int key, Transform trfuse, int itarget, Transform trftarget, float fcrtdam, int icrtrate, BigInteger biatk)
     {
         if (CreatureBase.GetBattlePause())
         {
@@ -510,7 +510,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
                     debdam = biatk * debdam / dConst.RateMaxBi;
                 ivs.SetDebuff(debdam, sk.debuffTime);
             }
-            ivs.StartSkill(bfriendly, icrtdam, icrtrate, realDam / 1000000, trfuse, trftarget, itarget, ivChar.GetisFront());
+            ivs.StartSkill(bfriendly, fcrtdam, icrtrate, realDam / 1000000, trfuse, trftarget, itarget, ivChar.GetisFront());
             // Cooldown restarts at the slot's full time. SetSkillUi then shows the cover and the
             // remaining seconds.
             fSkillTicks[idx] = fSkillTimes[idx];
@@ -543,7 +543,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
                     debdam = biatk * debdam / dConst.RateMaxBi;
                 ivs.SetDebuff(debdam, sk.debuffTime);
             }
-            ivs.StartSkill(bfriendly, icrtdam, icrtrate, realDam / 1000000, trfuse, trftarget, itarget, ivCharEnemy.GetisFront());
+            ivs.StartSkill(bfriendly, fcrtdam, icrtrate, realDam / 1000000, trfuse, trftarget, itarget, ivCharEnemy.GetisFront());
             fSkillEnemyTicks[idx] = specEnemy.skillCool[idx];
         }
         return 1;

@@ -78,9 +78,9 @@ private void InitObject()
 	// Pool slots are split by index into monster classes. Indices 0 to 99 are normal, 100 to 105
 	// are elite, 106 is the single boss, and every index from 107 up to I_ObjMonCnt is a big boss.
 	// Changing these counts shifts which slots each class owns.
-	int normalCnt = 100;
-	int eliteCnt = normalCnt + 6;
-	int bossCnt = normalCnt + 6 + 1;
+	int normalEnd = 100;
+	int eliteEnd = normalEnd + 6;
+	int bossEnd = normalEnd + 6 + 1;
 	for (int i=0; i<I_ObjMonCnt; i++)
 	{
 		goMonsters[i] = Instantiate(prfEnemy, trfEnemies);
@@ -94,17 +94,17 @@ private void InitObject()
 		ivMonsters[i].Init();
 		ivMonsters[i].SetComponent(this, hpBarEnemies[i]);
 		// Larger classes get higher HP bar offsets: 5.5 for the boss and 7 for big bosses.
-		if (i < normalCnt)
+		if (i < normalEnd)
 		{
 			hpBarEnemies[i].SetCameraTarget(camMain, camUI, trfHpBars, trfMonsters[i], F_AddYNormalHp);
 			ivMonsters[i].SetClassIndex(CreatureBase.eCreatureClass.normal, i);
 		}
-		else if (i < eliteCnt)
+		else if (i < eliteEnd)
 		{
 			hpBarEnemies[i].SetCameraTarget(camMain, camUI, trfHpBars, trfMonsters[i], F_AddYEliteHp);
 			ivMonsters[i].SetClassIndex(CreatureBase.eCreatureClass.elite, i);
 		}
-		else if (i < bossCnt)
+		else if (i < bossEnd)
 		{
 			hpBarEnemies[i].SetCameraTarget(camMain, camUI, trfHpBars, trfMonsters[i], F_AddYBossHp);
 			ivMonsters[i].SetClassIndex(CreatureBase.eCreatureClass.boss, i);
@@ -163,11 +163,11 @@ private void InitObject()
 	
 
 	// RB area
-	int skillCnt = DataHandler.PlayData.skillPresets.Length;
+	int presetCnt = DataHandler.PlayData.skillPresets.Length;
 	// Preset 0's length is taken as the slot count for every preset, so all presets must have the
 	// same length.
 	int skillSlotCnt = DataHandler.PlayData.skillPresets[0].Length;
-	btnSkillPresets = new ButtonIV[skillCnt];
+	btnSkillPresets = new ButtonIV[presetCnt];
 	btnSkills = new Button[skillSlotCnt];
 	goSkillEmptys = new GameObject[skillSlotCnt];
 	imgSkills = new Image[skillSlotCnt];
@@ -185,15 +185,15 @@ private void InitObject()
 	for (int i=0; i<rbChildCnt; i++)
 	{
 		int ii = i;
-		if (i<skillCnt)	{
+		if (i<presetCnt)	{
 			btnSkillPresets[ii] = trfRB.GetChild(i).GetComponent<ButtonIV>();
 		}
 		else
 		{
 			// Children of trfRB are laid out as the preset buttons first, then the skill slots.
-			// Subtracting skillCnt turns a child index into a slot index. Children beyond the slot
+			// Subtracting presetCnt turns a child index into a slot index. Children beyond the slot
 			// count, such as btnAuto, stop the loop.
-			ii = ii - skillCnt;
+			ii = ii - presetCnt;
 			if (ii >= skillSlotCnt)	{
 				break;
 			}
@@ -227,10 +227,10 @@ private void InitObject()
 	txtBattleTime = trfStageInfo.Find("txtTime").GetComponent<TextMeshProUGUI>();
 	btnBattleRetry = trfStageInfo.Find("btnRetry").GetComponent<Button>();
 	imgBattleRetry = btnBattleRetry.GetComponent<Image>();
-	Transform trfwaveBar = trfStageInfo.Find("WaveBar");
-	imgBattleWave = trfwaveBar.Find("WaveBarFill").GetComponent<Image>();
-	imgWaveBoss = trfwaveBar.Find("WaveBoss").GetComponent<Image>();
-	goWaveBossArrow = trfwaveBar.Find("BossArrow").gameObject;
+	Transform trfWaveBar = trfStageInfo.Find("WaveBar");
+	imgBattleWave = trfWaveBar.Find("WaveBarFill").GetComponent<Image>();
+	imgWaveBoss = trfWaveBar.Find("WaveBoss").GetComponent<Image>();
+	goWaveBossArrow = trfWaveBar.Find("BossArrow").gameObject;
 	// This is an endless pulse on the boss wave icon. It grows for 0.12 s, shrinks for 0.12 s,
 	// then rests for 0.76 s, making one pulse per second. It runs on unscaled time, so pausing
 	// time does not stop it.
@@ -242,7 +242,7 @@ private void InitObject()
 					.AppendInterval(0.76f)
 					.SetLoops(-1)
 					.Play();
-	Transform trfWaveContent = trfwaveBar.Find("Content");
+	Transform trfWaveContent = trfWaveBar.Find("Content");
 	int contentChildCnt = trfWaveContent.childCount;
 	imgWaveCapsule = new Image[contentChildCnt];
 	goWaveCapsuleArrow = new GameObject[contentChildCnt];
@@ -480,9 +480,9 @@ private void InitObject()
 		// after.
 		if (bClear)
 		{
-			bool lvuplv = AddStageExpGold();
+			bool blvup = AddStageExpGold();
 			MissionMgr.SRefreshMission();
-			if (lvuplv)
+			if (blvup)
 			{
 				PlayPtcLvUp(trfChar.position);
 				GameUIMgr.SSetPlayerLv();

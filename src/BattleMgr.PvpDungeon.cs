@@ -225,7 +225,7 @@ public partial class BattleMgr : SerializedMonoBehaviour // 전투 프로던 가
         ResetAuto();
         curMgr.seqStartStage.Restart(true);
     }
-    public void AddPvpDamage(bool bfirendly, BigInteger bidmg, float flefthp)
+    public void AddPvpDamage(bool bfriendly, BigInteger bidmg, float flefthp)
     {
         // Damage reports are ignored outside PvP, so stage and dungeon hits never touch the PvP
         // totals or bars.
@@ -234,7 +234,7 @@ public partial class BattleMgr : SerializedMonoBehaviour // 전투 프로던 가
 
         // A friendly hit means damage taken by the player's side. It is added to the enemy's dealt
         // total and moves the player's own HP bar.
-        if (bfirendly)
+        if (bfriendly)
         {
             biBattleDmgEnemy += bidmg;
             sldPvpMyHp.value = flefthp;
@@ -325,13 +325,14 @@ public partial class BattleMgr : SerializedMonoBehaviour // 전투 프로던 가
     public static BattleType GetBattleType() { return curMgr.battleType; }
     public static void SetBattleTypeStage() { curMgr.battleType = BattleType.Stage; }
     /// <summary>
-    /// num 0 to 6 maps onto the dungeon members in enum order, each one value lower. Any other num
-    /// leaves battleType unchanged, but the hot time display has already been hidden.
+    /// dungeonKind 0 to 6 maps onto the dungeon members in enum order, each one value lower. Any
+    /// other dungeonKind leaves battleType unchanged, but the hot time display has already been
+    /// hidden.
     /// </summary>
-    public static void SetBattleTypeDungeon(int num)
+    public static void SetBattleTypeDungeon(int dungeonKind)
     {
         GameUIMgr.SSetActiveHotTime(false);
-        switch (num)
+        switch (dungeonKind)
         {
             case 0: curMgr.battleType = BattleType.GoldDungeon; break;
             case 1: curMgr.battleType = BattleType.EnhanceStoneDungeon; break;
