@@ -384,7 +384,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
     private int dropItemPoolCountNow;
     
     private bool BgAndCameraChange = false;
-    private int bgShitf = 0;
+    private int bgShift = 0;
     [HideInInspector]
     public bool bOnSkillEffect;
     [HideInInspector]
@@ -621,8 +621,8 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
         iWave = 1;
 
-        // bgShitf and shim go back to 0 before SetDungeonWave runs for wave 1.
-        bgShitf = 0;
+        // bgShift and shim go back to 0 before SetDungeonWave runs for wave 1.
+        bgShift = 0;
         shim = 0;
 
         SetWaveCapsule(iTotalWave);
