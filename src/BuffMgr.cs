@@ -88,11 +88,11 @@ public class BuffMgr
     long gearHatHpBase = 0, gearHatHpBaseLast = 0;
     long gearShoesAtkBase = 0, gearShoesAtkBaseLast = 0;
     long gearEarAtkBase = 0, gearEarAtkBaseLast = 0;
-    long geaEarHpBase = 0, gearEarHpBaseLast = 0;
+    long gearEarHpBase = 0, gearEarHpBaseLast = 0;
     long gearNeckAtkBase = 0, gearNeckAtkBaseLast = 0;
     long gearNeckHpBase = 0, gearNeckHpBaseLast = 0;
     long gearRingAtkBase = 0, gearRingAtkBaseLast = 0;
-    long geaRingHpBase = 0, gearRingHpBaseLast = 0;
+    long gearRingHpBase = 0, gearRingHpBaseLast = 0;
 
     /// <summary>
     /// Seven gear slots with three extra lines each. SetGearExtra places slot 201 at index 0 and
@@ -431,7 +431,7 @@ public class BuffMgr
 
         copyMgr.gearEarAtkBase = befmgr.gearEarAtkBase;
         copyMgr.gearEarAtkBaseLast = befmgr.gearEarAtkBaseLast;
-        copyMgr.geaEarHpBase = befmgr.geaEarHpBase;
+        copyMgr.gearEarHpBase = befmgr.gearEarHpBase;
         copyMgr.gearEarHpBaseLast = befmgr.gearEarHpBaseLast;
         copyMgr.gearNeckAtkBase = befmgr.gearNeckAtkBase;
         copyMgr.gearNeckAtkBaseLast = befmgr.gearNeckAtkBaseLast;
@@ -439,7 +439,7 @@ public class BuffMgr
         copyMgr.gearNeckHpBaseLast = befmgr.gearNeckHpBaseLast;
         copyMgr.gearRingAtkBase = befmgr.gearRingAtkBase;
         copyMgr.gearRingAtkBaseLast = befmgr.gearRingAtkBaseLast;
-        copyMgr.geaRingHpBase = befmgr.geaRingHpBase;
+        copyMgr.gearRingHpBase = befmgr.gearRingHpBase;
         copyMgr.gearRingHpBaseLast = befmgr.gearRingHpBaseLast;
 
         iArrCount = befmgr.gearExtraTypes.Length;
@@ -691,7 +691,7 @@ public class BuffMgr
 			case 221:	switch(type) 
 						{ 
 							case IVDataFormat.eEffectType.AtkBase:	gearEarAtkBase = ivalue; gearEarAtkBaseLast = ivalue * (1000000 + dicGearLv[itype]) / 1000000; break;
-							case IVDataFormat.eEffectType.HpBase:	geaEarHpBase = ivalue; gearEarHpBaseLast = ivalue * (1000000 + dicGearLv[itype]) / 1000000; break;
+							case IVDataFormat.eEffectType.HpBase:	gearEarHpBase = ivalue; gearEarHpBaseLast = ivalue * (1000000 + dicGearLv[itype]) / 1000000; break;
 							default:	return;
 						}
 						break;
@@ -705,7 +705,7 @@ public class BuffMgr
 			case 223:	switch(type) 
 						{ 
 							case IVDataFormat.eEffectType.AtkBase:	gearRingAtkBase = ivalue; gearRingAtkBaseLast = ivalue * (1000000 + dicGearLv[itype]) / 1000000; break;
-							case IVDataFormat.eEffectType.HpBase:	geaRingHpBase = ivalue; gearRingHpBaseLast = ivalue * (1000000 + dicGearLv[itype]) / 1000000; break;
+							case IVDataFormat.eEffectType.HpBase:	gearRingHpBase = ivalue; gearRingHpBaseLast = ivalue * (1000000 + dicGearLv[itype]) / 1000000; break;
 							default:	return;
 						}
 						break;
@@ -738,7 +738,7 @@ public class BuffMgr
 						CalcCharStat(IVDataFormat.eEffectType.AtkBase);
 						break;
 			case 221:	gearEarAtkBaseLast = gearEarAtkBase * (1000000 + dicGearLv[itype]) / 1000000;
-						gearEarHpBaseLast = geaEarHpBase * (1000000 + dicGearLv[itype]) / 1000000;
+						gearEarHpBaseLast = gearEarHpBase * (1000000 + dicGearLv[itype]) / 1000000;
 						CalcCharStat(IVDataFormat.eEffectType.AtkBase);
 						CalcCharStat(IVDataFormat.eEffectType.HpBase);
 						break;
@@ -748,7 +748,7 @@ public class BuffMgr
 						CalcCharStat(IVDataFormat.eEffectType.HpBase);
 						break;
 			case 223:	gearRingAtkBaseLast = gearRingAtkBase * (1000000 + dicGearLv[itype]) / 1000000;
-						gearRingHpBaseLast = geaRingHpBase * (1000000 + dicGearLv[itype]) / 1000000;
+						gearRingHpBaseLast = gearRingHpBase * (1000000 + dicGearLv[itype]) / 1000000;
 						CalcCharStat(IVDataFormat.eEffectType.AtkBase);
 						CalcCharStat(IVDataFormat.eEffectType.HpBase);
 						break;
