@@ -1448,9 +1448,9 @@ public class BuffMgr
 				biAtk = CalcBaseInt(biAtk, dicCosValues[IVDataFormat.eEffectType.AtkBase], dicTitleValues[IVDataFormat.eEffectType.AtkBase], dicPassiveValues[IVDataFormat.eEffectType.AtkBase]);
 				biAtk = CalcBaseInt(biAtk, awakenAtkBuffDg, PvpAtkAble, PvpAtkWill);
 				// The ad buff is applied last, to totalAtkAd only. Without an ad, totalAtkAd equals totalAtk.
-				System.Numerics.BigInteger bi = adBuffAttack + IVDataFormat.dConst.RateMaxBi;
+				System.Numerics.BigInteger biAdBuff = adBuffAttack + IVDataFormat.dConst.RateMaxBi;
 				totalAtk = biAtk;
-				totalAtkAd = biAtk * bi / IVDataFormat.dConst.RateMaxBi;
+				totalAtkAd = biAtk * biAdBuff / IVDataFormat.dConst.RateMaxBi;
 				break;
 			case IVDataFormat.eEffectType.HpBase:
 			case IVDataFormat.eEffectType.HpAble:
@@ -1593,8 +1593,8 @@ public class BuffMgr
 	/// </summary>
 	public System.Numerics.BigInteger GetCharAtkDg()
 	{
-		System.Numerics.BigInteger temp = awakenAtkBuffDg;								// 캐릭터 공격력 - 각성석 버프
-		return totalAtk * temp / IVDataFormat.dConst.RateMaxBi;
+		System.Numerics.BigInteger biDgBuff = awakenAtkBuffDg;								// 캐릭터 공격력 - 각성석 버프
+		return totalAtk * biDgBuff / IVDataFormat.dConst.RateMaxBi;
 	}
 
 	/// <summary>
@@ -1603,10 +1603,10 @@ public class BuffMgr
 	/// </summary>
 	public float getHpPer()
 	{
-		System.Numerics.BigInteger temp = CalcBaseLong(1, gearCapeHpBaseLast, gearHatHpBaseLast, gearEarHpBaseLast, gearNeckHpBaseLast, gearRingHpBaseLast);
-		temp = CalcBaseLong(temp, TreasureRareHpBase, petHpBaseLast, GetPetExtra(IVDataFormat.eEffectType.HpBase), GetGearExtra(IVDataFormat.eEffectType.HpBase));
+		System.Numerics.BigInteger biHpPer = CalcBaseLong(1, gearCapeHpBaseLast, gearHatHpBaseLast, gearEarHpBaseLast, gearNeckHpBaseLast, gearRingHpBaseLast);
+		biHpPer = CalcBaseLong(biHpPer, TreasureRareHpBase, petHpBaseLast, GetPetExtra(IVDataFormat.eEffectType.HpBase), GetGearExtra(IVDataFormat.eEffectType.HpBase));
 
-		return (float)temp;
+		return (float)biHpPer;
 	}
 
 	public System.Numerics.BigInteger GetCharHp() { return totalHp; }							// 캐릭터 체력
