@@ -176,27 +176,27 @@ public static partial class DataHandler
 				{
 					// Stat keys 1 and 2 match the Atk and Hp cases below; key 3 is added here as
 					// well.
-					return value = DataHandler.GetCharStat(1).level + DataHandler.GetCharStat(2).level + DataHandler.GetCharStat(3).level;
+					return value = DataHandler.GetCharStat((int)ePlayerPower.Atk).level + DataHandler.GetCharStat((int)ePlayerPower.Hp).level + DataHandler.GetCharStat((int)ePlayerPower.Def).level;
 				}
 
 			case eCondition.EnhanceGoldAtk:
 				if (achive.contentType == eContentType.RepeatQuest)
 				{
-					return value = DataHandler.GetCharStat(1).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
+					return value = DataHandler.GetCharStat((int)ePlayerPower.Atk).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
 				}
 				else
 				{
-					return value = DataHandler.GetCharStat(1).level;
+					return value = DataHandler.GetCharStat((int)ePlayerPower.Atk).level;
 				}
 
 			case eCondition.EnhanceGoldHp:
 				if (achive.contentType == eContentType.RepeatQuest)
 				{
-					return value = DataHandler.GetCharStat(2).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
+					return value = DataHandler.GetCharStat((int)ePlayerPower.Hp).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
 				}
 				else
 				{
-					return value = DataHandler.GetCharStat(2).level;
+					return value = DataHandler.GetCharStat((int)ePlayerPower.Hp).level;
 				}
 
 			case eCondition.EnhanceGoldAtkCount:
@@ -204,12 +204,12 @@ public static partial class DataHandler
 					// Always applies the repeat offset whatever the content type, so a non-repeat
 					// quest using this condition still reads playQuestRepeat[id - 1]. Example:
 					// level 57, condValue 10, totalCnt 5 gives 7.
-					return value = DataHandler.GetCharStat(1).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
+					return value = DataHandler.GetCharStat((int)ePlayerPower.Atk).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
 				}
 
 			case eCondition.EnhanceGoldHpCount:
 				{
-					return value = DataHandler.GetCharStat(2).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
+					return value = DataHandler.GetCharStat((int)ePlayerPower.Hp).level - (achive.condValue * playQuestRepeat[achive.id - 1].totalCnt);
 				}
 
 			case eCondition.EnhancePointAll:
@@ -226,12 +226,12 @@ public static partial class DataHandler
 
 			case eCondition.EnhancePointAtk:
 				{
-					return value = DataHandler.GetCharLvPoint(1).level;
+					return value = DataHandler.GetCharLvPoint((int)ePlayerPower.Atk).level;
 				}
 
 			case eCondition.EnhancePointHp:
 				{
-					return value = DataHandler.GetCharLvPoint(2).level;
+					return value = DataHandler.GetCharLvPoint((int)ePlayerPower.Hp).level;
 				}
 
 			case eCondition.SkillEquip:
@@ -243,7 +243,7 @@ public static partial class DataHandler
 
 			case eCondition.SkillLvAll:
 				{
-					return value = GetSkillTotalLevels()[0];
+					return value = GetSkillTotalLevels()[(int)eSkillType.Property];
 				}
 
 			case eCondition.SkillLvActive:
