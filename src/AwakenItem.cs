@@ -190,8 +190,6 @@ public class AwakenItem : MonoBehaviour
 		// An empty slot shows the placeholder text in rarity colour 0 and hides its lock toggle.
 		if (DataHandler.GetServerAwakenSlots().extras[DataHandler.AwakenSlot.usePreset][key - 1] < 0)
 		{
-			Color cLR_White = Global.CLR_White;
-			cLR_White.a = 0f;
 			txtAbility.text = LocalizationText.GetText("efc0");
 			txtAbility.color = Global.CLR_RarityBack[0];
 			txtNumber.color = txtAbility.color;
