@@ -142,10 +142,8 @@ public class EfcAddItem : MonoBehaviour
 		if (key < 0)
 		{
 			bEmpty = true;
-			Color cLR_White = Global.CLR_White;
-			cLR_White.a = 0f;
-			imgLock.color = cLR_White;
-			imgUnlock.color = cLR_White;
+			imgLock.color = Global.CLR_Trans;
+			imgUnlock.color = Global.CLR_Trans;
 			txtAbility.text = LocalizationText.GetText("efc0");
 			txtAbility.color = Global.CLR_RarityBack[0];
 			txtNumber.color = txtAbility.color;
@@ -172,10 +170,8 @@ public class EfcAddItem : MonoBehaviour
 		if (abilitytype == IVDataFormat.eEffectType.none)
 		{
 			bEmpty = true;
-			Color cLR_White = Global.CLR_White;
-			cLR_White.a = 0f;
-			imgLock.color = cLR_White;
-			imgUnlock.color = cLR_White;
+			imgLock.color = Global.CLR_Trans;
+			imgUnlock.color = Global.CLR_Trans;
 			txtAbility.text = LocalizationText.GetText("efc0");
 			txtAbility.color = Global.CLR_RarityBack[0];
 			txtNumber.color = txtAbility.color;
