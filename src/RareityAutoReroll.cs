@@ -81,7 +81,7 @@ public class RareityAutoReroll : MonoBehaviour
         if (checkBox.isOn)
             txtName.color = Global.CLR_TextYellow;
         else
-            txtName.color = new Color(1, 1, 1);
+            txtName.color = Global.CLR_White;
 
     }
 
