@@ -32,18 +32,18 @@ public class TouchViewer : Singleton<TouchViewer>
         if (Input.GetTouch(0).phase == TouchPhase.Began) {
             // Position is taken from Input.mousePosition, which Unity maps to the first touch on
             // touch devices.
-            var currentPos = GetCanvasPosision(Input.mousePosition);
+            var currentPos = GetCanvasPosition(Input.mousePosition);
             PlayTouchEffect(currentPos);
             return;
         }
         if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
         {
-            var currentPos = GetCanvasPosision(Input.mousePosition);
+            var currentPos = GetCanvasPosition(Input.mousePosition);
             return;
         }
         if (Input.GetTouch(0).phase == TouchPhase.Moved)
         {
-            var currentPos = GetCanvasPosision(Input.mousePosition);
+            var currentPos = GetCanvasPosition(Input.mousePosition);
             return;
         }
     }
@@ -65,7 +65,7 @@ public class TouchViewer : Singleton<TouchViewer>
         }
     }
 
-    private Vector3 GetCanvasPosision(Vector3 input)
+    private Vector3 GetCanvasPosition(Vector3 input)
     {
         Vector3 res = UICamera.ScreenToWorldPoint(input);
         // Flattened to z 0 so the effect sits on the canvas plane whatever the camera depth.
