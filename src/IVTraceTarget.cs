@@ -36,12 +36,12 @@ public class IVTraceTarget : MonoBehaviour
 
 		Vector2 vecAnchor;
 
-		Vector2 vecViewport = camMain.WorldToScreenPoint(vecPosition);
+		Vector2 vecScreen = camMain.WorldToScreenPoint(vecPosition);
 
 		// Goes from world to screen through the main camera, then from screen to the parent's
 		// local space through the UI camera. For example, a target at y 1 with offset 2.5 follows
 		// the screen point of y 3.5.
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(trfParent, vecViewport, camUI, out vecAnchor);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(trfParent, vecScreen, camUI, out vecAnchor);
 
 		trfSelf.localPosition = vecAnchor;
 	}

@@ -27,7 +27,7 @@ public class VirtualPad : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoint
 	private bool istouch;
 	private bool isDrag;
 
-	float fdt;
+	float fdist;
 
 	Vector2 saveVec;
 	Vector2 resultVec;
@@ -62,9 +62,9 @@ public class VirtualPad : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoint
 
 			// Clamps the stick to 82 canvas units. A 120-unit drag puts it 82 units out in the
 			// same direction.
-			fdt = Vector2.Distance(saveVec, DragVec) < 82 ? Vector2.Distance(saveVec, DragVec) : 82;
+			fdist = Vector2.Distance(saveVec, DragVec) < 82 ? Vector2.Distance(saveVec, DragVec) : 82;
 
-			stick.rectTransform.anchoredPosition = saveVec + MoveVec * fdt;
+			stick.rectTransform.anchoredPosition = saveVec + MoveVec * fdist;
 		}
 	}
 
