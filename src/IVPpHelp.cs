@@ -19,10 +19,10 @@ public class IVPpHelp : MonoBehaviour
     /// <summary>
     /// The argument is the body text; the title stays the localized help title set in Init.
     /// </summary>
-    public void Open(string strtitle)
+    public void Open(string strmsg)
     {
         gameObject.SetActive(true);
-        txtMsg.text = strtitle;
+        txtMsg.text = strmsg;
     }
 
     public void Close()

@@ -20,9 +20,9 @@ public class tglCheck : MonoBehaviour
 		ColorChange(toggle.isOn);
 	}
 
-	public virtual void ColorChange(bool toggle)
+	public virtual void ColorChange(bool isOn)
 	{
-		if (toggle == true)
+		if (isOn == true)
 		{
 			image.color = new Color(1, 1, 1);
 
