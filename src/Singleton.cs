@@ -9,9 +9,9 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         {
             if (IsNull())
             {
-                GameObject obj = new GameObject(typeof(T).Name);
-                instance = obj.AddComponent<T>();
-                DontDestroyOnLoad(obj);
+                GameObject go = new GameObject(typeof(T).Name);
+                instance = go.AddComponent<T>();
+                DontDestroyOnLoad(go);
             }
 
             return instance;
