@@ -126,7 +126,7 @@ public class CreatureBase : MonoBehaviour
     {
         if (biHpMax <= 0)
             return 0f;
-        return (float)(biHp * 1000000 / biHpMax) / F_Scale;
+        return (float)(biHp * IVDataFormat.dConst.RateMaxBi / biHpMax) / F_Scale;
     }
 
     public void ResetDebuff()
