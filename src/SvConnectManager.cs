@@ -245,42 +245,42 @@ public class SvConnectManager : MonoBehaviour
                 case IVServerFormat.eErrorCode.UNAUTHORIZED_ACCESS_TOKEN: // 로그인 변경 으로 다른계정 접속
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_user"), SingleMgr.GameFinishOnly);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.FORBIDDEN_OS: // 당해 OS에 대한 서비스 정지
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_os"), SingleMgr.GameFinishOnly);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.FORBIDDEN_GAME_VERSION_FORMAT:
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_ver"),
                         SingleMgr.GameUpdate, LocalizationText.GetText("all_update"), LocalizationText.GetText("all_update"), false);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.FORBIDDEN_GAME_VERSION: // 당해 버전에 대한 서비스 정지
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_gamever"),
                         SingleMgr.GameUpdate, LocalizationText.GetText("all_update"), LocalizationText.GetText("all_update"), false);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.FORBIDDEN_GAME_MAINTENANCE: // 서버 점검
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("msg_inspect"), SingleMgr.GameFinishOnly);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.FORBIDDEN_BAN_USER: // 유저 밴
                     SingleMgr.OpenPopup2Button(LocalizationText.GetText("error_block"), SingleMgr.Instance.LogoutAuto, SingleMgr.GameFinishOnly,
                         LocalizationText.GetText("all_logout"), LocalizationText.GetText("all_logout"), LocalizationText.GetText("all_quitdo"));
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.FORBIDDEN_ACCESS_TOKEN: // 엑세스 토큰 에러
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_usertoken"), SingleMgr.GameFinishOnly);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.MULTI_CONNECTION: // 여러대의 단말기에서 접속 시도 시 로그아웃 처리 (다른 단말기로 재설치 해도 로그자웃...)
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_multiconnect"), SingleMgr.GameFinishOnly);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.FORBIDDEN_NOT_ALLOWED: // 입장 금지 상태 
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_notallowed"), SingleMgr.GameFinishOnly);
                     StopConnection();
-                    return (int)-1; // error
+                    return -1; // error
                 case IVServerFormat.eErrorCode.NOT_MATCHED_DG_DIFF: // 잘못된 선택
                     SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_dgdiff"));
                     return 1; // error
@@ -295,11 +295,11 @@ public class SvConnectManager : MonoBehaviour
             case 403:
                 SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_authority"), SingleMgr.GameFinishOnly);
                 StopConnection();
-                return (int)-1; // error
+                return -1; // error
             case 401:
                 SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_token"), SingleMgr.GameFinishOnly);
                 StopConnection();
-                return (int)-1; // error
+                return -1; // error
             case 400:
                 SingleMgr.OpenPopup1Button(LocalizationText.GetText("error_requestformat"));
                 return 1; // error
@@ -381,8 +381,7 @@ public class SvConnectManager : MonoBehaviour
             request.SetRequestHeader(HEADER_GameVer, "1");
             request.SetRequestHeader(HEADER_DeviceID, DeviceID);
 
-            var request_A = request.SendWebRequest();
-            yield return request_A;
+            yield return request.SendWebRequest();
 
             if (!request.isDone || request.result == UnityWebRequest.Result.ConnectionError || request.downloadHandler.data == null)
             {
@@ -566,8 +565,7 @@ public class SvConnectManager : MonoBehaviour
                 request.SetRequestHeader(HEADER_Language, LocalizationText.GetLanguage());
             }
 
-            var request_A = request.SendWebRequest();
-            yield return request_A;
+            yield return request.SendWebRequest();
 
             if (!request.isDone || request.result == UnityWebRequest.Result.ConnectionError || request.downloadHandler.data == null)
             {
@@ -1059,8 +1057,7 @@ public class SvConnectManager : MonoBehaviour
         }
 
         UnityWebRequest requestevlist = UnityWebRequest.Get(IVServerFormat.UrlApi.GetAssetUrl("ImgList.txt"));
-        var requestevlist_A = requestevlist.SendWebRequest();
-        yield return requestevlist_A;
+        yield return requestevlist.SendWebRequest();
 
         if (!requestevlist.isDone || requestevlist.result == UnityWebRequest.Result.ConnectionError || requestevlist.downloadHandler.data == null)
         {
@@ -1140,8 +1137,7 @@ public class SvConnectManager : MonoBehaviour
         }
 
         UnityWebRequest request = UnityWebRequest.Get(strurl);
-        var request_A = request.SendWebRequest();
-        yield return request_A;
+        yield return request.SendWebRequest();
 
         if (!request.isDone || request.result == UnityWebRequest.Result.ConnectionError || request.result == UnityWebRequest.Result.ProtocolError || request.downloadHandler.data == null)
         {
