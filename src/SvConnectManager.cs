@@ -1013,24 +1013,24 @@ public class SvConnectManager : MonoBehaviour
         byte[] byteimage = File.ReadAllBytes(localPath);
         // Tries an ASTC texture first and falls back to RGBA32 if that constructor throws.
         // LoadImage then replaces the texture's size and format with those of the decoded file.
-        Texture2D tetos = null;
+        Texture2D texture = null;
         try
         {
-            tetos = new Texture2D(2, 2, TextureFormat.ASTC_8x8, false);
+            texture = new Texture2D(2, 2, TextureFormat.ASTC_8x8, false);
         }
         catch { }
 
-        if (tetos == null)
+        if (texture == null)
         {
-            tetos = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+            texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
         }
-        tetos.filterMode = FilterMode.Bilinear;
+        texture.filterMode = FilterMode.Bilinear;
         // If the file cannot be decoded, nothing is cached and actionfinish is not called.
-        if (tetos.LoadImage(byteimage) == false)
+        if (texture.LoadImage(byteimage) == false)
             return;
 
         // The pivot sits at the bottom-left corner (Vector2.zero), at 100 pixels per unit.
-        var imagesprite = Sprite.Create(tetos, new Rect(0, 0, tetos.width, tetos.height), Vector2.zero, 100);
+        var imagesprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 100);
         if (imagesprite == null)
             return;
 
