@@ -618,8 +618,8 @@ public class SvConnectManager : MonoBehaviour
 
                 request.Dispose();
 
-                // A protocol error ends the loop, but only after the body has been decoded below
-                // is skipped. The error then goes to actionfail.
+                // A protocol error ends the loop here, so the decoding below is skipped. The error
+                // then goes to actionfail.
                 if (bError)
                 {
                     break;
