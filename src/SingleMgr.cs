@@ -897,8 +897,8 @@ public class SingleMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Cases are matched by number, so AUTH_APPLE (3) also catches LOGIN_CANCEL and AUTH_GOOGLE (2)
-    /// catches LOGIN_CANCEL_A. Only success returns early, and every other result ends in
+    /// Cases are matched by number, so LOGIN_CANCEL (3) also catches AUTH_APPLE and LOGIN_CANCEL_A (2)
+    /// catches AUTH_GOOGLE. Only success returns early, and every other result ends in
     /// SLoginFail.
     /// </summary>
     public static void AuthResult(eLoginType logintype, eLoginType loginres, string strresult, string strid)
@@ -906,25 +906,25 @@ public class SingleMgr : MonoBehaviour
         Debug.Log("SingleMgr - AuthResult " + logintype.ToString() + " / " + loginres.ToString());
         switch (loginres)
         {
-            case eLoginType.AUTH_GUEST:
+            case eLoginType.LOGIN_SUCC:
                 UserID = strid;
                 UserToken = strresult;
                 UserState = eUserState.Login;
                 ES3.Save<int>("login", (int)logintype);
                 MainMgr.SPlatformLoginSucc();
                 return;
-            case eLoginType.AUTH_APPLE:
+            case eLoginType.LOGIN_CANCEL:
                 OpenPopup1Button(LocalizationText.GetText("error_login_cancel"));
                 Debug.LogWarning("LOGIN_CANCEL");
                 break;
-            case eLoginType.AUTH_GOOGLE:
+            case eLoginType.LOGIN_CANCEL_A:
                 OpenPopup1Button(LocalizationText.GetText("error_login_cancel_a"));
                 Debug.LogWarning("LOGIN_CANCEL_A");
                 break;
-            case eLoginType.AUTH_NONE:
+            case eLoginType.LOGIN_CANCEL_USER:
                 Debug.LogWarning("LOGIN_CANCEL_USER");
                 break;
-            case eLoginType.AuthEmpty:
+            case eLoginType.LOGIN_FAIL_PRE:
                 OpenPopup1Button(FormatString.StringFormat(LocalizationText.GetText("error_login_fail_pre"), strresult));
                 Debug.Log(string.Format("LOGIN_FAIL_PRE: {0} ::: {1}", strresult, strid));
                 break;
@@ -987,7 +987,7 @@ public class SingleMgr : MonoBehaviour
                     if (tasktoken != null && tasktoken.IsCompleted && !tasktoken.IsCanceled && !tasktoken.IsFaulted && tasktoken.Result != null)
                     {
                         Debug.Log("AuthAnonymous - Complete");
-                        AuthResult(eLoginType.AUTH_GUEST, eLoginType.AUTH_GUEST, tasktoken.Result, user.UserId);
+                        AuthResult(eLoginType.AUTH_GUEST, eLoginType.LOGIN_SUCC, tasktoken.Result, user.UserId);
                     }
                     else
                     {
@@ -998,7 +998,7 @@ public class SingleMgr : MonoBehaviour
                         }
                         else if (tasktoken.IsCanceled)
                         {
-                            AuthResult(eLoginType.AUTH_GUEST, eLoginType.AUTH_APPLE, null, null);
+                            AuthResult(eLoginType.AUTH_GUEST, eLoginType.LOGIN_CANCEL, null, null);
                         }
                         else if (tasktoken.IsFaulted)
                         {
@@ -1020,7 +1020,7 @@ public class SingleMgr : MonoBehaviour
                 }
                 else if (task.IsCanceled)
                 {
-                    AuthResult(eLoginType.AUTH_GUEST, eLoginType.AUTH_GOOGLE, null, null);
+                    AuthResult(eLoginType.AUTH_GUEST, eLoginType.LOGIN_CANCEL_A, null, null);
                 }
                 else if (task.IsFaulted)
                 {
