@@ -30,9 +30,9 @@ public class SingleMgr : MonoBehaviour
 
             if (instance == null)
             {
-                GameObject obj = new GameObject("SingleManager");
-                instance = obj.AddComponent<SingleMgr>();
-                DontDestroyOnLoad(obj);
+                GameObject go = new GameObject("SingleManager");
+                instance = go.AddComponent<SingleMgr>();
+                DontDestroyOnLoad(go);
             }
 
             return instance;
