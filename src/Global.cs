@@ -257,17 +257,13 @@ public static class Global
 
 	public static readonly Color CLR_WaveProgress = new Color(1f, 1f, 1f);
 
-	/// <summary>
-	/// Writes the literal values of MajorVer, MinorVer and DetailVer rather than the constants, so
-	/// changing a constant does not change this string.
-	/// </summary>
 	public static string AppVersionBuild()
 	{
-		return string.Format("{0}.{1}.{2}", 0, 1, 0);
+		return string.Format("{0}.{1}.{2}", MajorVer, MinorVer, DetailVer);
 	}
 
 	/// <summary>
-	/// Same literals followed by SubVer, CVer, ServerType and Platform with no separators, giving
+	/// The same version numbers as literals, followed by 0, "Z" and 'G' with no separators, giving
 	/// "0.1.00ZG".
 	/// </summary>
 	public static string AppVersion()
