@@ -303,18 +303,18 @@ public static class Global
 	/// </summary>
 	public static int IntPow(int value, uint pow)
 	{
-		int num = 1;
+		int result = 1;
 		while (pow != 0)
 		{
 			if ((pow & 1) == 1)
 			{
-				num *= value;
+				result *= value;
 			}
 			// Squares value even after the last bit is used; this can overflow, but that product
 			// is never read.
 			value *= value;
 			pow >>= 1;
 		}
-		return num;
+		return result;
 	}
 }
