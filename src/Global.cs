@@ -164,7 +164,7 @@ public static class Global
 	/// <summary>
 	/// Same scale with X negated, which mirrors an object horizontally.
 	/// </summary>
-	public static readonly Vector3 V3_1XRev = new Vector3(0f - MultiSize, MultiSize, MultiSize);
+	public static readonly Vector3 V3_1XRev = new Vector3(-MultiSize, MultiSize, MultiSize);
 
 	/// <summary>
 	/// DispSize is zero, so V3_1G is a zero scale.
