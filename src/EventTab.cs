@@ -147,15 +147,13 @@ public class EventTab : MonoBehaviour
 		{
 			case IVDataFormat.eEventMoveType.Attend10:
 				{
-					int index2 = 0;
-					txtSingleTimer.text = FormatString.CombineAllString(LocalizationText.GetText("event_time"), " : ", FormatString.TextLeftTimeDH(DataHandler.GetSysAttend()[index2].endAt));
+					txtSingleTimer.text = FormatString.CombineAllString(LocalizationText.GetText("event_time"), " : ", FormatString.TextLeftTimeDH(DataHandler.GetSysAttend()[0].endAt));
 					break;
 				}
 			case IVDataFormat.eEventMoveType.Attend7:
 				{
 					// Attend7 reads attendance entry 2, while Attend10 reads entry 0.
-					int index = 2;
-					txtSingleTimer.text = FormatString.CombineAllString(LocalizationText.GetText("event_time"), " : ", FormatString.TextLeftTimeDH(DataHandler.GetSysAttend()[index].endAt));
+					txtSingleTimer.text = FormatString.CombineAllString(LocalizationText.GetText("event_time"), " : ", FormatString.TextLeftTimeDH(DataHandler.GetSysAttend()[2].endAt));
 					break;
 				}
 			case IVDataFormat.eEventMoveType.Exchange:
