@@ -127,9 +127,9 @@ public class EventTab : MonoBehaviour
 		IVDataFormat.dEvent @event = DataHandler.GetEvent(Key);
 		// The numeric move type picks the localisation keys, for example type 3 gives "event3" and
 		// "eventdesc3".
-		string arg = ((int)@event.moveType).ToString();
-		txtTitle.text = LocalizationText.GetText(FormatString.CombineAllString("event", arg));
-		txtExplain.text = LocalizationText.GetText(FormatString.CombineAllString("eventdesc", arg));
+		string strMoveType = ((int)@event.moveType).ToString();
+		txtTitle.text = LocalizationText.GetText(FormatString.CombineAllString("event", strMoveType));
+		txtExplain.text = LocalizationText.GetText(FormatString.CombineAllString("eventdesc", strMoveType));
 		// An event that has not started yet hides both timers and counts down to its start.
 		if (@event.startAt > TimeUtils.Now())
 		{
