@@ -62,8 +62,8 @@ public class NotifyMgr : MonoBehaviour
         {
             bInitChannel = true;
 
-            var c = new AndroidNotificationChannel(ChannelId, ChannelName, ChannelDesc, Importance.Default);
-            AndroidNotificationCenter.RegisterNotificationChannel(c);
+            var channel = new AndroidNotificationChannel(ChannelId, ChannelName, ChannelDesc, Importance.Default);
+            AndroidNotificationCenter.RegisterNotificationChannel(channel);
         }
 
         var notification = new AndroidNotification()
