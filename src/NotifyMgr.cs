@@ -42,14 +42,14 @@ public class NotifyMgr : MonoBehaviour
         AndroidNotificationCenter.CancelAllNotifications();
     }
 
-    public static void SSendLocalNotification(bool isNotiflyOn,bool isNightNotiflyOn,  bool bcancelall, DateTime datetimeutc, string strtitle = null, string strmsg = null)
+    public static void SSendLocalNotification(bool isNotifyOn,bool isNightNotifyOn,  bool bcancelall, DateTime datetimeutc, string strtitle = null, string strmsg = null)
     {
-        if (!isNotiflyOn)  //알림설정 괸련
+        if (!isNotifyOn)  //알림설정 괸련
             return;
 
         if (datetimeutc.AddHours(9d).TimeOfDay >= korNightStartTime.TimeOfDay && datetimeutc.AddHours(9d).TimeOfDay <= korMorningEndTime.TimeOfDay)  // 야간 알림설정 관련
         { 
-            if (!isNightNotiflyOn)
+            if (!isNightNotifyOn)
                 return;
         }
 
