@@ -263,12 +263,12 @@ public static class Global
 	}
 
 	/// <summary>
-	/// The same version numbers as literals, followed by 0, "Z" and 'G' with no separators, giving
-	/// "0.1.00ZG".
+	/// The same version numbers followed by SubVer, ServerType and Platform with no separators,
+	/// giving "0.1.00ZG".
 	/// </summary>
 	public static string AppVersion()
 	{
-		return string.Format("{0}.{1}.{2}{3}{4}{5}", 0, 1, 0, 0, "Z", 'G');
+		return string.Format("{0}.{1}.{2}{3}{4}{5}", MajorVer, MinorVer, DetailVer, SubVer, ServerType, Platform);
 	}
 
 	/// <summary>

@@ -897,9 +897,7 @@ public class SingleMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Cases are matched by number, so LOGIN_CANCEL (3) also catches AUTH_APPLE and LOGIN_CANCEL_A (2)
-    /// catches AUTH_GOOGLE. Only success returns early, and every other result ends in
-    /// SLoginFail.
+    /// Only success returns early, and every other result ends in SLoginFail.
     /// </summary>
     public static void AuthResult(eLoginType logintype, eLoginType loginres, string strresult, string strid)
     {
