@@ -14,12 +14,6 @@ using IVDataFormat;
 public class GoodsItemSimple : GoodsItem
 {
 
-
-
-
-
-
-
     // The prefab's own sprites, put back before each fill: only some types set their own, and a
     // reused tile must not keep the last item's.
     Sprite sprBg;
@@ -55,12 +49,6 @@ public class GoodsItemSimple : GoodsItem
 
     }
 
-
-
-
-
-
-
     public override void ReleaseData()
     {
         // Fields are filled lazily, so ReleaseData or SetGoods may run before Init has been
@@ -74,13 +62,6 @@ public class GoodsItemSimple : GoodsItem
         imgIcon.sprite = null;
 
     }
-
-
-
-
-
-
-
 
     /// <summary>
     /// Each branch sets every widget's visibility itself, because a pooled tile keeps whatever the
@@ -98,17 +79,8 @@ public class GoodsItemSimple : GoodsItem
         if (imgRarityBg != null)
             imgRarityBg.sprite = sprRarityBg;
 
-
-
-
-
-
         // The icon sprite is set for every type, even the ones that hide the icon afterwards.
         imgIcon.sprite = AddressableMgr.GetIcon(itype, icode);
-
-
-
-
 
         // Any type without a case falls to default and is drawn as a plain tile with no rarity.
         switch (itype)
@@ -119,66 +91,19 @@ public class GoodsItemSimple : GoodsItem
                 {
                     imgIcon.enabled = true;
 
-
-
-
-
-
-
-
-
-
-
                     // Grade icon 9 serves as the neutral frame for currency-like goods, paired
                     // with rarity background colour 0.
                     imgBg.sprite = AddressableMgr.GetGradeIcon(9);
                     imgBg.color = Global.CLR_RarityBack[0];
 
-
-
-
-
-
-
-
-
                     imgSpirit.enabled = false;
 
-
-
-
-
-
-
-
-
-
-
                     imgRarity.enabled = false;
-
-
-
-
-
-
-
-
-
-
 
                     for (int i = 0; i < imgStars.Length; i++)
                         imgStars[i].enabled = false;
 
-
-
-
-
                     txtRarity.enabled = false;
-
-
-
-
-
 
                 }
                 break;
@@ -192,26 +117,13 @@ public class GoodsItemSimple : GoodsItem
             case (int)eItemType.Artifact:
                 {
 
-
-
                     // Gear rarity indexes sprites and STR_Rarity; gear.grade sets how many stars
                     // are lit.
                     dGear gear = DataHandler.GetGearEquip(itype, icode);
 
-
-
-
-
                     imgIcon.enabled = true;
 
-
-
                     imgBg.enabled = true;
-
-
-
-
-
 
                     imgBg.sprite = AddressableMgr.GetGradeIcon(gear.rarity);
                     // These two optional images exist only on some prefabs, so each is set only
@@ -228,48 +140,17 @@ public class GoodsItemSimple : GoodsItem
                     // white.
                     imgBg.color = Color.white;
 
-
-
-
-
-
-
-
                     imgSpirit.enabled = false;
-
-
-
-
-
-
 
                     imgRarity.color = Color.white;
                     imgRarity.sprite = AddressableMgr.GetGradeLatterIcon(gear.rarity);
                     imgRarity.enabled = true;
 
-
-
-
-
-
-
-
-
-
-
                     for (int i = 0; i < imgStars.Length; i++)
                         imgStars[i].enabled = i < gear.grade;
 
-
-
-
-
                     txtRarity.text = Global.STR_Rarity[gear.rarity];
                     txtRarity.enabled = true;
-
-
-
-
 
                 }
                 break;
@@ -281,115 +162,34 @@ public class GoodsItemSimple : GoodsItem
 
                     //중앙 이미지
 
-
-
-
-
-
                     imgIcon.enabled = true;
-
-
-
-
 
                     //펫은 별 없
 
-
-
-
-
-
-
                     int irarity = DataHandler.GetPetRarity(icode);
-
-
-
-
-
-
 
                     //등급
 
-
-
-
-
-
-
                     imgBg.color = Global.CLR_RarityBack[irarity];
-
-
-
-
-
-
 
                     //스피릿
 
-
-
-
-
-
-
                     imgSpirit.enabled = false;
 
-
-
-
-
-
-
-
                     //등급 별 이미지
-
-
-
-
-
-
 
                     imgRarity.color = Global.CLR_RarityFront[irarity];
                     imgRarity.enabled = true;
 
-
-
-
-
-
-
                     //등급 별
-
-
-
-
-
-
 
                     for (int i = 0; i < imgStars.Length; i++)
                         imgStars[i].enabled = false;
 
-
-
-
-
-
-
                     //등급 이름
-
-
-
-
-
-
 
                     txtRarity.text = Global.STR_Rarity[irarity];
                     txtRarity.enabled = true;
-
-
-
-
-
 
                 }
                 break;
@@ -402,171 +202,55 @@ public class GoodsItemSimple : GoodsItem
                     if (icode < 0)  //영혼석 null 표시
                     {
 
-
-
                         //배경
-
-
-
-
-
 
                         imgBg.color = Global.CLR_BackPetSpirit;
 
-
-
-
-
-
-
                         //스피릿
-
-
-
-
-
 
                         imgSpirit.enabled = false;
 
-
-
-
-
-
-
                         //등급 이미지
-
-
-
-
-
 
                         imgRarity.enabled = false;
 
-
-
-
-
-
-
                         //별
-
-
-
-
-
 
                         for (int i = 0; i < imgStars.Length; i++)
                             imgStars[i].enabled = false;
 
-
-
-
-
-
-
                         //등급 이름
 
-
-
-
-
                         txtRarity.enabled = false;
-
-
-
-
-
 
                     }
                     else
                     {
 
-
-
-
-
-
-
                         // Spirit stones use the pet's rarity, looked up by the same code.
                         int irarity = DataHandler.GetPetRarity(icode);
-
-
-
-
 
                         imgBg.sprite = AddressableMgr.GetGradeIcon(irarity);
                         imgBg.color = Color.white;
 
-
-
-
-
-
-
                         //스피릿
-
-
-
-
-
 
                         imgSpirit.enabled = true;
 
-
-
-
-
-
-
                         //등급 이미지
-
-
-
-
-
-
 
                         imgRarity.color = Global.CLR_RarityFront[irarity];
                         imgRarity.enabled = true;
 
-
-
-
-
-
-
                         //별
-
-
-
-
-
 
                         for (int i = 0; i < imgStars.Length; i++)
                             imgStars[i].enabled = false;
 
-
-
-
-
-
-
                         //등급 이름
-
-
-
-
-
-
 
                         txtRarity.text = Global.STR_Rarity[irarity];
                         txtRarity.enabled = true;
-
-
-
-
-
 
                     }
                 }
@@ -578,111 +262,33 @@ public class GoodsItemSimple : GoodsItem
 
                     //중앙 이미지
 
-
-
-
-
-
                     imgIcon.enabled = true;
-
-
-
-
-
-
-
 
                     // Skills and spells share one rarity lookup keyed by both type and code.
                     int irarity = DataHandler.GetSkillRarity(itype, icode);
 
-
-
-
-
-
-
-
                     //등급
-
-
-
-
-
 
                     imgBg.color = Global.CLR_RarityBack[irarity];
 
-
-
-
-
-
-
-
                     //스피릿
-
-
-
-
-
 
                     imgSpirit.enabled = false;
 
-
-
-
-
-
-
-
-
                     //등급 이미지
-
-
-
-
-
 
                     imgRarity.color = Global.CLR_RarityFront[irarity];
                     imgRarity.enabled = true;
 
-
-
-
-
-
-
-
                     //별
-
-
-
-
-
 
                     for (int i = 0; i < imgStars.Length; i++)
                         imgStars[i].enabled = false;
 
-
-
-
-
-
-
-
                     //등급 이름
-
-
-
-
-
 
                     txtRarity.text = Global.STR_Rarity[irarity];
                     txtRarity.enabled = true;
-
-
-
-
-
 
                 }
                 break;
@@ -694,62 +300,18 @@ public class GoodsItemSimple : GoodsItem
             case (int)eItemType.PetExpSpecial:
                 {
 
-
-
                     imgIcon.enabled = false;
-
-
-
-
-
-
-
-
 
                     imgBg.color = DataHandler.GetColor(icode);
 
-
-
-
-
-
-
                     imgSpirit.enabled = false;
 
-
-
-
-
-
-
                     imgRarity.enabled = false;
-
-
-
-
-
-
-
-
-
-
-
 
                     for (int i = 0; i < imgStars.Length; i++)
                         imgStars[i].enabled = false;
 
-
-
-
-
-
-
                     txtRarity.enabled = false;
-
-
-
-
-
 
                 }
                 break;
@@ -758,56 +320,16 @@ public class GoodsItemSimple : GoodsItem
             case (int)eItemType.CostumEye:
                 imgIcon.enabled = true;
 
-
-
-
-
-
-
-
-
                 imgBg.color = Global.CLR_BackCos;
-
-
-
-
-
-
 
                 imgSpirit.enabled = false;
 
-
-
-
-
-
-
-
                 imgRarity.enabled = false;
-
-
-
-
-
-
-
-
-
-
 
                 for (int i = 0; i < imgStars.Length; i++)
                     imgStars[i].enabled = false;
 
-
-
-
-
-
                 txtRarity.enabled = false;
-
-
-
-
 
                 break;
             case (int)eItemType.Chest:
@@ -818,14 +340,6 @@ public class GoodsItemSimple : GoodsItem
                 imgBg.color = Global.CLR_RarityBack[box.rarity];
                 imgSpirit.enabled = false;
 
-
-
-
-
-
-
-
-
                 // A chest with rarity 0 or below shows no badge, stars or name, and breaks out
                 // early so those widgets stay hidden.
                 if (box.rarity <= 0)
@@ -834,92 +348,35 @@ public class GoodsItemSimple : GoodsItem
                     for (int i = 0; i < imgStars.Length; i++)
                         imgStars[i].enabled = false;
 
-
-
-
-
                     txtRarity.enabled = false;
 
                     break;
                 }
-
-
 
                 imgRarity.color = Global.CLR_RarityFront[box.rarity];
                 imgRarity.enabled = true;
                 for (int i = 0; i < imgStars.Length; i++)
                     imgStars[i].enabled = i < box.grade;
 
-
-
-
-
-
                 txtRarity.text = Global.STR_Rarity[box.rarity];
                 txtRarity.enabled = true;
-
-
-
-
 
                 break;
             default:
                 imgIcon.enabled = true;
 
-
-
-
-
-
-
                 imgBg.sprite = AddressableMgr.GetGradeIcon(9);
-
-
-
-
-
-
 
                 imgBg.color = Global.CLR_RarityBack[0];
 
-
-
-
-
-
-
-
-
                 imgSpirit.enabled = false;
 
-
-
-
-
-
-
                 imgRarity.enabled = false;
-
-
-
-
-
-
-
 
                 for (int i = 0; i < imgStars.Length; i++)
                     imgStars[i].enabled = false;
 
-
-
-
-
-
                 txtRarity.enabled = false;
-
-
-
-
 
                 break;
         }

@@ -11,10 +11,6 @@ public class GoodsNameItem : GoodsItem
 {
     protected TextMeshProUGUI txtName;
 
-
-
-
-
     protected override void Init()
     {
         base.Init();
@@ -22,20 +18,11 @@ public class GoodsNameItem : GoodsItem
             .GetComponent<TextMeshProUGUI>();
     }
 
-
-
-
-
     public override void ReleaseData()
     {
         base.ReleaseData();
         txtName.text = null;
     }
-
-
-
-
-
 
     /// <summary>
     /// bpvp is ignored and false is always passed on, so named tiles keep their background colour.
@@ -43,23 +30,11 @@ public class GoodsNameItem : GoodsItem
     public override void SetGoods(int itype, int icode, Numerics.BigInteger icount, bool bpvp = false)
     {
 
-
-
         base.SetGoods(itype, icode, icount, false);
-
-
-
-
-
-
 
         txtName.text = FormatString.GetGoodsName(itype, icode);
         // txtCount comes from the base class and must exist on this prefab.
         txtCount.alignment = TextAlignmentOptions.Left;
     }
-
-
-
-
 
 }

@@ -49,11 +49,6 @@ public class IVCameraController : MonoBehaviour
 
     Tweener twcMove;
 
-
-
-
-
-
     void Start()
     {
         curMgr = this;
@@ -69,24 +64,11 @@ public class IVCameraController : MonoBehaviour
         if (cameraControl == null || trfWrapper == null)
             return;
 
-
-
         // Runs in LateUpdate so the target has already moved this frame before the camera follows.
         if (bTraceTarget && trfTarget != null)
             MoveCamera(trfTarget.position);
 
-
-
-
-
-
-
-
-
     }
-
-
-
 
     protected void InitCamera()
     {
@@ -133,27 +115,7 @@ public class IVCameraController : MonoBehaviour
         cameraControl.orthographicSize = cameraSize[iZoom];
         #endregion
 
-
-
-
-
-
-
-
-
-
     }
-
-
-
-
-
-
-
-
-
-
-
 
     #region 카메라 셋업
     public static void SSetTarget(Transform trftarget)
@@ -202,8 +164,6 @@ public class IVCameraController : MonoBehaviour
         saveStrength = 0;
     }
 
-
-
     /// <summary>
     /// 흔들림 기능 사용 여부 설정
     /// </summary>
@@ -213,9 +173,6 @@ public class IVCameraController : MonoBehaviour
         curMgr.isShake = value;
     }
 
-
-
-
     /// <summary>
     /// 흔들림 기능 사용하는지 여부 확인
     /// </summary>
@@ -223,9 +180,6 @@ public class IVCameraController : MonoBehaviour
     {
         return curMgr.isShake;
     }
-
-
-
 
     public static int SChangeZoom()
     {
@@ -248,17 +202,12 @@ public class IVCameraController : MonoBehaviour
 
         ES3.Save<int>("zoom", iZoom);
 
-
-
         cameraControl.orthographicSize = cameraSize[iZoom];
 
         // Bounds shrink or grow with zoom, so the current position is re-clamped; while tracing,
         // LateUpdate does it.
         if(!bTraceTarget)
             MoveCamera(trfWrapper.position);
-
-
-
 
         return iZoom;
     }
@@ -289,11 +238,6 @@ public class IVCameraController : MonoBehaviour
         // Z is always kept, so the camera never moves in depth.
         v3worldpos.z = trfWrapper.position.z;
 
-
-
-
-
-
         twcMove = trfWrapper.DOMove(v3worldpos, fduration, false);
     }
 
@@ -317,9 +261,6 @@ public class IVCameraController : MonoBehaviour
 
     }
 
-
-
-
     /// <summary>
     /// Rebuilds every zoom size and bound, and reloads the saved zoom index.
     /// </summary>
@@ -328,11 +269,6 @@ public class IVCameraController : MonoBehaviour
         curMgr.maxX = x;
         curMgr.InitCamera();
     }
-
-
-
-
-
 
     #endregion
 

@@ -112,8 +112,6 @@ public class NotifyMgr : MonoBehaviour
             AndroidNotificationCenter.RegisterNotificationChannel(channel);
         }
 
-
-
     }
 
     public void InitializeFCM()

@@ -21,16 +21,6 @@ public class PvpRewItem : MonoBehaviour
     private GameObject goClose;
     private GameObject goClear;
 
-
-
-
-
-
-
-
-
-
-
     public void InitCell()
     {
         Transform tr = this.transform;
@@ -56,16 +46,6 @@ public class PvpRewItem : MonoBehaviour
     {
         dPvpRew data = DataHandler.GetPvpReward(itemid);
 
-
-
-
-
-
-
-
-
-
-
         txtCond.text = FormatString.StringFormat(LocalizationText.GetText("all_trycnt"), data.condValue);
 
         goodsRew.SetGoods(data.rewardType, data.rewardId, data.rewardCount, true);
@@ -82,10 +62,6 @@ public class PvpRewItem : MonoBehaviour
         // Closed and cleared always match.
         goClose.SetActive(goClear.activeSelf);
 
-
-
-
-
     }
 
     public void BtnGetReward()
@@ -99,7 +75,5 @@ public class PvpRewItem : MonoBehaviour
         }
 
     }
-
-
 
 }

@@ -3,12 +3,7 @@ using UnityEngine.UI;
 
 using TMPro;
 
-
-
 using IVDataFormat;
-
-
-
 
 /// <summary>
 /// Toggle row choosing a rarity for auto-reroll, set per instance in the inspector.
@@ -20,13 +15,6 @@ public class RareityAutoReroll : MonoBehaviour
     private TextMeshProUGUI txtName;
     private Toggle checkBox;
 
-
-
-
-
-
-
-
     public void Init()
     {
         txtName = transform.Find("txtAbility").
@@ -37,16 +25,8 @@ public class RareityAutoReroll : MonoBehaviour
 
     }
 
-
-
-
-
-
-
     public void Localize()
     {
-
-
 
         // Only Legend and Mystic have labels; any other rarity leaves the text as it was.
         switch (rareity)
@@ -60,9 +40,6 @@ public class RareityAutoReroll : MonoBehaviour
         }
     }
 
-
-
-
     public void CheckBoxClick()
     {
         EnhanceMgr.SetAutoRareity(rareity);
@@ -71,10 +48,6 @@ public class RareityAutoReroll : MonoBehaviour
         CheckTextColor();
 
     }
-
-
-
-
 
     public void CheckTextColor()
     {
